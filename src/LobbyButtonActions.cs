@@ -1,0 +1,6 @@
+using UnityEngine;
+using Facebook.MiniJSON;
+
+public class LobbyButtonActions : MonoBehaviour {
+	
+}

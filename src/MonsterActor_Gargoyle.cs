@@ -1,0 +1,418 @@
+using UnityEngine;
+using System.Collections;
+
+public class MonsterActor_Gargoyle : MonsterActor {
+    NavMeshAgent nvAgent;
+
+    bool bInAttackDist;
+
+    float attackHitWaitTime;
+    float attackHitAniLength;
+
+    float baseOffValue = 0;
+
+    // Use this for initialization
+    void Start()
+    {
+        if (isLobby == true)
+            return;
+
+        if (null == nvAgent)
+            nvAgent = this.gameObject.GetComponent<NavMeshAgent>() as NavMeshAgent;
+
+        nvAgent.obstacleAvoidanceType = ObstacleAvoidanceType.LowQualityObstacleAvoidance;
+
+        bInAttackDist = false;
+
+        Clear();
+    }
+
+    void Update()
+    {
+        if (isLobby == true)
+            return;
+
+        if (monsterState == MONSTER_STATE.ATTACK)
+        {
+            Vector3 vec = new Vector3(playerTr.position.x, monsterTr.position.y, playerTr.position.z);
+            transform.LookAt(vec);
+        }
+    }
+
+    protected override IEnumerator CheckMonsterState()
+    {
+        while (nowHP > 0)
+        {
+            yield return new WaitForSeconds(0.3f);
+
+            if (isCheckBreak() == true)
+                break;
+            if (isCheckContinue() == true)
+                continue;
+
+            float dist = GlobalUtils.CalculDist(runTargetTr, transform);
+            if (spawnData.raiseUp > 0)
+            {
+                if (3f > dist)
+                {
+                    nvAgent.baseOffset = Mathf.Lerp(spawnData.raiseUp, 0, dist / 3f);
+                }
+            }
+            if (dist <= AttackDist)
+            {
+                {
+                    if (monsterState != MONSTER_STATE.ATTACK)
+                    {
+                        if (IsLookAttackAble() == true)
+                        {
+                            nvAgent.Stop();
+                            CheckAttack();
+
+                            Vector3 vec = new Vector3(playerTr.position.x, monsterTr.position.y, playerTr.position.z);
+                            transform.LookAt(vec);
+                        }
+                        else
+                        {
+                            AttackDist -= AttackDist * 0.1f;
+                        }
+                    }
+                }
+            }
+            else
+            {
+                if (dist <= spawnData.battleDist)
+                {
+                    if (bCheckAttack == false)
+                    {
+                        if (monsterState != MONSTER_STATE.TRACE)
+                        {
+                            monsterState = MONSTER_STATE.TRACE;
+                            transform.LookAt(runTargetTr);
+                            this.GetComponent<Animation>().CrossFade("Walk", 0.3f);
+                        }
+                    }
+
+                    if (0.5f > nvAgent.velocity.magnitude)
+                    {
+                        nvAgent.enabled = false;
+                        nvAgent.enabled = true;
+                    }
+
+                    nvAgent.destination = runTargetTr.position;
+                }
+                else
+                {
+                    nvAgent.Stop();
+                    monsterState = MONSTER_STATE.IDLE;
+                }
+            }
+        }
+    }
+
+    public void AttackHit(string attackEffect)
+    {
+        if (nowHP <= 0)
+            return;
+        playerEvent.AttackHit(attackEffect, spawnData.Damage, this.transform);
+        EasyFind<SoundManager>.instance.PlaySfx(this.transform, SOUNDIDX.AC_MONSTERATT, false);
+    }
+
+    public void CheckAttack()
+    {
+        if (spawnData.attackAble == false)
+            return;
+        if (nowHP <= 0)
+            return;
+
+        if (bCheckAttack == false)
+        {
+            bCheckAttack = true;
+            monsterState = MONSTER_STATE.ATTACK;
+            if (spawnData.AttackDelay == 0f)
+            {
+                AttackAnimation(true, 0f);
+            }
+            else
+            {
+                this.GetComponent<Animation>().CrossFade("Stand");
+                waitAttackDelayTime = spawnData.AttackDelay;
+                StartCoroutine("WaitAttack");
+            }
+        }
+    }
+
+    IEnumerator WaitAttack()
+    {
+        yield return new WaitForSeconds(waitAttackDelayTime);
+        if (nowHP > 0)
+        {
+            AttackAnimation(false, 0.3f);
+        }
+    }
+
+    protected override void AttackAnimation(bool bQueue, float crossTime)
+    {
+        string aniName = "Attack2";
+        this.GetComponent<Animation>().CrossFade(aniName, crossTime);
+
+        CallReadyAttack(this.transform);
+
+        NavAvoidancePriority(-1);
+
+        attackHitWaitTime = 0.25f;
+        attackHitAniLength = this.GetComponent<Animation>()[aniName].length;
+
+
+
+        StartCoroutine("CallAttackHit");
+    }
+
+
+    IEnumerator CallAttackHit()
+    {
+        yield return new WaitForSeconds(attackHitWaitTime);
+
+        if (monsterState != MONSTER_STATE.ATTACK)
+        {
+            bCheckAttack = false;
+            yield break;
+        }
+
+        AttackHit(string.Empty);
+
+        yield return new WaitForSeconds(attackHitAniLength - attackHitWaitTime);
+
+        bCheckAttack = false;
+        monsterState = MONSTER_STATE.IDLE;
+    }
+
+    void HitComplete()
+    {
+        if (nowHP <= 0)
+            return;
+        if (monsterState != MONSTER_STATE.HIT)
+            return;
+
+        if (monsterState != MONSTER_STATE.HIT)
+            return;
+
+        switch (oldState)
+        {
+            case MONSTER_STATE.TRACE:
+                monsterState = MONSTER_STATE.TRACE;
+                this.GetComponent<Animation>().CrossFade("Walk", 0.3f);
+                nvAgent.Resume();
+                break;
+            case MONSTER_STATE.ATTACK:
+                monsterState = MONSTER_STATE.ATTACK;
+                waitAttackDelayTime = 0;
+                StartCoroutine("WaitAttack");
+                break;
+            case MONSTER_STATE.IDLE:
+                transform.LookAt(runTargetTr);
+                if (spawnData.attackAble == true)
+                {
+                    spawnData.battleDist = 1000;
+                    monsterState = MONSTER_STATE.TRACE;
+                    this.GetComponent<Animation>().CrossFade("Walk", 0.3f);
+                }
+                else
+                {
+                    monsterState = MONSTER_STATE.IDLE;
+                    this.GetComponent<Animation>().CrossFade("Stand", 0.3f);
+                }
+                break;
+            case MONSTER_STATE.HIT:
+                monsterState = MONSTER_STATE.ATTACK;
+                waitAttackDelayTime = 0;
+                StartCoroutine("WaitAttack");
+                break;
+        }
+    }
+
+
+    void NavAvoidancePriority(int add)
+    {
+        int temp = nvAgent.avoidancePriority + add;
+        if (temp >= 0 && temp < 100)
+        {
+            nvAgent.avoidancePriority = temp;
+        }
+    }
+
+    public override void OnDamage(object[] _params)
+    {
+        if (bPlayerDie == true)
+            return;
+
+        if (nowHP <= 0)
+            return;
+
+
+        int damage = 0;
+        if (spawnData.unbeatable == false && iceUnbeatable == false)
+        {
+            damage = (int)_params[1];
+            if (nowHP < damage)
+                damage = nowHP;
+
+            nowHP -= damage;
+            if (bBoss == true)
+                monsterMgr.BossDamage(damage);
+
+            nvAgent.Stop();
+
+            StartCoroutine(CreateBloodEffect((Vector3)_params[0], 0.3f));
+
+            StopCoroutine("CallAttackHit");
+            StopCoroutine("WaitAttack");
+        }
+
+        Vector3 damagePosi = transform.Find("Bip002/DamagePoint").position;
+        GameObject cloComObj = GlobalUtils.InstantiateCheck(DamageUIAni, damagePosi, Quaternion.identity);
+        Vector3 tVec = Camera.main.transform.forward;
+        tVec.y = 0.0f;
+        cloComObj.transform.rotation = Quaternion.LookRotation(tVec);
+        if ((bool)_params[2] == true)
+            cloComObj.GetComponent<NumAni>().ShowNumAni(damage, 0.5f, Color.red);
+        else
+            cloComObj.GetComponent<NumAni>().ShowNumAni(damage, 0.5f, Color.white);
+
+        if (damage == 0)
+            return;
+
+
+        if (nowHP <= 0)
+        {
+            StopAnimationReset();
+            if ((bool)_params[2] == true)
+            {
+                GameObject sparkObj = monsterMgr.GetComponent<ResourceLoadManager>().GetResourceGameObject(ResourceLoadManager.LOADRES.EFFECT_BULE_NEEDLE_BIG);
+                GlobalUtils.InstantiateCheck(sparkObj, (Vector3)_params[0], Quaternion.identity);
+            }
+            else
+            {
+                GameObject sparkObj = monsterMgr.GetComponent<ResourceLoadManager>().GetResourceGameObject(ResourceLoadManager.LOADRES.EFFECT_SPARK_BIG);
+                GlobalUtils.InstantiateCheck(sparkObj, (Vector3)_params[0], Quaternion.identity); ;
+            }
+            EasyFind<SoundManager>.instance.PlaySfx(this.transform, SOUNDIDX.AC_LASTSHOT, false);
+
+            monsterState = MONSTER_STATE.DIE;
+
+            if (Random.Range(0, 2) == 0)
+            {
+                this.GetComponent<Animation>().CrossFade("Die", 0.3f);
+            }
+            else
+            {
+                this.GetComponent<Animation>().CrossFade("Die", 0.3f);
+            }
+
+            CharacterController rigidComp = this.GetComponent<CharacterController>();
+            rigidComp.enabled = false;
+
+            if (showTr)
+                showTr.gameObject.SetActive(false);
+
+            SetReadyDamageDie();
+            Invoke("SetDie", this.GetComponent<Animation>()["Die"].length);
+        }
+        else
+        {
+            if (monsterState != MONSTER_STATE.HIT)
+            {
+                oldState = monsterState;
+                this.GetComponent<Animation>().CrossFade("Hit", 0.2f);
+            }
+            else
+            {
+                this.GetComponent<Animation>().CrossFadeQueued("Hit", Random.Range(0.1f, 0.5f), QueueMode.PlayNow);
+            }
+
+            if ((bool)_params[2] == true)
+            {
+                GameObject sparkObj = monsterMgr.GetComponent<ResourceLoadManager>().GetResourceGameObject(ResourceLoadManager.LOADRES.EFFECT_BLUE_NEEDLE);
+                GlobalUtils.InstantiateCheck(sparkObj, (Vector3)_params[0], Quaternion.identity);
+
+            }
+            else
+                SparkEffectPlay((Vector3)_params[0]);
+
+            monsterState = MONSTER_STATE.HIT;
+
+            EasyFind<SoundManager>.instance.PlaySfx(this.transform, SOUNDIDX.AC_CTADELHIT, false);
+
+            if (actionStart == false && spawnData.attackAble == true)
+                actionStart = true;
+
+            Invoke("HitComplete", this.GetComponent<Animation>()["Hit"].length + 0.1f);
+        }
+    }
+
+    public override bool ChangeTargetNear(int targetIdx, ref float nearst)
+    {
+        if (monsterState != MONSTER_STATE.TRACE)
+            return false;
+        if (targetIdx == targetPointIndex)
+            return false;
+
+        float dist = distFromAttackPoint(targetIdx);
+        if (dist < nearst && dist > 1.6f)
+        {
+            nearst = dist;
+            return true;
+        }
+        return false;
+
+    }
+
+    public override void ChangTarget(int targetIdx)
+    {
+        if (monsterState != MONSTER_STATE.TRACE)
+            return;
+
+        SetTarget(targetIdx);
+        nvAgent.destination = runTargetTr.position;
+    }
+
+    public override void OnPlayerDie()
+    {
+        if (null != nvAgent)
+            nvAgent.Stop();
+
+        base.OnPlayerDie();
+    }
+
+    public override void OnAnimationSpeed(float speed)
+    {
+        foreach (AnimationState state in this.GetComponent<Animation>())
+        {
+            state.speed = speed;
+        }
+        if (null != nvAgent)
+        {
+            nvAgent.Resume();
+            if (speed == 1f)
+                nvAgent.speed = spawnData.RunSpeed;
+            else
+                nvAgent.speed = speed;
+        }
+    }
+
+    protected override void ReSet()
+    {
+        bCheckAttack = false;
+        nearCall = false;
+
+        if (null == nvAgent)
+            nvAgent = this.gameObject.GetComponent<NavMeshAgent>() as NavMeshAgent;
+        nvAgent.speed = spawnData.RunSpeed;
+
+        nvAgent.baseOffset = spawnData.raiseUp;
+    }
+
+    public void SetDie()
+    {
+        base.SetDie(0.1f);
+    }
+}

@@ -1,0 +1,125 @@
+using UnityEngine;
+using System.Collections;
+
+public class SkillCoolTime : MonoBehaviour
+{
+    NavMeshAgent nvAgent;
+    PlayerEvent playerEvent;
+    int skillPower;
+    GameObject eff;
+
+    // Use this for initialization
+    void Start()
+    {
+        if (null == eff)
+        {
+            eff = GlobalUtils.CreateInstObject("Effects/RealisticEffectsPack/CoolTimeEff", "CoolTimeEff", Camera.main.transform);
+        }
+        eff.transform.localPosition = -Vector3.up;
+        eff.transform.localScale = Vector3.one * 3f;
+    }
+
+    void Update()
+    {
+
+    }
+
+    public void Init()
+    {
+        playerEvent = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerEvent>();
+        nvAgent = gameObject.GetComponent<NavMeshAgent>();
+        if (null == nvAgent)
+        {
+            nvAgent = gameObject.AddComponent<NavMeshAgent>();
+        }
+        nvAgent.angularSpeed = 999f;
+        nvAgent.avoidancePriority = 999;
+    }
+
+    public void SkillStart(float dt, int pow, float y)
+    {
+        nvAgent.enabled = false;
+
+        Vector3 temp;
+        Vector3 tempForward;
+
+        if (Singleton<StaticObject>.Instance.gamePage == StaticObject.GAME_PAGE.INFINITY)
+        {
+            temp = playerEvent.AttackPoint0.position + playerEvent.transform.forward * 2f;
+            tempForward = playerEvent.AttackPoint0.position + playerEvent.transform.forward * 3;
+        }
+        else
+        {
+            temp = playerEvent.AttackPoint0.position;
+            transform.position = temp;
+            tempForward = playerEvent.AttackPoint0.position + playerEvent.transform.forward;
+        }
+
+        tempForward.y = y;
+        temp.y = y;
+
+        transform.position = temp;
+        transform.LookAt(tempForward);
+
+        skillPower = pow;
+        nvAgent.enabled = true;
+
+        StartCoroutine("SkillAction");
+        Invoke("SkillOff", dt + 0.5f);
+    }
+
+    IEnumerator SkillAction()
+    {
+        GetComponent<Animation>().CrossFade("Attack1");
+        GetComponent<Animation>().CrossFadeQueued("Stand");
+
+        yield return new WaitForSeconds(0.5f);
+        EasyFind<MatchingTeam>.instance.CoolTimeRate = skillPower;
+        eff.SetActive(true);
+
+        yield return new WaitForSeconds(GetComponent<Animation>()["Attack1"].length + 0.2f);
+        ReturnCharacter();
+        yield return new WaitForSeconds(0.3f);
+    }
+
+    void ReturnCharacter()
+    {
+        Vector3 temp = playerEvent.AttackPoint0.position - playerEvent.AttackPoint0.forward * 2f;
+        if (Singleton<StaticObject>.Instance.gamePage == StaticObject.GAME_PAGE.INFINITY)
+        {
+            temp += playerEvent.AttackPoint0.forward;
+        }
+        temp.y -= 1;
+        transform.LookAt(temp);
+        nvAgent.destination = temp;
+        GetComponent<Animation>().Play("Run");
+        Invoke("HideMode", 0.5f);
+    }
+
+    void HideMode()
+    {
+        if (nvAgent.enabled)
+            nvAgent.Stop();
+        gameObject.SetActive(false);
+    }
+
+    void SkillOff()
+    {
+        eff.SetActive(false);
+        EasyFind<MatchingTeam>.instance.CoolTimeRate = 0f;
+    }
+
+
+    public void AttackHit(string attackEffect)
+    {
+
+    }
+
+    public void CheckAttack()
+    {
+
+    }
+
+
+
+}
