@@ -60,7 +60,7 @@ public class AdbrixManager : MonoBehaviour
 		{
 			GlobalUtils.DebugLog("Vungle Pause");
 			Vungle.onPause();
-			SetVoltPuchCount(Singleton<UserManager>.Instance.mOwnerExInfo.StaminaCooltime);
+			SetVoltPuchCount((long)Singleton<UserManager>.Instance.mOwnerExInfo.StaminaCooltime);
 			IgaworksUnityAOS.IgaworksUnityPluginAOS.Common.endSession();
 		}
 		else

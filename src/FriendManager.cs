@@ -155,7 +155,7 @@ public class FriendManager : Singleton<FriendManager> {
 
 	//! 친구 신청, 삭제, 수락, 거절 함수
 	//! ProcType : 1 신청, 2.취소, 3.수락, 4.거절, 5.삭제	
-	public	IEnumerator				 RequestFriendProc(int ProcType, int FriendSN, GameObject obj, string SuccessfuncName, string FailFuncName)
+	public	IEnumerator				 RequestFriendProc(int ProcType, int FriendSN, GameObject obj, string SuccessfuncName, string FailFuncName = "")
 	{
 		GOGNetwork network = Singleton<StaticObject>.Instance.GetComponent<GOGNetwork>();
 		string szUserSN = Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserSN.ToString();	

@@ -99,7 +99,7 @@ public class HUIRouletteResult : HLobbyUIBase
         transform.FindChild("Single").gameObject.SetActive( false );
         transform.FindChild("Mission_Result").gameObject.SetActive( false );
 
-        if ( info.bonusType == HUIRoulette.BonusType.SOUL) {   // 소울
+        if ( info.bonusType == HUIRoulette.BonusType.SOUL_GACHA) {   // 소울
             transform.FindChild("Gacha_Set").gameObject.SetActive( true );
             GachaResult_Soul();
 
@@ -351,7 +351,7 @@ public class HUIRouletteResult : HLobbyUIBase
             if (mRoulette.mInfo.bonusType == HUIRoulette.BonusType.ITEM_GACHA) {
                 if (indexGachaSetDisplay == mRoulette.mInfo.listBuyAccessary.Count)
                     bStop = true;
-            } else if (mRoulette.mInfo.bonusType == HUIRoulette.BonusType.SOUL) {
+            } else if (mRoulette.mInfo.bonusType == HUIRoulette.BonusType.SOUL_GACHA) {
                 if (indexGachaSetDisplay == mRoulette.mInfo.listBuySoul.Count)
                     bStop = true;
             }

@@ -197,14 +197,14 @@ public class LobbyMailBox : HLobbyUIBase
             PostInfo info = mScrollView.mDicSetupInfo[i];
             switch (info.ItemType)
             {
-                case (int)Tablesmanager.POST_ITEM_TYPE.SOUL:
-                case (int)Tablesmanager.POST_ITEM_TYPE.ACCE:
+                case GlobalDefine.POST_ITEM_TYPE_SOUL:
+                case GlobalDefine.POST_ITEM_TYPE_ACCESSARY:
                     break;
-                case (int)Tablesmanager.POST_ITEM_TYPE.GOLDSTAMINA:
+                case GlobalDefine.POST_ITEM_TYPE_EX_STAMINA:
                     if (nReceiveGoldStamina > 0)
                         mListPostSN.Remove(info.PostListSN);
                     break;
-                case (int)Tablesmanager.POST_ITEM_TYPE.BRONZESTAMINA:
+                case GlobalDefine.POST_ITEM_TYPE_EX_STAMINA_2:
                     if (nReceiveBronzeStamina > 0)
                         mListPostSN.Remove(info.PostListSN);
                     break;

@@ -48,7 +48,7 @@ public class LobbyScrollViewMailBox : HLobbyScrollView
     {
         foreach (PostInfo it in mDicSetupInfo.Values)
         {
-			if ( it.ItemType == (int)Tablesmanager.POST_ITEM_TYPE.SOUL && it.ItemType == (int)Tablesmanager.POST_ITEM_TYPE.ACCE )
+			if ( it.ItemType == GlobalDefine.POST_ITEM_TYPE_SOUL && it.ItemType == GlobalDefine.POST_ITEM_TYPE_ACCESSARY )
 			{
 				return false;
 			}
@@ -64,7 +64,7 @@ public class LobbyScrollViewMailBox : HLobbyScrollView
         int nPostSoulCount = 0;
         foreach (PostInfo it in mDicSetupInfo.Values)
         {
-            if (it.ItemType == (int)Tablesmanager.POST_ITEM_TYPE.SOUL)
+            if (it.ItemType == GlobalDefine.POST_ITEM_TYPE_SOUL)
                 nPostSoulCount++;
         }
 
@@ -76,7 +76,7 @@ public class LobbyScrollViewMailBox : HLobbyScrollView
         int nPostItemCount = 0;
         foreach (PostInfo it in mDicSetupInfo.Values)
         {
-            if (it.ItemType == (int)Tablesmanager.POST_ITEM_TYPE.ACCE)
+            if (it.ItemType == GlobalDefine.POST_ITEM_TYPE_ACCESSARY)
                 nPostItemCount++;
         }
 

@@ -50,7 +50,7 @@ public class MessageBoxUI : Singleton<MessageBoxUI>
 		m_rootPanel.SetAnchor(_t);
 	}
 
-	public void ShowMessgeBox(string message, GameObject callbackObj, string callbackFunc)
+	public void ShowMessgeBox(string message, GameObject callbackObj = null, string callbackFunc = "")
 	{
 		OnCancle.SetActive(false);
 		NonCancle.SetActive(true);
@@ -93,7 +93,7 @@ public class MessageBoxUI : Singleton<MessageBoxUI>
 
 	}
 
-	public void ShowMessgeBoxOK_Cancle(string message, GameObject callbackObj, string callbackFunc, string callBackCancel)
+	public void ShowMessgeBoxOK_Cancle(string message, GameObject callbackObj, string callbackFunc, string callBackCancel = "")
 	{
 		OnCancle.SetActive(true);
 		NonCancle.SetActive(false);

@@ -348,11 +348,11 @@ public class MonsterActor_Debu : MonsterActor {
 					GetComponent<Animation>().CrossFadeQueued("Hit", UnityEngine.Random.Range(0.1f, 0.5f), QueueMode.PlayNow);
 				}
 				monsterState = MONSTER_STATE.HIT;
-				AudioSource aud = EasyFind<SoundManager>.instance.PlaySfx(transform, SOUNDIDX.AC_CTADELHIT);
+				EasyFind<SoundManager>.instance.PlaySfx(transform, SOUNDIDX.AC_CTADELHIT);
 			}else // 벽에 맞았을 경우 사운드 처리 추가
 			
 			{
-				AudioSource aud = EasyFind<SoundManager>.instance.PlaySfx(transform,SOUNDIDX.AC_WALLHIT);
+				EasyFind<SoundManager>.instance.PlaySfx(transform,SOUNDIDX.AC_WALLHIT);
 				
 			}
 						

@@ -334,7 +334,7 @@ public class MonsterActor_Eclipse : MonsterActor {
 			}
 			
 			monsterState = MONSTER_STATE.HIT;
-			AudioSource aud = EasyFind<SoundManager>.instance.PlaySfx(transform, SOUNDIDX.AC_ECLIPSE_HIT);
+			EasyFind<SoundManager>.instance.PlaySfx(transform, SOUNDIDX.AC_ECLIPSE_HIT);
 			
 			if(false == actionStart)
 			{

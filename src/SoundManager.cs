@@ -95,11 +95,11 @@ public class SoundManager : EasyFind<SoundManager> {
         }
     }
 
-	public void PlaySfx(SOUNDIDX idx, bool bLoop)
+	public void PlaySfx(SOUNDIDX idx, bool bLoop = false)
     {
         PlaySfx(playerTr, audioClips[(int)idx], bLoop, audioClips[(int)idx].name);
     }
-    public void PlaySfx(Transform tr, SOUNDIDX idx, bool bLoop)
+    public void PlaySfx(Transform tr, SOUNDIDX idx, bool bLoop = false)
     {
         PlaySfx(tr, audioClips[(int)idx], bLoop, audioClips[(int)idx].name);
     }
