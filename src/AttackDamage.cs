@@ -81,7 +81,7 @@ public class AttackDamage : MonoBehaviour {
         if (StaticObject.GAME_PAGE.PVP == Singleton<StaticObject>.Instance.gamePage)
             EasyFind<PvpEnemyTeam>.instance.SkillDamage(Vector3.zero, skillPower, false, eff);
         else
-            GameObject.Find("PlayManager").GetComponent<MonsterManager>().AllMonsterSkillDamage(Vector3.zero, skillPower, false, eff);
+            GameObject.Find("PlayManager").GetComponent<MonsterManager>().AllMonsterSkillDamage(new object[] { Vector3.zero, skillPower, false, eff });
 		EasyFind<SoundManager>.instance.PlaySfx(transform, SOUNDIDX.AC_LASTSHOT, false);
     }
 

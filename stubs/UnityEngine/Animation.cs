@@ -39,7 +39,7 @@ namespace UnityEngine
 		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
 	}
 
-	public class Animation : Behaviour
+	public class Animation : Behaviour, System.Collections.IEnumerable
 	{
 		public AnimationClip clip;
 		public WrapMode wrapMode;
@@ -59,6 +59,7 @@ namespace UnityEngine
 			}
 		}
 		public AnimationClip GetClip(string name) => this[name].clip;
+		public System.Collections.IEnumerator GetEnumerator() => (states ??= new Dictionary<string, AnimationState>()).Values.ToList().GetEnumerator();
 		public bool isPlaying => current != null;
 		public bool IsPlaying(string name) => current != null && current.name == name;
 

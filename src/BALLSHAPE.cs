@@ -1,0 +1,6 @@
+//! 이클립스 구체의 모양 (색)
+public enum BALLSHAPE
+{
+	BLUEBALL,
+	PURPLEBALL,
+}

@@ -1,0 +1,8 @@
+//! 월드 보스의 상태
+public enum GOGMON_STATE
+{
+	STATE_NONE,
+	STATE_SPAWN,
+	STATE_ATTACK,
+	STATE_DIE,
+}
