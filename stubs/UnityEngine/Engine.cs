@@ -122,7 +122,13 @@ namespace UnityEngine
 		internal static void Guard(Action a)
 		{
 			try { a(); }
-			catch (Exception e) { Exceptions.Add(e); Console.WriteLine("Exception: " + e); }
+			catch (Exception e)
+			{
+				// As Unity's console: the message and the game's frames, not the engine's own.
+				Exceptions.Add(e);
+				var frames = (e.StackTrace ?? "").Split('\n').Where(l => l.Contains(" at ") && !l.Contains("System.") && !l.Contains("UnityEngine.")).Take(3);
+				Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", frames));
+			}
 		}
 
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();

@@ -63,14 +63,14 @@ namespace UnityEngine
 			components.Add(c);
 			return c;
 		}
-		// A scene's saved references: a game script's null public/[SerializeField] fields of a GameObject or component type get a blank child named after the field.
+		// A scene's saved references: a game script's null (in Unity's sense) public/[SerializeField] fields of a GameObject or component type get a blank child named after the field.
 		void FillSavedReferences(Component c, HashSet<Type> filling)
 		{
 			filling.Add(c.GetType());
 			foreach (var f in SavedFields(c.GetType()))
 			{
 				var ft = f.FieldType;
-				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) != null) continue;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || (f.GetValue(c) is Object v && v != null)) continue;
 				if (ft == typeof(GameObject)) f.SetValue(c, NewChild(f.Name));
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !filling.Contains(ft))
 				{

@@ -9,6 +9,7 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal GameObject go;
 		public GameObject gameObject => go;
+		internal override bool dead => destroyed || go == null;
 		public Transform transform => go?.transform;
 		public string tag { get => go.tag; set => go.tag = value; }
 		public override string name { get => go.name; set => go.name = value; }

@@ -17,11 +17,13 @@ namespace UnityEngine
 		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override int GetHashCode() => id;
-		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
-		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
+		// Unity's null: destroyed, or (a component made with `new`) never attached to a GameObject.
+		internal virtual bool dead => destroyed;
+		public override bool Equals(object other) => other is Object o ? this == o : other == null && dead;
+		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.dead;
 		public static bool operator ==(Object a, Object b)
 		{
-			if (ReferenceEquals(a, null) || a.destroyed) return ReferenceEquals(b, null) || b.destroyed;
+			if (ReferenceEquals(a, null) || a.dead) return ReferenceEquals(b, null) || b.dead;
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);

@@ -1,0 +1,30 @@
+// The lobby scene.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void RegisterLobby()
+	{
+		Engine.RegisterScene(StaticObject.SCENE_LOBBY, BuildLobby);
+	}
+
+	// The lobby: LobbyManager on Lobby_Main (it adds its pages under Lobby_Main/Lobby itself, in Start) and the sound players.
+	static void BuildLobby()
+	{
+		Root("SoundManager", typeof(SoundManager));
+		Root("LobbySoundManager", typeof(LobbySoundManager));
+		// LobbyManager sets its page fields itself, so the scene saves none: its root is a plain object, not filled in.
+		GameObject main = new GameObject("Lobby_Main");
+		main.SetActive(false);
+		loading.Add(main);
+		main.AddComponent<LobbyManager>();
+		Obj(main, "Camera", typeof(Camera), typeof(UICamera));
+		Obj(main, "Camera/Camera3D", typeof(Camera));
+		Obj(main, "Camera/Camera_R", typeof(Camera)).SetActive(false);
+		Obj(main, "UI_Below/Camera", typeof(Camera));
+		Obj(main, "Lobby");
+		Activate();
+	}
+}
