@@ -74,6 +74,9 @@ namespace UnityEngine
 				if (ft == typeof(GameObject)) f.SetValue(c, NewChild(f.Name));
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !filling.Contains(ft))
 				{
+					// A saved reference to one of the game's scripts points at the one the scene already holds, if any.
+					var held = ft.Assembly != typeof(GameObject).Assembly ? FindObjectOfType(ft) : null;
+					if (held != null) { f.SetValue(c, held); continue; }
 					var child = NewChild(f.Name);
 					f.SetValue(c, ft == typeof(Transform) ? child.transform : child.AddComponent(ft, new HashSet<Type>(filling)));
 				}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using Xunit;
+
+public class IntroTests
+{
+	[Fact]
+	public void Job01_SignInLoginTablesAndTouchToStartOpenTheLobby()
+	{
+		using (Play play = new Play())
+		{
+			PlayerPrefs.SetInt("Prologue_check", 2);
+			play.LogIn();
+			Assert.Contains("Touch to Start", play.Do("tree 1-UI Root (2D)/MenuUIs"));
+			Assert.Equal(1001, Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserSN);
+
+			play.Do("click 1-UI Root (2D)/MenuUIs/0.0_Title/TouchToStart", "frames 120");
+			Assert.NotNull(Singleton<StaticObject>.Instance.lobbyManager);
+			Assert.NotNull(Singleton<Tablesmanager>.Instance.m_CharacterTableManager.GetCharacterTable(1));
+			Assert.Equal(2, Singleton<GogCharacterInven>.Instance.DicInvenCharacter.Count);
+		}
+	}
+
+	[Fact]
+	public void Job01_FailedLoginShowsTheMessageBox()
+	{
+		using (Play play = new Play())
+		{
+			Host.Server.Answer("GOG/user/login", "{\"result\": 9}");
+			play.LogIn();
+			Assert.Contains("Login Failed", play.Do("tree MessageBoxUI"));
+			Assert.DoesNotContain("Touch to Start", play.Do("tree 1-UI Root (2D)/MenuUIs"));
+		}
+	}
+
+	[Fact]
+	public void Job02_NewUserSeesThePrologueInTheSetLanguage()
+	{
+		Engine.Settings["Language"] = "Korean";
+		try
+		{
+			using (Play play = new Play())
+			{
+				play.LogIn();
+				play.Do("click 1-UI Root (2D)/MenuUIs/0.0_Title/TouchToStart", "frames 200");
+				string prologue = play.Do("tree 1-UI Root (2D)/ProloguePanel");
+				Assert.Contains("ProloguePanel", prologue);
+				Assert.Contains("원작자", prologue);
+			}
+		}
+		finally { Engine.Settings.Remove("Language"); }
+	}
+}
