@@ -7,5 +7,179 @@ public static partial class Scenes
 {
 	static void RegisterBattle()
 	{
+		Engine.RegisterScene(StaticObject.SCENE_PVP, BuildPvp);
+		Engine.RegisterScene(StaticObject.SCENE_BOSSRAID, () => BuildBossFight(true, BuildEclipse));
+		// The world boss missions' scenes (MissionTableManager worldboss_list SceneName, else StaticObject.SCENE_WORLDBOSS).
+		Engine.RegisterScene(StaticObject.SCENE_WORLDBOSS, () => BuildBossFight(false, BuildEclipse));
+		Engine.RegisterScene("Stage_1_Boss", () => BuildBossFight(false, BuildEclipse));
+		Engine.RegisterScene("Stage_2_Boss", () => BuildBossFight(false, BuildEclipsePair));
+		Engine.RegisterScene("Stage_3_Boss", () => BuildBossFight(false, BuildSnakeDragon));
+	}
+
+	// What the three battle scenes share: the play managers (tag PlayManager), the player (tag Player) on the path
+	// PlayerPath_01 (two points, 6 apart) with its attack points and the main camera, the look point, the cursor, the
+	// sounds (one clip per SOUNDIDX), an empty first line (Stage_01, SpawnGroup_1, BossEvent_1) and the battle HUD.
+	static GameObject BuildBattleBase()
+	{
+		GameObject sound = Root("SoundManager", typeof(SoundManager));
+		sound.GetComponent<SoundManager>().audioClips = Clips(Enum.GetValues(typeof(SOUNDIDX)).Length, "Sfx");
+		Root("GameCursor", typeof(GameCursor), typeof(KillCombo), typeof(PointShot));
+		GameObject path = Root("PlayerPath_01", typeof(RankTime));
+		Obj(path, "Point_0").transform.position = Vector3.zero;
+		Obj(path, "Point_1").transform.position = new Vector3(0f, 0f, 6f);
+		Root("Stage_01").SetActive(false);
+		Root("SpawnGroup_1");
+		Root("BossEvent_1");
+
+		GameObject player = Root("Player", typeof(PathMove), typeof(PlayerEvent));
+		player.tag = "Player";
+		PlayerEvent pe = player.GetComponent<PlayerEvent>();
+		Use(ref pe.AttackPoint0, Obj(player, "AttackPoint0").transform);
+		Use(ref pe.AttackPoint1, Obj(player, "AttackPoint1").transform);
+		pe.AttackPoint0.localPosition = new Vector3(-1f, 0f, 1f);
+		pe.AttackPoint1.localPosition = new Vector3(1f, 0f, 1f);
+		GameObject cam = Obj(player, "Main Camera", typeof(Camera), typeof(MotionBlur));
+		cam.tag = "MainCamera";
+		cam.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+		GameObject look = Root("Look", typeof(Look));
+		look.transform.position = new Vector3(0f, 1.5f, 12f);
+		Root("Front").transform.position = new Vector3(0f, 1.5f, 12f);
+
+		GameObject play = Root("PlayManager", typeof(PlayManager), typeof(MonsterManager), typeof(ResourceLoadManager), typeof(GameObjectListPool));
+		play.tag = "PlayManager";
+		PlayManager pm = play.GetComponent<PlayManager>();
+		Use(ref pm.player, player.GetComponent<PathMove>());
+		Use(ref pm.look, look.GetComponent<Look>());
+
+		GameObject ui = Root("UI Root", typeof(MatchingTeam));
+		Obj(ui, "Camera", typeof(Camera), typeof(UICamera));
+		Obj(ui, "GameUI/Effect");
+		Obj(ui, "GameUI/ScoreValue", typeof(UILabel));
+		Obj(ui, "GameUI/UICoin/Label", typeof(UILabel));
+		Obj(ui, "GameUI/BossHP/BossBar", typeof(UISprite));
+		Obj(ui, "GameUI/BossHP/BossValue", typeof(UILabel));
+		Obj(ui, "GameUI/CrossHair", typeof(UISprite));
+		Obj(ui, "GameUI/MagazinCount", typeof(UILabel));
+		Obj(ui, "GameUI/BulletCount", typeof(UILabel));
+		Obj(ui, "GameUI/Reload", typeof(UISprite));
+		Obj(ui, "GameUI/Bullet", typeof(UISprite));
+		Obj(ui, "GameUI/ReloadOn", typeof(BoxCollider));
+		Obj(ui, "GameUI/ReloadOn/ReloadTime");
+		Obj(ui, "GameUI/ShotEffect");
+		Obj(ui, "GameUI/AutoPlay", typeof(UIToggle), typeof(BoxCollider), typeof(AutoPlay));
+		return ui;
+	}
+
+	static AudioClip[] Clips(int count, string name)
+	{
+		AudioClip[] clips = new AudioClip[count];
+		for (int i = 0; i < count; i++)
+			clips[i] = new AudioClip { name = name + i };
+		return clips;
+	}
+
+	// PVP: the opponent's team stands 12 ahead (tag PvpCharacter, shot at by the player's team), its skill slots in the HUD.
+	static void BuildPvp()
+	{
+		GameObject ui = BuildBattleBase();
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject slot = Obj(ui, "GameUI/PvpSkill/Slot_" + i, typeof(UISprite), typeof(PvpSkillPlay));
+			Obj(slot, "Sprite", typeof(UISprite));
+			Obj(slot, "Mask", typeof(UISprite));
+			Obj(slot, "Count", typeof(UILabel));
+		}
+		GameObject enemy = Root("PvpEnemyTeam", typeof(BoxCollider), typeof(PvpEnemyTeam));
+		enemy.tag = "PvpCharacter";
+		enemy.transform.position = new Vector3(0f, 0f, 12f);
+		enemy.GetComponent<BoxCollider>().size = new Vector3(2f, 4f, 2f);
+		Activate();
+	}
+
+	// A boss fight (world boss or boss raid): the boss's warning and danger gauge in the HUD, the boss built by boss;
+	// a boss raid also has "GameStart" with BossRaidManager, which reports the raid's end.
+	static void BuildBossFight(bool raid, Action boss)
+	{
+		GameObject ui = BuildBattleBase();
+		Obj(ui, "GameUI/AttackWarning", typeof(UISprite));
+		Obj(ui, "GameUI/DangerGauge/TimeBar", typeof(UISprite));
+		Obj(ui, "GameUI/DangerGauge/0_Sprite_BG", typeof(UISprite));
+		if (raid)
+			Root("GameStart", typeof(BossRaidManager));
+		boss();
+		Activate();
+	}
+
+	// An eclipse boss's path: its start, three circling patterns, the points of its second pattern and where it dies.
+	static void EclipsePath(string name, float z)
+	{
+		GameObject path = Root(name);
+		Obj(path, "StartPoint").transform.position = new Vector3(0f, 30f, z + 30f);
+		for (int p = 0; p < 3; p++)
+		{
+			GameObject pattern = Obj(path, "Pattern_" + p, typeof(WayPointMove));
+			for (int i = 0; i < 4; i++)
+				Obj(pattern, "Point_" + i).transform.position = new Vector3(i % 2 == 0 ? -6f : 6f, 6f + p, z + (i < 2 ? 0f : 6f));
+		}
+		Obj(path, "Pattern2Point").transform.position = new Vector3(0f, 4f, z);
+		Obj(path, "Pattern2Point2").transform.position = new Vector3(0f, 2f, 8f);
+		Obj(path, "Pattern2Point3").transform.position = new Vector3(0f, 6f, z + 4f);
+		Obj(path, "Pattern2Point4").transform.position = new Vector3(0f, 4f, z - 2f);
+		Obj(path, "BattlePoint").transform.position = new Vector3(0f, 0f, z);
+		Obj(path, "RefugePoint").transform.position = new Vector3(0f, 0f, z + 20f);
+		Obj(path, "DiePoint").transform.position = new Vector3(0f, 0f, z + 4f);
+	}
+
+	// The eclipse's body: effects, the mask that takes the shots (tag EclipseMask), the ball launch points.
+	static GameObject EclipseBody(string name, Type boss, int clips)
+	{
+		GameObject go = Root(name, boss, typeof(Animation), typeof(SphereCollider));
+		go.tag = "WorldBoss";
+		foreach (string fx in new[] { "Eclips_Thunder", "Eclips_Turn", "Wind" })
+			Obj(go, fx).SetActive(false);
+		GameObject mask = Obj(go, "Mask", typeof(SphereCollider));
+		mask.tag = "EclipseMask";
+		mask.GetComponent<SphereCollider>().radius = 2f;
+		foreach (int n in new[] { 4, 8, 16 })
+		{
+			GameObject point = Obj(go, "Point" + n, typeof(EclipseBallPattern));
+			for (int i = 0; i < n; i++)
+				Obj(point, "P" + i).transform.localPosition = Quaternion.Euler(0f, 0f, 360f * i / n) * new Vector3(1.5f, 0f, 0f);
+		}
+		if (clips > 0)
+			go.GetComponent(boss).GetType().GetField("audioClips").SetValue(go.GetComponent(boss), Clips(clips, name));
+		return go;
+	}
+
+	static void BuildEclipse()
+	{
+		EclipsePath("Eclipse_Path", 20f);
+		EclipseBody("eclipse", typeof(WorldBoss_Eclipse), 6);
+	}
+
+	// The sky eclipse opens the fight and calls in the ground eclipse; they take turns.
+	static void BuildEclipsePair()
+	{
+		EclipsePath("EclipseSky_Path", 20f);
+		EclipsePath("EclipseGround_Path", 16f);
+		EclipseBody("eclipse", typeof(WorldBoss_EclipseSky), 6);
+		EclipseBody("eclipse_ground", typeof(WorldBoss_EclipseGround), 0);
+	}
+
+	// The snake dragon rises ahead; its head and four tentacle tips (tags SnakeDragonHead / SnakeDragonArm) take the shots,
+	// and its monster groups wait in SpawnGroup_1.
+	static void BuildSnakeDragon()
+	{
+		GameObject go = Root("SnakeDragon", typeof(WorldBoss_SnakeDragon), typeof(Animation));
+		go.transform.position = new Vector3(0f, 0f, 20f);
+		GameObject head = Obj(go, "Bone_Head/Bone_tongue_01", typeof(SphereCollider));
+		head.tag = "SnakeDragonHead";
+		head.transform.position = new Vector3(0f, 4f, 18f);
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject arm = Obj(go, string.Format("Bone_Tentacle_0{0}_tooth/Cube{0}", i), typeof(BoxCollider));
+			arm.tag = "SnakeDragonArm";
+			arm.transform.position = new Vector3(i * 3f - 7.5f, 2f, 16f);
+		}
 	}
 }

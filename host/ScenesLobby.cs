@@ -25,6 +25,8 @@ public static partial class Scenes
 		Obj(main, "Camera/Camera_R", typeof(Camera)).SetActive(false);
 		Obj(main, "UI_Below/Camera", typeof(Camera));
 		Obj(main, "Lobby");
+		// The coupon popup prefab as saved: its input (Input_BG) shows the typed code in its label, Input_label.
+		Resources.Load<GameObject>("Prefab/UI_renewal/Coupon_popup").transform.Find("Main_BG/Input_BG/Input_label").gameObject.AddComponent<UILabel>();
 		Activate();
 	}
 }

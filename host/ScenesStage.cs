@@ -1,4 +1,4 @@
-// The stage scenes and the result screen loaded over them.
+// The stage scenes and the result screen loaded over them, with the prefabs they load (monsters, coin, result popup).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,52 +21,82 @@ public static partial class Scenes
 		return line.ToArray();
 	}
 
-	// A stage: per line N the player's path PlayerPath_0N (start and one stop per group, 10 apart), the stage's objects
-	// Stage_0N, the monster groups SpawnGroup_N and BossEvent_N; the play managers, the player and its look point, the
-	// team and the battle HUD that PlayManager, MonsterManager, PathMove and MatchingTeam find by name.
+	// A stage: per line N the player's path PlayerPath_0N (start and one stop per group, 10 apart, at eye height), the stage's
+	// objects Stage_0N (its ground, tag and layer Map), the monster groups SpawnGroup_N (a group a little ahead of its stop)
+	// and BossEvent_N; the play managers, the player with its camera, attack points and look point, the team (MatchingTeam)
+	// and the battle HUD that PlayManager, MonsterManager, PathMove and MatchingTeam find by name.
 	static void BuildStage(params int[][][] lines)
 	{
-		Root("SoundManager", typeof(SoundManager));
-		Root("GameCursor", typeof(GameCursor), typeof(KillCombo), typeof(PointShot));
+		MonsterPrefabs();
+		ShotEffectPrefab();
+
+		GameObject sound = Root("SoundManager", typeof(SoundManager));
+		SoundManager sm = sound.GetComponent<SoundManager>();
+		sm.audioClips = new AudioClip[Enum.GetValues(typeof(SOUNDIDX)).Length];
+		for (int i = 0; i < sm.audioClips.Length; i++)
+			sm.audioClips[i] = Resources.Load<AudioClip>("Sound/" + (SOUNDIDX)i);
+
+		GameObject cursor = Root("GameCursor", typeof(GameCursor), typeof(KillCombo), typeof(PointShot));
+		Use(ref cursor.GetComponent<KillCombo>().comboLabel, Obj(cursor, "Combo/Label", typeof(UILabel)).GetComponent<UILabel>());
+
 		foreach (int[][] line in lines)
 		{
 			int n = line[0][0];
 			GameObject path = Root(string.Format("PlayerPath_{0:00}", n), typeof(RankTime));
-			Root(string.Format("Stage_{0:00}", n)).SetActive(false);
+			GameObject stage = Root(string.Format("Stage_{0:00}", n));
+			GameObject ground = Obj(stage, "Ground", typeof(BoxCollider));
+			ground.tag = "Map";
+			ground.layer = LayerMask.NameToLayer("Map");
+			ground.GetComponent<BoxCollider>().size = new Vector3(40f, 0.2f, 10f * line.Length + 20f);
+			ground.transform.position = new Vector3(0f, -0.1f, 5f * line.Length);
+			stage.SetActive(false);
 			GameObject groups = Root("SpawnGroup_" + n);
 			for (int i = 0; i < line.Length; i++)
 			{
-				Obj(path, "Point_" + i).transform.position = new Vector3(0f, 0f, 10f * i);
+				Obj(path, "Point_" + i).transform.position = new Vector3(0f, 1.5f, 10f * i);
 				if (i == 0)
 					continue;
 				GameObject group = Obj(groups, "Group_" + i, typeof(SpawnGroup));
 				group.GetComponent<SpawnGroup>().pathPoint = i;
-				group.transform.position = new Vector3(0f, 0f, 10f * i + 5f);
+				group.transform.position = new Vector3(0f, 0f, 10f * i + 4.5f);
 				for (int m = 0; m < line[i].Length; m++)
 				{
 					GameObject spawn = Obj(group, "Spawn_" + m, typeof(Spawn));
 					spawn.GetComponent<Spawn>().MonsterSN = (Spawn.MONSTER_INDEX)line[i][m];
 					spawn.transform.localPosition = new Vector3(2f * m - line[i].Length + 1f, 0f, 0f);
+					spawn.transform.rotation = Quaternion.LookRotation(Vector3.back);
 				}
 			}
 			Root("BossEvent_" + n);
 		}
 
-		GameObject player = Root("Player", typeof(PathMove), typeof(PlayerEvent));
+		// The player: the camera at eye height, the look point and Front ahead, the attack points on the ground before it.
+		GameObject player = Root("Player", typeof(PathMove), typeof(PlayerEvent), typeof(PlayerEye));
 		player.tag = "Player";
-		GameObject look = Root("Look", typeof(Look));
-		look.transform.position = new Vector3(0f, 1.5f, 5f);
-		Root("Front");
+		PlayerEvent pe = player.GetComponent<PlayerEvent>();
+		Use(ref pe.AttackPoint0, Obj(player, "AttackPoint0").transform);
+		Use(ref pe.AttackPoint1, Obj(player, "AttackPoint1").transform);
+		pe.AttackPoint0.localPosition = new Vector3(-1f, -1.5f, 2.5f);
+		pe.AttackPoint1.localPosition = new Vector3(1f, -1.5f, 2.5f);
+		GameObject cam = Obj(player, "Main Camera", typeof(Camera));
+		cam.tag = "MainCamera";
+		GameObject look = Obj(player, "Look", typeof(Look));
+		look.transform.localPosition = new Vector3(0f, -0.5f, 5f);
+		Obj(player, "Front").transform.localPosition = new Vector3(0f, -0.5f, 5f);
 		Root("ObjctHouse");
+
 		GameObject play = Root("PlayManager", typeof(PlayManager), typeof(MonsterManager), typeof(ResourceLoadManager), typeof(GameObjectListPool));
 		PlayManager pm = play.GetComponent<PlayManager>();
 		Use(ref pm.player, player.GetComponent<PathMove>());
 		Use(ref pm.look, look.GetComponent<Look>());
+		MonsterManager mm = play.GetComponent<MonsterManager>();
+		Use(ref mm.coinPrefab, CoinPrefab());
 
-		GameObject ui = Root("UI Root", typeof(MatchingTeam));
+		// The battle HUD (NGUI) and the team that drives it; the team's icons are made from the icon prefabs under GameUI.
+		GameObject ui = Root("UI Root");
 		Obj(ui, "Camera", typeof(Camera), typeof(UICamera));
 		Obj(ui, "GameUI/Effect");
-		Obj(ui, "GameUI/ScoreValue", typeof(UILabel));
+		Obj(ui, "GameUI/ScoreValue", typeof(UILabel)).GetComponent<UILabel>().text = "0";
 		Obj(ui, "GameUI/UICoin/Label", typeof(UILabel));
 		Obj(ui, "GameUI/BossHP/BossBar", typeof(UISprite));
 		Obj(ui, "GameUI/BossHP/BossValue", typeof(UILabel));
@@ -75,17 +105,151 @@ public static partial class Scenes
 		Obj(ui, "GameUI/BulletCount", typeof(UILabel));
 		Obj(ui, "GameUI/Reload", typeof(UISprite));
 		Obj(ui, "GameUI/Bullet", typeof(UISprite));
-		Obj(ui, "GameUI/ReloadOn/ReloadTime");
+		GameObject reload = Obj(ui, "GameUI/ReloadOn", typeof(UISprite), typeof(UIButton), typeof(BoxCollider), typeof(ReloadIcon));
+		reload.GetComponent<UISprite>().spriteName = "Reload";
+		Obj(ui, "GameUI/ReloadTime", typeof(UISprite)).GetComponent<UISprite>().spriteName = "Reload_Time";
 		Obj(ui, "GameUI/ShotEffect");
-		Obj(ui, "GameUI/AutoPlay", typeof(UIToggle), typeof(AutoPlay));
+		Obj(ui, "GameUI/Display/Stretch");
+		Obj(ui, "GameUI/AutoPlay", typeof(UIToggle), typeof(BoxCollider), typeof(AutoPlay));
+
+		GameObject team = Root("MatchingTeam", typeof(MatchingTeam));
+		MatchingTeam mt = team.GetComponent<MatchingTeam>();
+		Use(ref mt.iconParantTr, Obj(ui, "GameUI/TeamIcons").transform);
+		Use(ref mt.skillIconParantTr, Obj(ui, "GameUI/SkillIcons").transform);
+		Use(ref mt.skillCharacterTr, Obj(team, "SkillCharacter").transform);
+		Use(ref mt.iconPrefab, IconPrefab("Prefab/UI/InGame/CharacterIcon", typeof(UIToggle), typeof(GogCharacterIcon)));
+		Use(ref mt.skillIconPrefab, IconPrefab("Prefab/UI/InGame/SkillIcon", typeof(UIButton), typeof(GogSkillIcon)));
 		Activate();
 	}
 
-	// The result screen, loaded over the stage (PlayManager: LoadLevelAdditive): GameResultManager fills ResultPop.
+	// A prefab (an asset: Resources.Load gives it) as the project saved it; filled once, on the first stage.
+	static GameObject Prefab(string path, out bool fresh)
+	{
+		GameObject prefab = Resources.Load<GameObject>(path);
+		fresh = prefab.GetComponent<Transform>().childCount == 0 && prefab.GetComponents<Component>().Length <= 1;
+		return prefab;
+	}
+
+	// The team's icon: the sprite, its inner sprite and the cool-time mask (and the skill's use count).
+	static GameObject IconPrefab(string path, params Type[] components)
+	{
+		GameObject prefab = Prefab(path, out bool fresh);
+		if (!fresh)
+			return prefab;
+		Add(prefab, new[] { typeof(UISprite), typeof(BoxCollider) });
+		Add(prefab, components);
+		Obj(prefab, "Sprite", typeof(UISprite));
+		Obj(prefab, "Mask", typeof(UISprite)).GetComponent<UISprite>().enabled = false;
+		Obj(prefab, "Star", typeof(UILabel));
+		return prefab;
+	}
+
+	// The gun's muzzle flash on the HUD: a flash whose clip MatchingTeam plays at each shot.
+	static void ShotEffectPrefab()
+	{
+		GameObject prefab = Prefab("Effects/GunShot/Gun/Gun_Shot_Effect", out bool fresh);
+		if (fresh)
+			Obj(prefab, "Flash", typeof(UISprite), typeof(Animation)).GetComponent<Animation>().clip = new AnimationClip { name = "Gun_Shot" };
+	}
+
+	// A dropped coin: shot (or hit by a blast) it is picked up.
+	static GameObject CoinPrefab()
+	{
+		GameObject prefab = Prefab("Prefab/Item/Coin", out bool fresh);
+		if (fresh)
+		{
+			Add(prefab, new[] { typeof(MonsterCoin), typeof(SphereCollider) });
+			prefab.tag = "Coin";
+		}
+		return prefab;
+	}
+
+	// The monsters of the mission table (Prefab/Monster/<File>): the behaviour class, its navigation agent and body collider
+	// (tag Monster), the points the code finds (DamagePoint, WeakPoint, Bip01) and the clips, whose attack clips call AttackHit.
+	static void MonsterPrefabs()
+	{
+		MonsterPrefab("Monster_Worker1", typeof(MonsterActor_Human_1), 1.5f);
+		MonsterPrefab("Monster_Guard", typeof(MonsterActor_Human_1), 1.2f);
+		MonsterPrefab("Monster_Guard2", typeof(MonsterActor_Human_1), 1.0f);
+	}
+
+	static void MonsterPrefab(string file, Type actor, float speed)
+	{
+		GameObject prefab = Prefab("Prefab/Monster/" + file, out bool fresh);
+		if (!fresh)
+			return;
+		Add(prefab, new[] { typeof(NavMeshAgent), typeof(CharacterController), typeof(BoxCollider), typeof(Animation), actor });
+		prefab.tag = "Monster";
+		prefab.GetComponent<NavMeshAgent>().speed = speed;
+		BoxCollider body = prefab.GetComponent<BoxCollider>();
+		body.center = new Vector3(0f, 1f, 0f);
+		body.size = new Vector3(1f, 2f, 1f);
+		Obj(prefab, "Bip01").transform.localPosition = new Vector3(0f, 1f, 0f);
+		Obj(prefab, "DamagePoint").transform.localPosition = new Vector3(0f, 2.2f, 0f);
+		GameObject weak = Obj(prefab, "WeakPoint", typeof(WeakPoint));
+		weak.transform.localPosition = new Vector3(0f, 1.2f, 0f);
+		weak.GetComponent<WeakPoint>().weakPointTr = weak.transform;
+		Animation anim = prefab.GetComponent<Animation>();
+		foreach (string clip in new[] { "Stand", "Run", "Run2", "Hit", "Die", "Die2" })
+			anim[clip].clip.wrapMode = clip.StartsWith("Run") || clip == "Stand" ? WrapMode.Loop : WrapMode.Once;
+		foreach (string clip in new[] { "Attack1", "Attack2" })
+			anim[clip].clip.AddEvent(new AnimationEvent { functionName = "AttackHit", time = 0.5f, stringParameter = "BloodCrash" });
+		anim.clip = anim["Stand"].clip;
+	}
+
+	// The result screen, loaded over the stage (PlayManager: LoadLevelAdditive): its own NGUI root (the stage's is hidden by
+	// then), whose ResultPop GameResultManager fills. (A root of the same name as the stage's, so made as a new object.)
 	static void BuildStageResult()
 	{
-		Root("ResultPop");
+		ResultPrefab();
+		GameObject ui = new GameObject("UI Root");
+		ui.SetActive(false);
+		loading.Add(ui);
+		Obj(ui, "Camera", typeof(Camera), typeof(UICamera));
+		Obj(ui, "Camera/ResultPop/Stretch");
 		Root("GameResultManager", typeof(GameResultManager));
 		Activate();
+	}
+
+	// Prefab/UI/ResultScene/New_Result: the score page (0_Result), the level-up page with the team (1_LevelUp) and the reward page (2_Reward).
+	static void ResultPrefab()
+	{
+		GameObject prefab = Prefab("Prefab/UI/ResultScene/New_Result", out bool fresh);
+		if (!fresh)
+			return;
+		foreach (string page in new[] { "0_Result", "0_Result_Infi" })
+		{
+			foreach (string score in new[] { "Final", "Kill", "Time", "Combo", "PointShot" })
+				Obj(prefab, page + "/0_Result_Label/Label_Score(" + score + ")_Count", typeof(UILabel));
+			Obj(prefab, page + "/Labe_Grade", typeof(UILabel));
+			foreach (string button in new[] { "Button_GoLevelUp", "Button_GoLobby", "Button_GoNoRoulette" })
+				Obj(prefab, page + "/" + button, typeof(UIButton), typeof(BoxCollider));
+		}
+		Obj(prefab, "0_Result/Sprite_BG", typeof(UISprite));
+		Obj(prefab, "0_Result/Label_Result", typeof(UILabel));
+		Obj(prefab, "0_Result/Label_Gold_Count", typeof(UILabel));
+		Obj(prefab, "0_Result/Label_Coin_Count", typeof(UILabel));
+		GameObject levelUp = Obj(prefab, "1_LevelUp");
+		Obj(levelUp, "User/Text_Lv", typeof(UILabel));
+		Obj(levelUp, "User/Text_Name", typeof(UILabel));
+		Obj(levelUp, "User/Text_Exp", typeof(UILabel));
+		Obj(levelUp, "User/User_Gage_Exp", typeof(UISprite));
+		Obj(levelUp, "User/User_LevelUp");
+		Obj(levelUp, "Button_GoLobbyLvUp", typeof(UIButton), typeof(BoxCollider));
+		Obj(levelUp, "Button_GoRoulette", typeof(UIButton), typeof(BoxCollider));
+		for (int i = 1; i <= 7; i++)
+		{
+			GameObject c = Obj(levelUp, "1_LevelUp_Character/Character_0" + i);
+			Obj(c, "0_Icon_Character", typeof(UISprite));
+			Obj(c, "0_Icon_Character/Sprite_LevelUp");
+			Obj(c, "2_Gage/2_Gage_Exp", typeof(UISprite));
+			foreach (string label in new[] { "Exp", "Lv", "Name" })
+				Obj(c, "Info/" + label, typeof(UILabel));
+			Obj(c, "Info/Star_Pos");
+			Obj(c, "Info/Star", typeof(UISprite));
+		}
+		GameObject reward = Obj(prefab, "2_Reward");
+		Obj(reward, "Label_Reward", typeof(UILabel));
+		Obj(reward, "2_Button_Radio", typeof(UIButton), typeof(BoxCollider));
 	}
 }

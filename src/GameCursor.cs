@@ -19,6 +19,31 @@ public class GameCursor : EasyFind<GameCursor>
 		}
 	}
 
+	// 화면 터치(에디터에서는 마우스): 누르고 있는 동안 커서를 그 자리에 두고 쏜다. 자동 플레이 중이면 AutoPlay 가 쏜다.
+	void FixedUpdate()
+	{
+		if (AI_Play || !playState)
+			return;
+
+		Vector3 pos;
+		if (Input.touchCount > 0)
+		{
+			Touch touch = Input.GetTouch(0);
+			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+				return;
+			pos = touch.position;
+		}
+		else if (Input.GetMouseButton(0))
+			pos = Input.mousePosition;
+		else
+			return;
+
+		Transform tr = transform;
+		WorldToUIPos(pos, ref tr);
+		if (EasyFind<MatchingTeam>.instance)
+			EasyFind<MatchingTeam>.instance.Attack(pos);
+	}
+
 	public void SetCursorCenter()
 	{
 		Vector3 center = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);

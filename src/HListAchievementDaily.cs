@@ -39,8 +39,8 @@ public class HListAchievementDailyItem : HScrollViewItemBase
 		mInfo = info;
 		bool bDone = info.ExecCount <= info.UserExecCount;
 
-		SetLabelText("Label_Title", info.QuestName);
-		SetLabelText("Label_Desc", info.QuestDescription);
+		SetLabelText("Label_Title", GlobalUtils.GetText(info.QuestName));
+		SetLabelText("Label_Desc", GlobalUtils.GetText(info.QuestDescription));
 		SetLabelText("Label_Count", string.Format("{0}/{1}", Mathf.Min(info.UserExecCount, info.ExecCount), info.ExecCount));
 		SetLabelText("Reward_Gold/Label", string.Format("{0:#,0}", info.RewardGold));
 		SetLabelText("Reward_Exp/Label", string.Format("{0:#,0}", info.RewardExp));

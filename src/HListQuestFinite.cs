@@ -39,8 +39,8 @@ public class HListQuestFiniteItem : HScrollViewItemBase
 		mInfo = info;
 		bool bDone = info.Status == 1 && info.SatisfyValue <= info.CompleteValue;
 
-		SetLabelText("Label_Title", info.QuestName);
-		SetLabelText("Label_Desc", info.QuestDescription);
+		SetLabelText("Label_Title", GlobalUtils.GetText(info.QuestName));
+		SetLabelText("Label_Desc", GlobalUtils.GetText(info.QuestDescription));
 		SetLabelText("Label_Count", info.bProcessView ? string.Format("{0}/{1}", Mathf.Min(info.CompleteValue, info.SatisfyValue), info.SatisfyValue) : string.Empty);
 		SetLabelText("Reward_Cash/Label", string.Format("{0:#,0}", info.RewardCash));
 		transform.FindChild("Reward_Soul").gameObject.SetActive(info.RewardSoulSN > 0);

@@ -80,11 +80,48 @@ public class HLobbyStore : HLobbyUIBase
 		mRoulette.gameObject.SetActive(false);
 
 		cntFreeBuyItem = 0;
-		foreach (BuyTableManager.ShopItemInfo info in Singleton<Tablesmanager>.Instance.m_BuyTableManager.mGachaGoodsList.Values)
+		BuyTableReq();
+		Singleton<InAppBillingManager>.Instance.IABInit();
+	}
+
+	// 구매 정보 시트 (gameinfo 의 buy_item_info): 처음이면 전부, 이미 있으면 쿨타임만 읽고 쿨타임 코루틴을 돌린다.
+	void BuyTableReq()
+	{
+		GOGWebMsg webMsg = new GOGWebMsg();
+		string userSN = Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserSN.ToString();
+		string authCode = Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserAuthCode;
+		webMsg.AddKeyValue("none", "none");
+		webMsg.SetUrl(GlobalUtils.SER_URL() + "GOG/gameinfo/gameinfo/" + userSN + "/" + authCode);
+		webMsg.SetCallbackInfo(gameObject, "BuyTableOK", "BuyTableFail");
+		Singleton<StaticObject>.Instance.GetComponent<GOGNetwork>().Send(webMsg, GOGNetwork.WebMessageType.POST);
+	}
+
+	void BuyTableOK(WWW www)
+	{
+		JsonData root = JsonMapper.ToObject(www.text);
+		BuyTableManager buyTable = Singleton<Tablesmanager>.Instance.m_BuyTableManager;
+		if (buyTable.mGachaGoodsList.Count == 0)
 		{
-			if (info.BuyCooltime == 0)
-				cntFreeBuyItem++;
+			buyTable.LoadAllTables(root);
 		}
+		else
+		{
+			buyTable.LoadCoolTime(root);
+			cntFreeBuyItem = 0;
+			foreach (BuyTableManager.ShopItemInfo info in buyTable.mGachaGoodsList.Values)
+			{
+				if (info.BuyCooltime == 0)
+					cntFreeBuyItem++;
+			}
+		}
+		Singleton<Tablesmanager>.Instance.ShopItemCoroutineStart();
+		if (gameObject.activeInHierarchy)
+			RefreshCooltime();
+	}
+
+	void BuyTableFail(WWW www)
+	{
+		GlobalUtils.DebugLog("BuyTableFail : " + www.text);
 	}
 
 	public override void SetEnable(bool bEnable)
@@ -479,7 +516,6 @@ public class HLobbyStore : HLobbyUIBase
 		string authCode = Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserAuthCode;
 		webMsg.SetUrl(GlobalUtils.SER_URL() + "GOG/billing/inappbillingrequest/" + userSN + "/" + authCode);
 		webMsg.AddKeyValue("szType", "google");
-		webMsg.AddKeyValue("nItemSN", mBuyInfo.ItemSN);
 		webMsg.SetCallbackInfo(gameObject, "InAppBillingOK", "BuyFail");
 		Singleton<StaticObject>.Instance.GetComponent<GOGNetwork>().Send(webMsg, GOGNetwork.WebMessageType.POST);
 

@@ -78,15 +78,16 @@ public class LobbyManager : MonoBehaviour
 		lobbyEquipment		= AddPage<LobbyEquipment>(root, "5_Equipment");
 		lobbyUpgrade		= AddPage<LobbyUpgrade>(root, "6_Upgrade");
 		lobbyGetCharacter	= AddPage<LobbyGetCharacter>(root, "7_GetCharacter");
-		lobbyStore			= AddPage<HLobbyStore>(root, "8_Store");
+		lobbyStore			= root.FindChild("8_Store").gameObject.AddComponent<HLobbyStore>();	// 처음 열 때 InitialSetup: 구매 정보 요청의 응답을 켜진 화면이 받는다
 		lobbyMailBox		= AddPage<LobbyMailBox>(root, "9_MailBox");
 		lobbyFriend			= AddPage<LobbyFriend>(root, "10_Friend");
 		lobbyAchievement	= AddPage<LobbyAchievement>(root, "12_Achievement");
 		lobbyWaitingRoom	= AddPage<LobbyWaitingRoom>(root, "13_TeamSetting");
 		lobbyVip			= AddPage<LobbyVIP>(root, "14_VIP");
 		lobbyDialog			= AddPage<HUIDialog>(root, "15_Dialog");
-		lobbyRaidWaitingRoom	= AddPage<RaidWaitingRoom>(root, "16_BossRaidWaiting");
+		lobbyRaidWaitingRoom	= root.FindChild("16_BossRaidWaiting").gameObject.AddComponent<RaidWaitingRoom>();	// 처음 열 때 InitialSetup: 대기실 상태 요청을 시작한다
 		spLinkEffect		= root.FindChild("17_SpecialLink").gameObject.AddComponent<SpecialLinkEffect>();
+		SetSavedClicks_Inventory();
 
 		dungeonMenu			= root.FindChild("DungeonMenu").gameObject.AddComponent<DungeonMenuManager>();
 		dungeonMenu.Init(this);
@@ -124,6 +125,26 @@ public class LobbyManager : MonoBehaviour
 		T page = root.FindChild(path).gameObject.AddComponent<T>();
 		page.InitialSetup(this);
 		return page;
+	}
+
+	// 장비/강화 화면 프리팹에 저장된 클릭: 장착 슬롯(Icon: 보기, Select: 장착), 인벤 아이템과 영혼석 아이템(ClickIcon)
+	void SetSavedClicks_Inventory()
+	{
+		foreach (KeyValuePair<LobbyEquipment.ItemType, LobbyMatchingItem> pair in lobbyEquipment.DicMactingItem)
+		{
+			if (pair.Key == LobbyEquipment.ItemType.OWNER_CHARACTER)
+				continue;
+			LobbyMatchingItem slot = pair.Value;
+			EventDelegate.Set(slot.transform.FindChild("Icon").GetComponent<UIButton>().onClick, slot.ClickIcon);
+			EventDelegate.Set(slot.transform.FindChild("Select").GetComponent<UIButton>().onClick, slot.SetMatchingPos);
+		}
+
+		UIGrid grid = lobbyEquipment.transform.FindChild("ScrollParent_E/Inventory").GetComponentInChildren<UIGrid>(true);
+		foreach (GameObject invenItem in new GameObject[] { grid.transform.FindChild("InvenItem").gameObject, Resources.Load<GameObject>("Prefab/UI_renewal/SoulItem") })
+		{
+			LobbyInvenItem item = invenItem.GetComponent<LobbyInvenItem>();
+			EventDelegate.Set(invenItem.GetComponent<UIButton>().onClick, item.ClickIcon);
+		}
 	}
 
 	HLobbyUIBase GetPage(StaticObject.LOBBY_PAGE page)
@@ -173,6 +194,11 @@ public class LobbyManager : MonoBehaviour
 		mCurrentPage = nextPage;
 		Singleton<StaticObject>.Instance.nowPage = page;
 		mHUD.SetHUDMode(page);
+		if (!nextPage.mInitialized)
+		{
+			nextPage.gameObject.SetActive(true);	// 처음 여는 화면: 켜진 채로 준비한다
+			nextPage.InitialSetup(this);
+		}
 		nextPage.SetEnable(true);
 
 		switch (page)
@@ -451,9 +477,10 @@ public class LobbyManager : MonoBehaviour
 
 		Singleton<StaticObject>.Instance.gameExecCode = JsonUtil.GetSafeString(root, "GameExecCode");
 
-		JsonData userInfo = JsonUtil.GetSafeJsonObj(root, "user_info");
-		Singleton<UserManager>.Instance.mOwnerExInfo.Stamina = JsonUtil.GetSafeInt32(userInfo, "Stamina");
-		Singleton<UserManager>.Instance.mOwnerExInfo.StaminaCooltime = JsonUtil.GetSafeFloat(userInfo, "StaminaCooltime");
+		// 입장 스태미나 소모 (보스레이드 시작과 같이)
+		Singleton<UserManager>.Instance.mOwnerExInfo.Stamina--;
+		if (Singleton<UserManager>.Instance.mOwnerExInfo.Stamina == 4)
+			Singleton<UserManager>.Instance.mOwnerExInfo.StaminaCooltime = Singleton<UserManager>.Instance.StaminaCooltimeDefault;
 		mHUD.RefreshStamina();
 
 		Singleton<StaticObject>.Instance.LoadScene(Singleton<StaticObject>.Instance.isWorldBossStage ? StaticObject.GAME_PAGE.WORLDBOSS : StaticObject.GAME_PAGE.MISSION);

@@ -51,6 +51,25 @@ public class LobbyWaitingRoom : HLobbyUIBase
 			if (info.m_CharacterUpdateData.teamPos == 1 && slotPos >= 0 && slotPos < SLOT_COUNT)
 				mSlots[slotPos].SetCharacter(info.GetConvertOldChacter(), LobbyMatchingItem.Mode.CHARACTER);
 		}
+		RefreshInven();
+	}
+
+	// 보유 캐릭터 목록(Inven/grid/Item_n, LobbyInvenItem): 누르면 상세정보 → 팀에 넣기
+	void RefreshInven()
+	{
+		Transform grid = transform.FindChild("Inven/grid");
+		for (int i = 0; i < grid.childCount; i++)
+			grid.GetChild(i).gameObject.SetActive(false);
+
+		int index = 0;
+		foreach (GogCharacterInfo info in Singleton<GogCharacterInven>.Instance.DicInvenCharacter.Values)
+		{
+			string path = "Inven/grid/Item_" + index++;
+			LobbyInvenItem item = transform.FindChild(path).GetComponent<LobbyInvenItem>();
+			item.SetCharacter(info.GetConvertOldChacter(), LobbyInvenItem.Mode.CHARACTER);
+			SetButton(path + "/Icon", item.ClickIcon);
+		}
+		grid.GetComponent<UIGrid>().Reposition();
 	}
 
 	// 넣을 슬롯 고르기: 모든 슬롯에 선택 화살표
@@ -66,11 +85,11 @@ public class LobbyWaitingRoom : HLobbyUIBase
 			mSlots[i].OnSelectButton(false, i);
 	}
 
-	// 서버가 받아들인 팀 배치를 인벤토리에 반영한다.
+	// 서버가 받아들인 팀 배치를 인벤토리에 반영한다. 옮기는 캐릭터는 편집 중인 캐릭터, character 는 그 슬롯에 있던 캐릭터(빈 슬롯이면 null).
 	public void ChangeMatchingPos(Character character, int matchingPos)
 	{
 		GogCharacterInven inven = Singleton<GogCharacterInven>.Instance;
-		GogCharacterInfo moving = inven.GetCharacter(character.updateData.CharacterListSN);
+		GogCharacterInfo moving = inven.GetCharacter(mLobbyManager.m_EditingCharacterSN);
 		bool bWasInTeam = moving.m_CharacterUpdateData.teamPos == 1;
 		int oldSlot = moving.m_CharacterUpdateData.SlotPos;
 
@@ -102,10 +121,10 @@ public class LobbyWaitingRoom : HLobbyUIBase
 		RefreshTeam();
 	}
 
-	// 팀 슬롯의 캐릭터를 누르면 상세정보
+	// 팀 슬롯의 캐릭터를 누르면 상세정보 (넣을 슬롯을 고르는 중이 아닐 때)
 	public void ClickItem(Character character)
 	{
-		if (mLobbyManager.m_TeamCharacterSetMode != LobbyManager.TeamCharacterSetMode.NONE)
+		if (mLobbyManager.m_TeamCharacterSetMode == LobbyManager.TeamCharacterSetMode.SET_MODE || mLobbyManager.m_TeamCharacterSetMode == LobbyManager.TeamCharacterSetMode.POS_CHANGE)
 			return;
 		mLobbyManager.OpenDetailInfo(Singleton<GogCharacterInven>.Instance.GetCharacter(character.updateData.CharacterListSN));
 	}

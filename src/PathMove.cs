@@ -149,6 +149,17 @@ public class PathMove : MonoBehaviour
 	void PathEnd()
 	{
 		MonsterManager monsterMgr = GameObject.Find("PlayManager").GetComponent<MonsterManager>();
+		// PVP 와 월드 보스 / 레이드는 길 끝에서 싸움이 시작되고, 싸움이 끝나야 게임이 끝난다 (하늘 이클립스가 땅 이클립스를 부른다)
+		StaticObject.GAME_PAGE page = Singleton<StaticObject>.Instance.gamePage;
+		if (page == StaticObject.GAME_PAGE.PVP || page == StaticObject.GAME_PAGE.WORLDBOSS || page == StaticObject.GAME_PAGE.BOSSRAID)
+		{
+			bEnd = true;
+			bStop = true;
+			foreach (GogMonsterAct boss in FindObjectsOfType<GogMonsterAct>())
+				if (!(boss is WorldBoss_EclipseGround))
+					boss.BattleStart();
+			return;
+		}
 		if (!bBossPlay)
 		{
 			bBossPlay = true;

@@ -81,6 +81,7 @@ public class PvpEnemyTeam : EasyFind<PvpEnemyTeam>
 		{
 			bStarted = true;
 			battlePlayNow = true;
+			autoPlay.SetTargetTr(pvpModel);		// 플레이어 팀의 자동 사격은 상대를 겨눈다
 			StartCoroutine("ShotPlay");
 		}
 	}

@@ -121,6 +121,12 @@ public class UIInput : MonoBehaviour
 			string v = value ?? "";
 			if (mValue == v) return;
 			mValue = v;
+			if (label == null && gameObject.placeholder)
+			{
+				// The scene saves the input's label (the UILabel under it); a placeholder input takes that one.
+				UILabel[] labels = GetComponentsInChildren<UILabel>(true);
+				if (labels.Length > 0) label = labels[0];
+			}
 			if (label != null) label.text = v;
 			Run(onChange);
 		}

@@ -27,6 +27,15 @@ public class EventDelegate
 
 	public override int GetHashCode() { return mCallback != null ? mCallback.GetHashCode() : 0; }
 
+	// NGUI saves an entry as its target and method: Unity's Instantiate points a target inside the copied hierarchy at its copy.
+	internal EventDelegate Remap(System.Func<object, object> remap)
+	{
+		if (mCallback == null || mCallback.Target == null) return this;
+		object target = remap(mCallback.Target);
+		if (ReferenceEquals(target, mCallback.Target)) return this;
+		return new EventDelegate((Callback)System.Delegate.CreateDelegate(typeof(Callback), target, mCallback.Method));
+	}
+
 	// Replaces the list's content with this one callback.
 	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
 	{

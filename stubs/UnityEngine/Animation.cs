@@ -44,6 +44,8 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public WrapMode wrapMode;
 		public bool playAutomatically = true;
+		// The clips the model holds (the component's saved Animations list): a copy shares them, with their events.
+		List<AnimationClip> clips = new List<AnimationClip>();
 		[NonSerialized] Dictionary<string, AnimationState> states;
 		[NonSerialized] AnimationState current;
 		[NonSerialized] readonly List<AnimationState> queue = new List<AnimationState>();
@@ -54,12 +56,17 @@ namespace UnityEngine
 			get
 			{
 				states ??= new Dictionary<string, AnimationState>();
-				if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState(new AnimationClip { name = name });
+				if (!states.TryGetValue(name, out var s))
+				{
+					var c = clips.FirstOrDefault(x => x.name == name);
+					if (c == null) clips.Add(c = new AnimationClip { name = name });
+					states[name] = s = new AnimationState(c);
+				}
 				return s;
 			}
 		}
 		public AnimationClip GetClip(string name) => this[name].clip;
-		public System.Collections.IEnumerator GetEnumerator() => (states ??= new Dictionary<string, AnimationState>()).Values.ToList().GetEnumerator();
+		public System.Collections.IEnumerator GetEnumerator() => clips.ToList().Select(c => this[c.name]).ToList().GetEnumerator();
 		public bool isPlaying => current != null;
 		public bool IsPlaying(string name) => current != null && current.name == name;
 

@@ -63,7 +63,7 @@ namespace UnityEngine
 			components.Add(c);
 			return c;
 		}
-		// A scene's saved references: a game script's null (in Unity's sense) public/[SerializeField] fields of a GameObject or component type get a blank child named after the field.
+		// A scene's saved references: a game script's null (in Unity's sense) public/[SerializeField] fields of a GameObject or component type get a blank child named after the field; arrays and lists an empty one.
 		void FillSavedReferences(Component c, HashSet<Type> filling)
 		{
 			filling.Add(c.GetType());
@@ -71,7 +71,12 @@ namespace UnityEngine
 			{
 				var ft = f.FieldType;
 				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || (f.GetValue(c) is Object v && v != null)) continue;
-				if (ft == typeof(GameObject)) f.SetValue(c, NewChild(f.Name));
+				if (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					// Unity deserializes a saved array or list as empty at least, never null.
+					if (f.GetValue(c) == null) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+				}
+				else if (ft == typeof(GameObject)) f.SetValue(c, NewChild(f.Name));
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !filling.Contains(ft))
 				{
 					// A saved reference to one of the game's scripts points at the one the scene already holds, if any.
@@ -190,6 +195,9 @@ namespace UnityEngine
 						var found = g.transform.Walk(parts.Skip(1), activeOnly);
 						if (found != null) return found.gameObject;
 					}
+			// A lone name that no object holds: null, as Unity (the code tests it: GameObject.Find("GameResultManager") == null).
+			if (!sceneBuild && parts.Length == 1 && !Everything().Any(g => g.name == parts[0] && !g.destroyed))
+				return null;
 			var root = Engine.roots.FirstOrDefault(r => r.name == parts[0] && !r.destroyed) ?? new GameObject(parts[0]) { placeholder = true };
 			return root.transform.Walk(parts.Skip(1), false, true).gameObject;
 		}

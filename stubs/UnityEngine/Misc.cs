@@ -75,6 +75,8 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => touches[index];
 		public static bool GetKeyDown(KeyCode key) => Engine.keysNow.Contains(key);
 		public static bool GetMouseButtonDown(int button) => Engine.keysNow.Contains(KeyCode.Mouse0 + button);
+		// Held: the host's press lasts its one frame.
+		public static bool GetMouseButton(int button) => Engine.keysNow.Contains(KeyCode.Mouse0 + button);
 	}
 
 	// Sign-in stand-in: one test account whose id is the setting "AccountId"; the value "fail" makes Authenticate fail.

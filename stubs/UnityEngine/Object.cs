@@ -132,7 +132,7 @@ namespace UnityEngine
 
 		static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)
 		{
-			object Remap(object v) => v is Object o && map.TryGetValue(o, out var n) ? n : v;
+			object Remap(object v) => v is Object o && map.TryGetValue(o, out var n) ? n : v is EventDelegate ed ? ed.Remap(Remap) : v;
 			foreach (var f in SavedFields(src.GetType()))
 			{
 				var v = f.GetValue(src);

@@ -145,6 +145,9 @@ namespace UnityEngine
 		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0f;
 		public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
 
+		// Off the navigation mesh: the path and a Stop() are dropped (enabled again, the agent starts afresh).
+		void OnDisable() { pathSet = false; stopped = false; velocity = Vector3.zero; }
+
 		void Update()
 		{
 			if (!pathSet || stopped) return;

@@ -17,6 +17,7 @@ public class IntroTests
 			Assert.NotNull(Singleton<StaticObject>.Instance.lobbyManager);
 			Assert.NotNull(Singleton<Tablesmanager>.Instance.m_CharacterTableManager.GetCharacterTable(1));
 			Assert.Equal(2, Singleton<GogCharacterInven>.Instance.DicInvenCharacter.Count);
+			Assert.Equal("Pistol Girl", GlobalUtils.GetText("t_char_pistol"));
 		}
 	}
 
@@ -29,6 +30,18 @@ public class IntroTests
 			play.LogIn();
 			Assert.Contains("Login Failed", play.Do("tree MessageBoxUI"));
 			Assert.DoesNotContain("Touch to Start", play.Do("tree 1-UI Root (2D)/MenuUIs"));
+		}
+	}
+
+	[Fact]
+	public void Job01_AnErrorResultGoesToTheFailureCallback()
+	{
+		using (Play play = new Play())
+		{
+			Host.Server.Answer("GOG/serverinfo/serverstatus", "{\"result\": 0}");
+			play.Do("frames 40");
+			Assert.Contains("Failed : Server Status Check", play.Do("tree MessageBoxUI"));
+			Assert.DoesNotContain("Button_Google", play.Do("tree AuthLogIn"));
 		}
 	}
 
