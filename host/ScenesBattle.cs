@@ -21,13 +21,22 @@ public static partial class Scenes
 	// sounds (one clip per SOUNDIDX), an empty first line (Stage_01, SpawnGroup_1, BossEvent_1) and the battle HUD.
 	static GameObject BuildBattleBase()
 	{
+		MonsterPrefabs();
+		ShotEffectPrefab();
 		GameObject sound = Root("SoundManager", typeof(SoundManager));
 		sound.GetComponent<SoundManager>().audioClips = Clips(Enum.GetValues(typeof(SOUNDIDX)).Length, "Sfx");
-		Root("GameCursor", typeof(GameCursor), typeof(KillCombo), typeof(PointShot));
+		GameObject cursor = Root("GameCursor", typeof(GameCursor), typeof(KillCombo), typeof(PointShot));
+		Use(ref cursor.GetComponent<KillCombo>().comboLabel, Obj(cursor, "Combo/Label", typeof(UILabel)).GetComponent<UILabel>());
 		GameObject path = Root("PlayerPath_01", typeof(RankTime));
-		Obj(path, "Point_0").transform.position = Vector3.zero;
-		Obj(path, "Point_1").transform.position = new Vector3(0f, 0f, 6f);
-		Root("Stage_01").SetActive(false);
+		Obj(path, "Point_0").transform.position = new Vector3(0f, 1.5f, 0f);
+		Obj(path, "Point_1").transform.position = new Vector3(0f, 1.5f, 6f);
+		GameObject stage = Root("Stage_01");
+		GameObject ground = Obj(stage, "Ground", typeof(BoxCollider));
+		ground.tag = "Map";
+		ground.layer = LayerMask.NameToLayer("Map");
+		ground.GetComponent<BoxCollider>().size = new Vector3(60f, 0.2f, 60f);
+		ground.transform.position = new Vector3(0f, -0.1f, 10f);
+		stage.SetActive(false);
 		Root("SpawnGroup_1");
 		Root("BossEvent_1");
 
@@ -36,25 +45,25 @@ public static partial class Scenes
 		PlayerEvent pe = player.GetComponent<PlayerEvent>();
 		Use(ref pe.AttackPoint0, Obj(player, "AttackPoint0").transform);
 		Use(ref pe.AttackPoint1, Obj(player, "AttackPoint1").transform);
-		pe.AttackPoint0.localPosition = new Vector3(-1f, 0f, 1f);
-		pe.AttackPoint1.localPosition = new Vector3(1f, 0f, 1f);
+		pe.AttackPoint0.localPosition = new Vector3(-1f, -1.5f, 2.5f);
+		pe.AttackPoint1.localPosition = new Vector3(1f, -1.5f, 2.5f);
 		GameObject cam = Obj(player, "Main Camera", typeof(Camera), typeof(MotionBlur));
 		cam.tag = "MainCamera";
-		cam.transform.localPosition = new Vector3(0f, 1.5f, 0f);
-		GameObject look = Root("Look", typeof(Look));
-		look.transform.position = new Vector3(0f, 1.5f, 12f);
-		Root("Front").transform.position = new Vector3(0f, 1.5f, 12f);
+		GameObject look = Obj(player, "Look", typeof(Look));
+		look.transform.localPosition = new Vector3(0f, -0.5f, 5f);
+		Obj(player, "Front").transform.localPosition = new Vector3(0f, -0.5f, 5f);
 
 		GameObject play = Root("PlayManager", typeof(PlayManager), typeof(MonsterManager), typeof(ResourceLoadManager), typeof(GameObjectListPool));
 		play.tag = "PlayManager";
 		PlayManager pm = play.GetComponent<PlayManager>();
 		Use(ref pm.player, player.GetComponent<PathMove>());
 		Use(ref pm.look, look.GetComponent<Look>());
+		Use(ref play.GetComponent<MonsterManager>().coinPrefab, CoinPrefab());
 
-		GameObject ui = Root("UI Root", typeof(MatchingTeam));
+		GameObject ui = Root("UI Root");
 		Obj(ui, "Camera", typeof(Camera), typeof(UICamera));
 		Obj(ui, "GameUI/Effect");
-		Obj(ui, "GameUI/ScoreValue", typeof(UILabel));
+		Obj(ui, "GameUI/ScoreValue", typeof(UILabel)).GetComponent<UILabel>().text = "0";
 		Obj(ui, "GameUI/UICoin/Label", typeof(UILabel));
 		Obj(ui, "GameUI/BossHP/BossBar", typeof(UISprite));
 		Obj(ui, "GameUI/BossHP/BossValue", typeof(UILabel));
@@ -63,10 +72,20 @@ public static partial class Scenes
 		Obj(ui, "GameUI/BulletCount", typeof(UILabel));
 		Obj(ui, "GameUI/Reload", typeof(UISprite));
 		Obj(ui, "GameUI/Bullet", typeof(UISprite));
-		Obj(ui, "GameUI/ReloadOn", typeof(BoxCollider));
-		Obj(ui, "GameUI/ReloadOn/ReloadTime");
+		Obj(ui, "GameUI/ReloadOn", typeof(UISprite), typeof(UIButton), typeof(BoxCollider), typeof(ReloadIcon));
+		Obj(ui, "GameUI/ReloadTime", typeof(UISprite));
 		Obj(ui, "GameUI/ShotEffect");
+		Obj(ui, "GameUI/Display/Stretch");
 		Obj(ui, "GameUI/AutoPlay", typeof(UIToggle), typeof(BoxCollider), typeof(AutoPlay));
+
+		// MatchingTeam runs the start pose while it hides "UI Root", so it is not on it (a hidden object's coroutines stop).
+		GameObject team = Root("MatchingTeam", typeof(MatchingTeam));
+		MatchingTeam mt = team.GetComponent<MatchingTeam>();
+		Use(ref mt.iconParantTr, Obj(ui, "GameUI/TeamIcons").transform);
+		Use(ref mt.skillIconParantTr, Obj(ui, "GameUI/SkillIcons").transform);
+		Use(ref mt.skillCharacterTr, Obj(team, "SkillCharacter").transform);
+		Use(ref mt.iconPrefab, IconPrefab("Prefab/UI/InGame/CharacterIcon", typeof(UIToggle), typeof(GogCharacterIcon)));
+		Use(ref mt.skillIconPrefab, IconPrefab("Prefab/UI/InGame/SkillIcon", typeof(UIButton), typeof(GogSkillIcon)));
 		return ui;
 	}
 
@@ -89,6 +108,15 @@ public static partial class Scenes
 			Obj(slot, "Mask", typeof(UISprite));
 			Obj(slot, "Count", typeof(UILabel));
 		}
+		GameObject result = Prefab("Prefab/UI/ResultScene/PVP_Result", out bool fresh);
+		if (fresh)
+		{
+			Obj(result, "Sprite_BG_Win", typeof(UISprite)).GetComponent<UISprite>().spriteName = "PVP_Win";
+			Obj(result, "Sprite_BG_Lost", typeof(UISprite)).GetComponent<UISprite>().spriteName = "PVP_Lose";
+			Obj(result, "BtnOK", typeof(UIButton), typeof(BoxCollider));
+			Obj(result, "GameScore", typeof(UILabel));
+			Obj(result, "TotalScore", typeof(UILabel));
+		}
 		GameObject enemy = Root("PvpEnemyTeam", typeof(BoxCollider), typeof(PvpEnemyTeam));
 		enemy.tag = "PvpCharacter";
 		enemy.transform.position = new Vector3(0f, 0f, 12f);
@@ -105,7 +133,16 @@ public static partial class Scenes
 		Obj(ui, "GameUI/DangerGauge/TimeBar", typeof(UISprite));
 		Obj(ui, "GameUI/DangerGauge/0_Sprite_BG", typeof(UISprite));
 		if (raid)
+		{
 			Root("GameStart", typeof(BossRaidManager));
+			GameObject result = Prefab("Prefab/UI/ResultScene/Raid_Result", out bool fresh);
+			if (fresh)
+				foreach (string page in new[] { "Sprite_BG_Win", "Sprite_BG_Lost" })
+				{
+					Obj(result, page, typeof(UISprite)).GetComponent<UISprite>().spriteName = page == "Sprite_BG_Win" ? "Raid_Win" : "Raid_Lose";
+					Obj(result, page + "/BtnOK", typeof(UIButton), typeof(BoxCollider));
+				}
+		}
 		boss();
 		Activate();
 	}
@@ -180,6 +217,15 @@ public static partial class Scenes
 			GameObject arm = Obj(go, string.Format("Bone_Tentacle_0{0}_tooth/Cube{0}", i), typeof(BoxCollider));
 			arm.tag = "SnakeDragonArm";
 			arm.transform.position = new Vector3(i * 3f - 7.5f, 2f, 16f);
+			Obj(go, string.Format("NewBoss_Tentacle_0{0}", i), typeof(SkinnedMeshRenderer));
+			Obj(go, string.Format("NewBoss_Tentacle_0{0}_h", i), typeof(SkinnedMeshRenderer));
+			// the monsters it calls when a tentacle falls (not met on the player's path)
+			GameObject group = Obj(loading.Find(g => g.name == "SpawnGroup_1"), i + "_MonsterGroup", typeof(SpawnGroup));
+			group.GetComponent<SpawnGroup>().pathPoint = -1;
+			group.transform.position = new Vector3(i * 2f - 5f, 0f, 12f);
+			GameObject spawn = Obj(group, "Spawn_0", typeof(Spawn));
+			spawn.GetComponent<Spawn>().MonsterSN = (Spawn.MONSTER_INDEX)1;
+			spawn.transform.rotation = Quaternion.LookRotation(Vector3.back);
 		}
 	}
 }
