@@ -27,6 +27,9 @@ public static partial class Scenes
 		Obj(main, "Lobby");
 		// The coupon popup prefab as saved: its input (Input_BG) shows the typed code in its label, Input_label.
 		Resources.Load<GameObject>("Prefab/UI_renewal/Coupon_popup").transform.Find("Main_BG/Input_BG/Input_label").gameObject.AddComponent<UILabel>();
+		// The friend rows' prefabs hold their FriendList.
+		Resources.Load<GameObject>("Prefab/UI_renewal/FriendListType1").AddComponent<FriendList>();
+		Resources.Load<GameObject>("Prefab/UI_renewal/FriendListType2").AddComponent<FriendList>();
 		Activate();
 	}
 }

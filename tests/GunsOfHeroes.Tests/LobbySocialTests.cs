@@ -90,6 +90,18 @@ public class LobbySocialTests
 	}
 
 	[Fact]
+	public void Job12_SearchByNicknameListsTheUser()
+	{
+		using (Play play = new Play())
+		{
+			play.ToLobby();
+			play.Do("click " + Home + "02_Friend", "frames 30", "click " + Friend + "MainButton/FriendAddButton", "frames 30");
+			play.Do("type \"" + Friend + "Friend_List/FriendAdd_List/BG (1)/Input (1)\" Frank", "click " + Friend + "Friend_List/FriendAdd_List/Button_Search/Sprite_BG", "frames 30");
+			Assert.Contains("Frank", play.Do("tree " + Friend + "ListRoot/SearchFriendList"));
+		}
+	}
+
+	[Fact]
 	public void Job12_SearchWithAnEmptyFieldShowsTheServerAnswerAndNoRow()
 	{
 		using (Play play = new Play())
