@@ -40,53 +40,9 @@ public static partial class Scenes
 		Root("SpawnGroup_1");
 		Root("BossEvent_1");
 
-		GameObject player = Root("Player", typeof(PathMove), typeof(PlayerEvent));
-		player.tag = "Player";
-		PlayerEvent pe = player.GetComponent<PlayerEvent>();
-		Use(ref pe.AttackPoint0, Obj(player, "AttackPoint0").transform);
-		Use(ref pe.AttackPoint1, Obj(player, "AttackPoint1").transform);
-		pe.AttackPoint0.localPosition = new Vector3(-1f, -1.5f, 2.5f);
-		pe.AttackPoint1.localPosition = new Vector3(1f, -1.5f, 2.5f);
-		GameObject cam = Obj(player, "Main Camera", typeof(Camera), typeof(MotionBlur));
-		cam.tag = "MainCamera";
-		GameObject look = Obj(player, "Look", typeof(Look));
-		look.transform.localPosition = new Vector3(0f, -0.5f, 5f);
-		Obj(player, "Front").transform.localPosition = new Vector3(0f, -0.5f, 5f);
-
-		GameObject play = Root("PlayManager", typeof(PlayManager), typeof(MonsterManager), typeof(ResourceLoadManager), typeof(GameObjectListPool));
-		play.tag = "PlayManager";
-		PlayManager pm = play.GetComponent<PlayManager>();
-		Use(ref pm.player, player.GetComponent<PathMove>());
-		Use(ref pm.look, look.GetComponent<Look>());
-		Use(ref play.GetComponent<MonsterManager>().coinPrefab, CoinPrefab());
-
-		GameObject ui = Root("UI Root");
-		Obj(ui, "Camera", typeof(Camera), typeof(UICamera));
-		Obj(ui, "GameUI/Effect");
-		Obj(ui, "GameUI/ScoreValue", typeof(UILabel)).GetComponent<UILabel>().text = "0";
-		Obj(ui, "GameUI/UICoin/Label", typeof(UILabel));
-		Obj(ui, "GameUI/BossHP/BossBar", typeof(UISprite));
-		Obj(ui, "GameUI/BossHP/BossValue", typeof(UILabel));
-		Obj(ui, "GameUI/CrossHair", typeof(UISprite));
-		Obj(ui, "GameUI/MagazinCount", typeof(UILabel));
-		Obj(ui, "GameUI/BulletCount", typeof(UILabel));
-		Obj(ui, "GameUI/Reload", typeof(UISprite));
-		Obj(ui, "GameUI/Bullet", typeof(UISprite));
-		Obj(ui, "GameUI/ReloadOn", typeof(UISprite), typeof(UIButton), typeof(BoxCollider), typeof(ReloadIcon));
-		Obj(ui, "GameUI/ReloadTime", typeof(UISprite));
-		Obj(ui, "GameUI/ShotEffect");
-		Obj(ui, "GameUI/Display/Stretch");
-		Obj(ui, "GameUI/AutoPlay", typeof(UIToggle), typeof(BoxCollider), typeof(AutoPlay));
-
-		// MatchingTeam runs the start pose while it hides "UI Root", so it is not on it (a hidden object's coroutines stop).
-		GameObject team = Root("MatchingTeam", typeof(MatchingTeam));
-		MatchingTeam mt = team.GetComponent<MatchingTeam>();
-		Use(ref mt.iconParantTr, Obj(ui, "GameUI/TeamIcons").transform);
-		Use(ref mt.skillIconParantTr, Obj(ui, "GameUI/SkillIcons").transform);
-		Use(ref mt.skillCharacterTr, Obj(team, "SkillCharacter").transform);
-		Use(ref mt.iconPrefab, IconPrefab("Prefab/UI/InGame/CharacterIcon", typeof(UIToggle), typeof(GogCharacterIcon)));
-		Use(ref mt.skillIconPrefab, IconPrefab("Prefab/UI/InGame/SkillIcon", typeof(UIButton), typeof(GogSkillIcon)));
-		return ui;
+		GameObject player = Player(typeof(PathMove), typeof(PlayerEvent));
+		Obj(player, "Main Camera", typeof(MotionBlur));
+		return PlayManagerAndHud(player);
 	}
 
 	static AudioClip[] Clips(int count, string name)

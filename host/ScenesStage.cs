@@ -70,29 +70,40 @@ public static partial class Scenes
 			Root("BossEvent_" + n);
 		}
 
-		// The player: the camera at eye height, the look point and Front ahead, the attack points on the ground before it.
-		GameObject player = Root("Player", typeof(PathMove), typeof(PlayerEvent), typeof(PlayerEye));
+		GameObject player = Player(typeof(PathMove), typeof(PlayerEvent), typeof(PlayerEye));
+		Root("ObjctHouse");
+		PlayManagerAndHud(player);
+		Activate();
+	}
+
+	// The player: the camera at eye height, the look point and Front ahead, the attack points on the ground before it.
+	static GameObject Player(params Type[] components)
+	{
+		GameObject player = Root("Player", components);
 		player.tag = "Player";
 		PlayerEvent pe = player.GetComponent<PlayerEvent>();
 		Use(ref pe.AttackPoint0, Obj(player, "AttackPoint0").transform);
 		Use(ref pe.AttackPoint1, Obj(player, "AttackPoint1").transform);
 		pe.AttackPoint0.localPosition = new Vector3(-1f, -1.5f, 2.5f);
 		pe.AttackPoint1.localPosition = new Vector3(1f, -1.5f, 2.5f);
-		GameObject cam = Obj(player, "Main Camera", typeof(Camera));
-		cam.tag = "MainCamera";
-		GameObject look = Obj(player, "Look", typeof(Look));
-		look.transform.localPosition = new Vector3(0f, -0.5f, 5f);
+		Obj(player, "Main Camera", typeof(Camera)).tag = "MainCamera";
+		Obj(player, "Look", typeof(Look)).transform.localPosition = new Vector3(0f, -0.5f, 5f);
 		Obj(player, "Front").transform.localPosition = new Vector3(0f, -0.5f, 5f);
-		Root("ObjctHouse");
+		return player;
+	}
 
+	// The play managers (tag PlayManager), the battle HUD (NGUI) and the team that drives it; the team's icons are made
+	// from the icon prefabs under GameUI. MatchingTeam runs the start pose while it hides "UI Root", so it is not on it
+	// (a hidden object's coroutines stop).
+	static GameObject PlayManagerAndHud(GameObject player)
+	{
 		GameObject play = Root("PlayManager", typeof(PlayManager), typeof(MonsterManager), typeof(ResourceLoadManager), typeof(GameObjectListPool));
+		play.tag = "PlayManager";
 		PlayManager pm = play.GetComponent<PlayManager>();
 		Use(ref pm.player, player.GetComponent<PathMove>());
-		Use(ref pm.look, look.GetComponent<Look>());
-		MonsterManager mm = play.GetComponent<MonsterManager>();
-		Use(ref mm.coinPrefab, CoinPrefab());
+		Use(ref pm.look, player.transform.Find("Look").GetComponent<Look>());
+		Use(ref play.GetComponent<MonsterManager>().coinPrefab, CoinPrefab());
 
-		// The battle HUD (NGUI) and the team that drives it; the team's icons are made from the icon prefabs under GameUI.
 		GameObject ui = Root("UI Root");
 		Obj(ui, "Camera", typeof(Camera), typeof(UICamera));
 		Obj(ui, "GameUI/Effect");
@@ -119,7 +130,7 @@ public static partial class Scenes
 		Use(ref mt.skillCharacterTr, Obj(team, "SkillCharacter").transform);
 		Use(ref mt.iconPrefab, IconPrefab("Prefab/UI/InGame/CharacterIcon", typeof(UIToggle), typeof(GogCharacterIcon)));
 		Use(ref mt.skillIconPrefab, IconPrefab("Prefab/UI/InGame/SkillIcon", typeof(UIButton), typeof(GogSkillIcon)));
-		Activate();
+		return ui;
 	}
 
 	// A prefab (an asset: Resources.Load gives it) as the project saved it; filled once, on the first stage.
