@@ -21,6 +21,25 @@ public class IntroTests
 		}
 	}
 
+	[Theory]
+	[InlineData("fb-7", true)]
+	[InlineData("fail", false)]
+	public void Job01_FacebookSignInLogsInItsAccountOrStaysOnTheTitle(string account, bool signedIn)
+	{
+		Engine.Settings["AccountId"] = account;
+		try
+		{
+			using (Play play = new Play())
+			{
+				play.Do("frames 40", "click AuthLogIn/Panel/Button_Facebook", "frames 60");
+				Assert.Equal(signedIn, play.Do("tree 1-UI Root (2D)/MenuUIs").Contains("Touch to Start"));
+				if (signedIn)
+					Assert.Equal("fb-7", Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserID);
+			}
+		}
+		finally { Engine.Settings.Remove("AccountId"); }
+	}
+
 	[Fact]
 	public void Job01_FailedLoginShowsTheMessageBox()
 	{
