@@ -14,6 +14,7 @@ public static partial class Scenes
 		RegisterLobby();
 		RegisterStage();
 		RegisterBattle();
+		RegisterInfinity();
 	}
 
 	// Title, sign-in, login and prologue (IntroManager drives it; AuthLogIn.Awake starts the server status check).

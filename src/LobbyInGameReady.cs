@@ -117,6 +117,9 @@ public class LobbyInGameReady : HLobbyUIBase
 		case LobbyHUD.DungeonMode.PVP:
 			mLobbyManager.dungeonMenu.mLobbyPVP.PVPStartReq();
 			break;
+		case LobbyHUD.DungeonMode.INFINITY_WITHOUT_FRIEND:
+			mLobbyManager.dungeonMenu.mLobbyInfinity.MissionStart();
+			break;
 		case LobbyHUD.DungeonMode.NORMAL_MISSION:
 			if (Singleton<GogCharacterInven>.Instance.SoulInvenIsFull() || Singleton<GogCharacterInven>.Instance.AccessaryInvenIsFull())
 			{

@@ -477,6 +477,14 @@ public class LobbyManager : MonoBehaviour
 
 		Singleton<StaticObject>.Instance.gameExecCode = JsonUtil.GetSafeString(root, "GameExecCode");
 
+		// 무한 모드: 골드 스태미나로 무한 씬에 들어간다
+		if (mHUD.currentDungeonMode == LobbyHUD.DungeonMode.INFINITY_WITHOUT_FRIEND)
+		{
+			Singleton<UserManager>.Instance.mOwnerExInfo.GoldStamina--;
+			Singleton<StaticObject>.Instance.LoadScene(StaticObject.GAME_PAGE.INFINITY);
+			return;
+		}
+
 		// 입장 스태미나 소모 (보스레이드 시작과 같이)
 		Singleton<UserManager>.Instance.mOwnerExInfo.Stamina--;
 		if (Singleton<UserManager>.Instance.mOwnerExInfo.Stamina == 4)

@@ -11,7 +11,7 @@ public class MissionListInfinity : MonoBehaviour
 
 		transform.FindChild("Label_Level").gameObject.SetActive(mission != null);
 		transform.FindChild("Sprite_Boss").gameObject.SetActive(mission != null);
-		transform.FindChild("Sprite_Clear").gameObject.SetActive(false);
+		transform.FindChild("Sprite_Clear").gameObject.SetActive(mission != null && mission.Complete);
 		transform.FindChild("Sprite_Lock").gameObject.SetActive(mission != null && !bPlayable);
 		transform.FindChild("Sprite_Select").gameObject.SetActive(false);
 		if (mission != null)

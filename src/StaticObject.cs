@@ -213,6 +213,8 @@ public class StaticObject : Singleton<StaticObject>
 	public void LoadScene(GAME_PAGE page)
 	{
 		gamePage = page;
+		if (page != GAME_PAGE.INFINITY)
+			InfinityMission = null;		// 무한 미션은 무한 모드 게임에서만 (MonsterManager 보스 게이지)
 
 		string sceneName = null;
 		MissionTableManager.Mission mission = null;
@@ -231,6 +233,7 @@ public class StaticObject : Singleton<StaticObject>
 			break;
 		case GAME_PAGE.INFINITY:
 			mission = InfinityMission;
+			SelectExecLineNumber = mission.ExecLineNumber;
 			sceneName = SCENE_INFINITY;
 			break;
 		case GAME_PAGE.PVP:

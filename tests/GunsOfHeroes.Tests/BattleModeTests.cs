@@ -9,7 +9,7 @@ public class BattleModeTests
 	const string Pvp = Dungeon + "4_PVP/";
 
 	// The user's level in the userinfo answer (PVP opens at level 10).
-	static void AnswerUserLevel(int level)
+	internal static void AnswerUserLevel(int level)
 	{
 		string json = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "data", "user", "userinfo.json"));
 		Host.Server.Answer("GOG/user/userinfo", json.Replace("\"Level\": 3, \"CurExpPerLevel\": 20", "\"Level\": " + level + ", \"CurExpPerLevel\": 20"));
