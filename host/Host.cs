@@ -73,6 +73,10 @@ public static class Host
 			case "key":
 				Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
 				break;
+			case "pause":
+			case "resume":
+				Engine.Pause(verb == "pause");
+				break;
 			case "tree":
 				result = Tree(arg);
 				break;

@@ -87,7 +87,6 @@ public class LobbyManager : MonoBehaviour
 		lobbyDialog			= AddPage<HUIDialog>(root, "15_Dialog");
 		lobbyRaidWaitingRoom	= root.FindChild("16_BossRaidWaiting").gameObject.AddComponent<RaidWaitingRoom>();	// 처음 열 때 InitialSetup: 대기실 상태 요청을 시작한다
 		spLinkEffect		= root.FindChild("17_SpecialLink").gameObject.AddComponent<SpecialLinkEffect>();
-		SetSavedClicks_Inventory();
 
 		dungeonMenu			= root.FindChild("DungeonMenu").gameObject.AddComponent<DungeonMenuManager>();
 		dungeonMenu.Init(this);
@@ -125,26 +124,6 @@ public class LobbyManager : MonoBehaviour
 		T page = root.FindChild(path).gameObject.AddComponent<T>();
 		page.InitialSetup(this);
 		return page;
-	}
-
-	// 장비/강화 화면 프리팹에 저장된 클릭: 장착 슬롯(Icon: 보기, Select: 장착), 인벤 아이템과 영혼석 아이템(ClickIcon)
-	void SetSavedClicks_Inventory()
-	{
-		foreach (KeyValuePair<LobbyEquipment.ItemType, LobbyMatchingItem> pair in lobbyEquipment.DicMactingItem)
-		{
-			if (pair.Key == LobbyEquipment.ItemType.OWNER_CHARACTER)
-				continue;
-			LobbyMatchingItem slot = pair.Value;
-			EventDelegate.Set(slot.transform.FindChild("Icon").GetComponent<UIButton>().onClick, slot.ClickIcon);
-			EventDelegate.Set(slot.transform.FindChild("Select").GetComponent<UIButton>().onClick, slot.SetMatchingPos);
-		}
-
-		UIGrid grid = lobbyEquipment.transform.FindChild("ScrollParent_E/Inventory").GetComponentInChildren<UIGrid>(true);
-		foreach (GameObject invenItem in new GameObject[] { grid.transform.FindChild("InvenItem").gameObject, Resources.Load<GameObject>("Prefab/UI_renewal/SoulItem") })
-		{
-			LobbyInvenItem item = invenItem.GetComponent<LobbyInvenItem>();
-			EventDelegate.Set(invenItem.GetComponent<UIButton>().onClick, item.ClickIcon);
-		}
 	}
 
 	HLobbyUIBase GetPage(StaticObject.LOBBY_PAGE page)

@@ -278,7 +278,7 @@ public class VipTableManager : MonoBehaviour
 		int fairySlot = 0;
 		int removeSlot = 0;
 		
-		if(showRank == vipIn.vipGrade) return;
+		if(showRank == vipIn.vipGrade) { Singleton<StaticObject>.Instance.checkVIPDownGrade= true; return; }
 
 		if(showRank < 3)
 		{

@@ -1,11 +1,15 @@
 // Stand-in for the game's HTTP server (Guns of Heroes game server): answers GOG/<group>/<name>/... and GOH/<file> from data/.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Web;
 
 namespace GameServer
 {
@@ -86,7 +90,16 @@ namespace GameServer
 			if (body == null && file != null && File.Exists(file))
 				body = File.ReadAllText(file);
 
-			ctx.Request.InputStream.CopyTo(Stream.Null);
+			// `{field}` in an answer takes the request's field: its posted form, or the URL's GOG/<group>/<name>/<userSN>/<authCode>.
+			NameValueCollection fields = HttpUtility.ParseQueryString(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+			if (parts.Length == 5 && parts[0] == "GOG")
+			{
+				fields["userSN"] = parts[3];
+				fields["authCode"] = parts[4];
+			}
+			if (body != null)
+				body = Regex.Replace(body, @"\{([A-Za-z]\w*)\}", m => fields[m.Groups[1].Value] is string v ? JsonEncodedText.Encode(v).ToString() : m.Value);
+
 			byte[] bytes = Encoding.UTF8.GetBytes(body ?? "not found");
 			ctx.Response.StatusCode = body == null ? 404 : 200;
 			ctx.Response.ContentType = body == null ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";

@@ -16,10 +16,14 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
+		// While a builder runs, the components it adds are the scene's or prefab's own, whose saved references get filled.
+		public static void RegisterScene(string name, Action build) { scenes[name] = () => { building = true; try { build(); } finally { building = false; } }; }
+		internal static bool building;
 		public static void LoadScene(string name) { pendingLoads.Add((name, false)); }
 		public static bool QuitRequested { get; internal set; }
 		public static void PressKey(KeyCode key) { keysNext.Add(key); }
+		// The app sent to the background (true) or back (false): OnApplicationPause to the scripts of every active object.
+		public static void Pause(bool paused) { foreach (var r in Roots) r.BroadcastMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver); }
 		public static IEnumerable<GameObject> Roots => roots.Where(g => !g.destroyed).ToList();
 		public static string LastOpenedUrl { get; internal set; }
 		// Exceptions thrown by game code inside the loop (Unity logs them and goes on; so does this, keeping them here).

@@ -47,12 +47,13 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-		public Component AddComponent(Type type) => AddComponent(type, new HashSet<Type>());
+		// Saved references are filled for what the host's builders place, not for what game code adds at run time.
+		public Component AddComponent(Type type) => AddComponent(type, Engine.building ? new HashSet<Type>() : null);
 		internal Component AddComponent(Type type, HashSet<Type> filling)
 		{
 			if (type == typeof(Transform)) return tr;
 			var c = AddRaw(type);
-			if (placeholder && type.Assembly != typeof(GameObject).Assembly) FillSavedReferences(c, filling);
+			if (filling != null && placeholder && type.Assembly != typeof(GameObject).Assembly) FillSavedReferences(c, filling);
 			if (c is Behaviour b) b.Reconcile();
 			return c;
 		}
@@ -98,7 +99,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			var c = components.FirstOrDefault(x => type.IsInstanceOfType(x));
-			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type);
+			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type, new HashSet<Type>());
 			return c;
 		}
 		public Component GetComponent(string type) => components.FirstOrDefault(x => x.GetType().Name == type);
@@ -108,7 +109,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{
 			var c = InChildren(type, includeInactive).FirstOrDefault();
-			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type);
+			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type, new HashSet<Type>());
 			return c;
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();

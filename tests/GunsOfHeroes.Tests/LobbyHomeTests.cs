@@ -112,7 +112,9 @@ public class LobbyHomeTests
 			string result = play.Do("click Lobby_Main/Lobby/3_DetailInfo/ConfirmBuy/Button_Ok", "frames 30", "tree Lobby_Main/Lobby/7_GetCharacter");
 			Assert.Contains("t_getchar_title_lvup", result);
 			Assert.Contains("1_Info  \"Lv 4\"", result);
-			Assert.Contains("CountLabel  \"2,960\"", play.Do("click Lobby_Main/Lobby/7_GetCharacter/Panel/Backbtn", "frames 30", "tree Lobby_Main/Lobby/1_HUD"));
+			Assert.DoesNotContain("Backbtn", result);
+			Assert.Contains("3_Label_HP  \"360\"", play.Do("frames 100", "tree Lobby_Main/Lobby/7_GetCharacter/Enchant_Upgrade_Stat/Stat_Info/After_Stat"));
+			Assert.Contains("CrtGold_num  \"2,960\"", play.Do("click Lobby_Main/Lobby/7_GetCharacter/Enchant_Upgrade_Stat/OK_BTN", "frames 5", "tree Lobby_Main/Lobby/7_GetCharacter/LevelUPReTryRoot"));
 		}
 	}
 
@@ -233,11 +235,11 @@ public class LobbyHomeTests
 			Assert.DoesNotContain("Label", play.Do("tree MessageBoxUI"));
 			Assert.Equal("Tester", Singleton<StaticObject>.Instance.m_AppMainInfo.m_NickName);
 
-			play.Do("type " + Dlg + "Input NewHero", "click " + Dlg + "Button_OK", "frames 30");
-			Assert.Contains("t_shop_nickname_changed", play.Do("tree MessageBoxUI"));
-			Assert.Equal("NewHero", Singleton<StaticObject>.Instance.m_AppMainInfo.m_NickName);
+			play.Do("type " + Dlg + "Input Quill 77", "click " + Dlg + "Button_OK", "frames 30");
+			Assert.Contains("Your nickname is now Quill 77.", play.Do("tree MessageBoxUI"));
 			Assert.StartsWith("no active object", play.Do("tree " + Store + "ChangeNickName"));
 			Assert.Contains("CountLabel  \"40\"", play.Do("tree Lobby_Main/Lobby/1_HUD/Btns/01_Ruby_Btn"));
+			Assert.Contains("02_UserName  \"Quill 77\"", play.Do("click " + BoxOK, "click " + Back, "frames 30", "tree Lobby_Main/Lobby/1_HUD"));
 		}
 	}
 }

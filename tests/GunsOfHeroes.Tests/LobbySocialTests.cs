@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 // Mailbox, friends, achievements and daily quests, attendance bonus and VIP: played from the start.
@@ -102,16 +105,17 @@ public class LobbySocialTests
 	}
 
 	[Fact]
-	public void Job12_SearchWithAnEmptyFieldShowsTheServerAnswerAndNoRow()
+	public void Job12_SearchForABannedWordIsRefusedAndCleared()
 	{
 		using (Play play = new Play())
 		{
-			Host.Server.Answer("GOG/friend/search", "{\"result\": 301, \"friend_info\": \"No user has that nickname.\"}");
+			const string Input = "\"" + Friend + "Friend_List/FriendAdd_List/BG (1)/Input (1)\"";
 			play.ToLobby();
 			play.Do("click " + Home + "02_Friend", "frames 30", "click " + Friend + "MainButton/FriendAddButton", "frames 30");
-			play.Do("click " + Friend + "Friend_List/FriendAdd_List/Button_Search/Sprite_BG", "frames 30");
-			Assert.Contains("No user has that nickname.", play.Do("tree MessageBoxUI"));
-			Assert.DoesNotContain("FriendListType2", play.Do("tree " + Friend + "ListRoot/SearchFriendList"));
+			play.Do("type " + Input + " Ad Min", "click " + Friend + "Friend_List/FriendAdd_List/Button_Search/Sprite_BG", "frames 30");
+			Assert.Contains("t_Nickname_Banword_desc", play.Do("tree MessageBoxUI"));
+			Assert.Contains("Label  \"\"", play.Do("tree " + Input));
+			Assert.DoesNotContain("Ad Min", play.Do("tree " + Friend + "ListRoot"));
 		}
 	}
 
@@ -178,6 +182,19 @@ public class LobbySocialTests
 			Assert.Contains("Buy 500 VIP points", next);
 			Assert.Contains("Daily stamina: 10", next);
 			Assert.StartsWith("no active object", play.Do("click Lobby_Main/Lobby/14_VIP/Backgrounds", "tree Lobby_Main/Lobby/14_VIP"));
+		}
+	}
+
+	[Fact]
+	public void Job15_AVipThreeWhoseGradeStaysGoesOnToTheLobbyNotices()
+	{
+		using (Play play = new Play())
+		{
+			// 1000 of 2000 points expire within 10 days: the 1000 left still make VIP 3, so no downgrade is shown
+			string info = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "data", "user", "userinfo.json"));
+			Host.Server.Answer("GOG/user/userinfo", info.Replace("\"VipGrade\": 1, \"vip_point_list\": [ { \"VipPoint\": 100, \"ExpireDate\": 40000 }, { \"VipPoint\": 50,", "\"VipGrade\": 3, \"vip_point_list\": [ { \"VipPoint\": 1000, \"ExpireDate\": 7000 }, { \"VipPoint\": 1000,"));
+			play.ToLobby();
+			Assert.Equal(Color.white, GameObject.Find(Home + "07_Post_Btn/New_icon").GetComponent<UISprite>().color);	// the lobby status was asked
 		}
 	}
 }

@@ -143,16 +143,24 @@ public class LobbyStoreTests
 	}
 
 	[Fact]
-	public void Job25_AnalyticsOnLoginAndOnAPaidPurchase()
+	public void Job25_AnalyticsOnLoginPauseResumeAndAPaidPurchase()
 	{
 		IgaworksUnityPluginAOS.Calls.Clear();
 		try
 		{
 			using (Play play = new Play())
 			{
+				Host.Server.Answer("GOG/user/userinfo", UserInfo("\"Stamina\": 20,", "\"Stamina\": 2,"));
+				Host.Server.Answer("GOG/user/lobbystatus", "{\"result\": 1, \"user_info\": {\"Stamina\": 2, \"StaminaCooltime\": 300}}");
 				play.ToLobby();
 				Assert.Contains("Common.setUserId(1001)", IgaworksUnityPluginAOS.Calls);
 				Assert.Contains("Common.startSession()", IgaworksUnityPluginAOS.Calls);
+
+				// in the background: the session ends; the full-stamina push comes in (4 - 2) x 10 min + the 298 s left of the cool time
+				play.Do("pause");
+				Assert.Equal(new[] { "LiveOps.setNormalClientPushEvent(1498,볼트가 가득 찼습니다!,1,False)", "Common.endSession()" }, IgaworksUnityPluginAOS.Calls.GetRange(IgaworksUnityPluginAOS.Calls.Count - 2, 2));
+				play.Do("resume");
+				Assert.Contains("LiveOps.resume()", IgaworksUnityPluginAOS.Calls);
 
 				GoogleIAB.AnswerPaidForTest(true);
 				play.Do("click Lobby_Main/Lobby/0_Home/Btns/04_Store", "frames 30", "click " + Store + "/Tabs/3_Cash", "frames 5", "click " + FirstGoods, "frames 5", "click " + Store + "/ConfirmBuy/Button_Ok", "frames 30");
