@@ -1,5 +1,5 @@
 // The engine's part: starts the game server stand-in, points the settings at it, builds the intro scene and runs the
-// commands that stand in for the screen and touch (frames, click, type, key, tree, quit).
+// commands that stand in for the screen and touch (frames, click, type, key, tree, touch, quit).
 using System;
 using System.IO;
 using System.Text;
@@ -58,7 +58,7 @@ public static class Host
 				Engine.Frames(int.Parse(arg));
 				break;
 			case "click":
-				result = Act(arg, go => go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver));
+				result = Act(arg, go => go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver), true);
 				break;
 			case "type":
 				string path = arg.StartsWith("\"") ? arg.Substring(1, arg.IndexOf('"', 1) - 1) : arg.Split(' ')[0];
@@ -75,6 +75,15 @@ public static class Host
 				break;
 			case "tree":
 				result = Tree(arg);
+				break;
+			case "touch":
+				int frames = 1, last = arg.LastIndexOf(' ');
+				if (last > 0 && int.TryParse(arg.Substring(last + 1), out int n))
+				{
+					frames = n;
+					arg = arg.Substring(0, last);
+				}
+				result = Camera.main == null ? "no main camera\n" : Act(arg, go => Touch(go, frames));
 				break;
 			case "quit":
 				Done = true;
@@ -145,13 +154,28 @@ public static class Host
 		return null;
 	}
 
-	static string Act(string path, Action<GameObject> act)
+	static string Act(string path, Action<GameObject> act, bool click = false)
 	{
 		GameObject go = Find(path);
 		if (go == null)
 			return "no active object at " + path + "\n";
+		if (click && Array.Exists(go.GetComponents<Collider>(), c => !c.enabled))
+			return "collider disabled at " + path + "\n";		// NGUI's camera reaches only enabled colliders
 		act(go);
 		return "";
+	}
+
+	// A finger held for n frames on the screen point of go (through Camera.main), following it while it lasts; then lifted.
+	static void Touch(GameObject go, int frames)
+	{
+		for (int i = 0; i < frames && !Engine.QuitRequested; i++)
+		{
+			if (go && Camera.main)
+				Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
+			Input.touches = new[] { new Touch { position = Input.mousePosition, phase = i == 0 ? TouchPhase.Began : TouchPhase.Stationary } };
+			Engine.Frame();
+		}
+		Input.touches = new Touch[0];
 	}
 
 	// The active objects under path (or every root), indented, with each shown label's text and sprite's name.

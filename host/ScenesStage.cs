@@ -72,6 +72,8 @@ public static partial class Scenes
 
 		GameObject player = Player(typeof(PathMove), typeof(PlayerEvent), typeof(PlayerEye));
 		Root("ObjctHouse");
+		if (Singleton<FriendManager>.Instance.characterInfo != null)
+			Root("FriendInfo", typeof(FriendPlay));		// the helper friend chosen on the ready screen
 		PlayManagerAndHud(player);
 		Activate();
 	}

@@ -213,7 +213,7 @@ public class LobbyManager : MonoBehaviour
 			break;
 		case StaticObject.LOBBY_PAGE.FRIEND:		lobbyFriend.Reset();						break;
 		case StaticObject.LOBBY_PAGE.STAGESELECT:	dungeonMenu.mLobbyStage.Reset();			break;
-		case StaticObject.LOBBY_PAGE.INGAME_READY:	dungeonMenu.mInGameReady.RefreshCharacterList();	break;
+		case StaticObject.LOBBY_PAGE.INGAME_READY:	dungeonMenu.mInGameReady.Reset();			break;
 		case StaticObject.LOBBY_PAGE.PVP:			dungeonMenu.mLobbyPVP.RefreshPVPInfoReq();	break;
 		case StaticObject.LOBBY_PAGE.BRANCH_SHOP:	dungeonMenu.mLobbyBranch.MakeGoodsList(prevPage);	break;
 		case StaticObject.LOBBY_PAGE.BOSSRAID:		dungeonMenu.mLobbyBossRaid.SecondarySetup();	break;
@@ -482,6 +482,11 @@ public class LobbyManager : MonoBehaviour
 		if (Singleton<UserManager>.Instance.mOwnerExInfo.Stamina == 4)
 			Singleton<UserManager>.Instance.mOwnerExInfo.StaminaCooltime = Singleton<UserManager>.Instance.StaminaCooltimeDefault;
 		mHUD.RefreshStamina();
+
+		// 도우미 친구 : 고른 친구 캐릭터의 정보로 게임 안의 친구(FriendPlay)를 만든다
+		Singleton<FriendManager>.Instance.characterInfo = null;
+		if (Singleton<StaticObject>.Instance.InGameReady_SelectFriend != null)
+			Singleton<FriendManager>.Instance.RequestStartGameFriendData(JsonUtil.GetSafeJsonObj(root, "friend_character_info"));
 
 		Singleton<StaticObject>.Instance.LoadScene(Singleton<StaticObject>.Instance.isWorldBossStage ? StaticObject.GAME_PAGE.WORLDBOSS : StaticObject.GAME_PAGE.MISSION);
 	}

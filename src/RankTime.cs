@@ -3,9 +3,6 @@ using UnityEngine;
 //! 플레이 경로 ("PlayerPath_NN") 의 클리어 시간. 멈춘 동안은 세지 않는다.
 public class RankTime : MonoBehaviour
 {
-	//! 이 시간(초) 안에 끝내면 S, 1.5배 A, 2배 B, 그 외 C (GlobalUtils.GetRankStr 과 같은 기준)
-	public int timeForRankS = 60;
-
 	float playTime = 0f;
 	bool bPlay = false;
 
@@ -37,13 +34,13 @@ public class RankTime : MonoBehaviour
 		return Mathf.RoundToInt(playTime);
 	}
 
-	//! 0 : S, 1 : A, 2 : B, 3 : C
+	//! 0 : S, 1 : A, 2 : B, 3 : C. 미션의 S 기준 시간(TimeForRankS)으로 결과 화면과 같이 (GlobalUtils.GetRankStr) 매긴다. 미션이 아니면 C
 	public int TimeRank()
 	{
-		int sec = TimeScroe();
-		if (sec <= timeForRankS)			return 0;
-		if (sec <= timeForRankS * 3 / 2)	return 1;
-		if (sec <= timeForRankS * 2)		return 2;
-		return 3;
+		StaticObject so = Singleton<StaticObject>.Instance;
+		MissionTableManager.Mission mission = Singleton<Tablesmanager>.Instance.m_MissionTableManager.GetMission(so.SelectWorldID, so.SelectDiffultID, so.SelectMissionID);
+		if (mission == null)
+			return 3;
+		return "SABC".IndexOf(GlobalUtils.GetRankStr(mission.TimeForRankS, TimeScroe()));
 	}
 }

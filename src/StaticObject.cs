@@ -118,6 +118,7 @@ public class StaticObject : Singleton<StaticObject>
 
 	// 게임 결과
 	public int timeScore;
+	public int timeRank;		// 0 : S, 1 : A, 2 : B, 3 : C
 	public int coinScore;
 	public int killScore;
 	public int comboScore;
@@ -201,6 +202,7 @@ public class StaticObject : Singleton<StaticObject>
 	public void SetGameResultValue(int sec, int rank, int coin, int score, bool bDie, int bossCoin, int combo, int pointShot)
 	{
 		timeScore = sec;
+		timeRank = rank;
 		coinScore = coin;
 		killScore = score;
 		playerDie = bDie;

@@ -74,9 +74,10 @@ namespace UnityEngine
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch(int index) => touches[index];
 		public static bool GetKeyDown(KeyCode key) => Engine.keysNow.Contains(key);
-		public static bool GetMouseButtonDown(int button) => Engine.keysNow.Contains(KeyCode.Mouse0 + button);
+		// A touch is also the left button (Unity's simulateMouseWithTouches): down on its first frame, held while it lasts.
+		public static bool GetMouseButtonDown(int button) => Engine.keysNow.Contains(KeyCode.Mouse0 + button) || button == 0 && touchCount > 0 && touches[0].phase == TouchPhase.Began;
 		// Held: the host's press lasts its one frame.
-		public static bool GetMouseButton(int button) => Engine.keysNow.Contains(KeyCode.Mouse0 + button);
+		public static bool GetMouseButton(int button) => Engine.keysNow.Contains(KeyCode.Mouse0 + button) || button == 0 && touchCount > 0;
 	}
 
 	// Sign-in stand-in: one test account whose id is the setting "AccountId"; the value "fail" makes Authenticate fail.

@@ -134,7 +134,7 @@ public class BattleModeTests
 		{
 			play.ToLobby();
 			play.Do("click Lobby_Main/Lobby/0_Home/Btns/05_Dungeon", "frames 10", "click " + Dungeon + "7_DungeonSelect/3_Button_Iscariot/Sprite_BG_Off", "frames 10");
-			Assert.Contains("t_dungeon_need_user_level", play.Do("tree MessageBoxUI"));
+			Assert.Contains("Label_Unlock  \"t_dungeon_need_user_level\"", play.Do("tree " + Dungeon + "7_DungeonSelect/3_Button_Iscariot"));	// its collider off: no tap
 			Assert.Equal("no active object at " + Pvp + "StaticPanel\n", play.Do("tree " + Pvp + "StaticPanel"));
 		}
 	}

@@ -10,14 +10,16 @@ public class StageTests
 	const string Stage = "Lobby_Main/Lobby/DungeonMenu/Dungeon/7_MissionSelect";
 	const string Ready = "Lobby_Main/Lobby/DungeonMenu/Dungeon/13_InGameReady/Panel_Static/InGame_Ready";
 
-	// From the lobby home: the stage button, the first mission of world 1 (easy), Go, then Start on the ready screen.
-	static void StartFirstMission(Play play)
+	// From the lobby home: the stage button, the first mission of world 1 (easy), Go, a tap on the helper friend row `friend`
+	// (the first friend is chosen by itself: a tap on it plays alone), then Start on the ready screen.
+	static void StartFirstMission(Play play, int friend = 0)
 	{
 		play.ToLobby();
 		play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30",
 			"click " + Stage + "/6_Mission_List/Scrollview/Panel/Grid/ListMission_item_000000", "frames 2",
-			"click " + Stage + "/3_ButtonGo", "frames 30",
-			"click " + Ready + "/Button_Start/Sprite_Off", "frames 10");
+			"click " + Stage + "/3_ButtonGo", "frames 30");
+		Host.Find("13_InGameReady/ScrollParent_DIR/Scroll View/Grid").transform.GetChild(friend).Find("Sprite_BG").gameObject.SendMessage("OnClick");
+		play.Do("click " + Ready + "/Button_Start/Sprite_Off", "frames 10");
 	}
 
 	[Fact]
@@ -32,6 +34,7 @@ public class StageTests
 
 			play.Do("click " + Stage + "/2_DifficultySelect/Select_1/Sprite", "click " + Stage + "/1_WorldSelect/World_1",
 				"click " + Stage + "/6_Mission_List/Scrollview/Panel/Grid/ListMission_item_000000", "frames 2",
+				"click " + Stage + "/1_WorldSelect/World_2", "frames 2",		// locked (its collider off): no tap, world 1's mission stays
 				"click " + Stage + "/3_ButtonGo", "frames 30");
 			Assert.Contains("Icon  [Pistol_1]", play.Do("tree " + Ready + "/1_PartyInfo/1_TeamList/Team_0"));
 			Assert.Contains("x20", play.Do("tree Lobby_Main/Lobby/1_HUD/Btns/00_AP_Btn"));
@@ -56,6 +59,18 @@ public class StageTests
 	}
 
 	[Fact]
+	public void Job18_AHelperFriendChosenOnTheReadyScreenFightsBeside()
+	{
+		using (Play play = new Play())
+		{
+			StartFirstMission(play, 1);		// Bob's row: his Pistol_2 comes
+			Assert.Equal(1003, Singleton<StaticObject>.Instance.InGameReady_SelectFriend.FriendUserSN);
+			Assert.Equal("Pistol_2", Object.FindObjectOfType<FriendPlay>().GetFileName());
+			Assert.Contains("ScoreValue  \"200\"", play.Do("frames 800", "tree UI Root/GameUI"));	// the first stop's two monsters: his kills
+		}
+	}
+
+	[Fact]
 	public void Job19_MonstersComeAndHurtThePlayerWhoShootsAndReloads()
 	{
 		using (Play play = new Play())
@@ -71,17 +86,16 @@ public class StageTests
 			play.Do("frames 150");
 			Assert.True(player.HP < fullHP);
 
-			// A finger on the first monster (a touch held on its screen point): the pistol fires until it is dead.
-			MonsterActor target = monsters[0];
-			for (int i = 0; i < 300 && target.nowHP > 0; i++)
-			{
-				Vector3 aim = Camera.main.WorldToScreenPoint(target.transform.Find("WeakPoint").position);
-				Input.touches = new[] { new Touch { position = aim, phase = TouchPhase.Stationary } };
-				play.Do("frames 1");
-			}
-			Input.touches = new Touch[0];
+			// A finger on a monster (the host's touch): each shot takes the pistol's power off its HP (100), until it dies.
+			MonsterActor target = Host.Find("Monster_Worker1").GetComponent<MonsterActor>();
+			UILabel bullets = GameObject.Find("UI Root/GameUI/BulletCount").GetComponent<UILabel>();
+			int before = int.Parse(bullets.text), power = Singleton<GogCharacterInven>.Instance.GetCharacter(1).FinalStat().Power;
+			play.Do("touch Monster_Worker1/WeakPoint 20");
+			Assert.Equal(100 - power * (before - int.Parse(bullets.text)), target.nowHP);
+			Assert.True(target.nowHP < 100);
+			play.Do("touch Monster_Worker1/WeakPoint 60");
 			Assert.Equal(0, target.nowHP);
-			Assert.DoesNotContain("BulletCount  \"12\"", play.Do("tree UI Root/GameUI"));
+			Assert.Contains("ScoreValue  \"100\"", play.Do("tree UI Root/GameUI"));	// its table HP
 
 			// The reload button: a new clip, one fewer left.
 			string hud = play.Do("click UI Root/GameUI/ReloadOn", "frames 60", "tree UI Root/GameUI");
@@ -155,11 +169,14 @@ public class StageTests
 	{
 		using (Play play = new Play())
 		{
+			// The grade: the clear time (19 s) against the mission's TimeForRankS, here 10 s: within twice, a B.
+			Host.Server.Answer("GOG/gameinfo/gameinfo", File.ReadAllText(DataFile("gameinfo/gameinfo.json")).Replace("\"TimePoint\": 120", "\"TimePoint\": 10"));
 			StartFirstMission(play);
 			play.Do("frames 200", "click UI Root/GameUI/AutoPlay", "frames 1500");
 			string result = play.Do("tree ResultPop");
 			Assert.Contains("Label_Result  \"MISSION CLEAR\"", result);
-			Assert.Contains("Labe_Grade  \"S\"", result);
+			Assert.Contains("Labe_Grade  \"B\"", result);
+			Assert.Equal(2, Singleton<StaticObject>.Instance.timeRank);
 			Assert.Contains("Button_GoLevelUp", result);		// shown once the server answered
 
 			string levelUp = play.Do("click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 300", "tree ResultPop");
