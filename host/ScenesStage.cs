@@ -72,7 +72,10 @@ public static partial class Scenes
 
 		GameObject player = Player(typeof(PathMove), typeof(PlayerEvent), typeof(PlayerEye));
 		Root("ObjctHouse");
-		PlayManagerAndHud(player);
+		// the tutorial's dialog (HUIDialog_Tuto) on the HUD, hidden until TutorialManager shows it; its saved queue of dialogs is empty
+		GameObject tuto = Obj(PlayManagerAndHud(player), "GameUI/Dialog_Tuto", typeof(HUIDialog_Tuto));
+		tuto.GetComponent<HUIDialog_Tuto>().queueDialogEvent = new List<int>();
+		tuto.SetActive(false);
 		Activate();
 	}
 

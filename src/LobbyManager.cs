@@ -59,6 +59,8 @@ public class LobbyManager : MonoBehaviour
 	void Awake()
 	{
 		Singleton<StaticObject>.Instance.lobbyManager = this;
+		// 이번 접속에서 출석 확인을 마치고 (보상을 받고) 로비를 떠났다 돌아왔으면 출석 보상을 다시 기다리지 않는다
+		getAttendanceReward = Singleton<StaticObject>.Instance.doneCheckAttendance;
 
 		Transform trCamera	= transform.FindChild("Camera");
 		mUICamera			= trCamera.GetComponent<UICamera>();

@@ -183,6 +183,8 @@ public class PathMove : MonoBehaviour
 
 		bEnd = true;
 		bStop = true;
-		GetComponent<PlayerEvent>().GameEnd();
+		// 튜토리얼 미션은 마지막 대화가 끝나면 끝난다 (TutorialManager.DialogOff)
+		if (!TutorialManager.Instance.MissionStep(true))
+			GetComponent<PlayerEvent>().GameEnd();
 	}
 }

@@ -61,5 +61,7 @@ public class SpawnGroup : MonoBehaviour
 		}
 
 		monsterMgr.SetAttackMonsterGroup();
+		// 튜토리얼 미션이면 무리가 다 나온 뒤 멈추고 단계 대화
+		TutorialManager.Instance.MissionStep(false);
 	}
 }

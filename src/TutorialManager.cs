@@ -1,9 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
+using TUTO_TYPE = TutorialTabelManager.TutorialData.TUTO_TYPE;
 
 // 로비 튜토리얼 진행: 단계(tutoProgress), 단계 앞 대화, 눌러야 할 버튼 강조(depth 올리기)
-// 단계: 첫 미션(_START → _MISSION) → 팀 설정 → 장비 → 강화 → 레벨업 → 캐릭터 획득 → _END → 보상(_EXIT)
+// 단계: 첫 미션(_START → _MISSION: 미션 안의 대화 _INGAME_P1~P3) → 팀 설정 → 장비 → 강화 → 레벨업 → 캐릭터 획득 → _END → 보상(_EXIT)
 public class TutorialManager : MonoBehaviour
 {
 	public enum TUTO_PROCESS
@@ -149,12 +150,36 @@ public class TutorialManager : MonoBehaviour
 		lobbyManager.OpenPage(StaticObject.LOBBY_PAGE.DIALOG);
 	}
 
-	// 튜토리얼 대화창(HUIDialog_Tuto)이 끝났다
+	// 튜토리얼 미션: 몬스터 무리가 나올 때마다 다음 단계(_INGAME_P1, _INGAME_P2), 길 끝에서 _INGAME_P3.
+	// 단계마다 게임을 멈추고 그 대화를 스테이지의 튜토리얼 대화창(HUIDialog_Tuto)으로 띄운다. 띄웠으면 true
+	public bool MissionStep(bool bPathEnd)
+	{
+		TUTO_TYPE type = bPathEnd ? TUTO_TYPE._INGAME_P3 : (tutoType < TUTO_TYPE._INGAME_P1 ? TUTO_TYPE._INGAME_P1 : TUTO_TYPE._INGAME_P2);
+		if (tutoProgress != TUTO_PROCESS._MISSION || tutoType >= type)
+			return false;
+
+		tutoType = type;
+		EasyFind<MatchingTeam>.instance.GamePause();
+		missionTutoDial = true;
+		OnDialog = true;
+		HUIDialog_Tuto dialog = GameObject.Find("GameUI").transform.FindChild("Dialog_Tuto").GetComponent<HUIDialog_Tuto>();
+		dialog.queueDialogEvent.Add(Singleton<Tablesmanager>.Instance.m_TutorialTableManager.GetTutorialData((int)type).dialogSN);
+		dialog.SetEnable(true);
+		return true;
+	}
+
+	// 튜토리얼 대화창(HUIDialog_Tuto)이 끝났다: 미션 중이면 게임을 잇고, 마지막 단계(_INGAME_P3) 뒤에는 미션을 끝낸다
 	public void DialogOff()
 	{
 		HUIDialog_Tuto dialog = (HUIDialog_Tuto)FindObjectOfType(typeof(HUIDialog_Tuto));
 		if (dialog != null)
 			dialog.SetEnable(false);
+		if (tutoProgress != TUTO_PROCESS._MISSION)
+			return;
+
+		EasyFind<MatchingTeam>.instance.GameResume();
+		if (tutoType == TUTO_TYPE._INGAME_P3)
+			((PlayerEvent)FindObjectOfType(typeof(PlayerEvent))).GameEnd();
 	}
 
 	// 튜토리얼을 마쳤다: 원래 인벤으로 되돌리고 보상을 받는다

@@ -201,14 +201,31 @@ public class LobbyHomeTests
 		{
 			AnswerUserInfo("\"RewardTutorial\": \"Y\"", "\"RewardTutorial\": \"N\"");
 			Host.Server.Answer("GOG/user/attend", "{\"result\": 1, \"user_attend_info\": {\"AttendCount\": 1, \"AttendToday\": 1}}");
-			play.ToLobby();
-			Assert.Equal(TutorialManager.TUTO_PROCESS._START, TutorialManager.Instance.tutoProgress);
+			StageTests.StartFirstMission(play);
 
-			// back from the first mission (the stage's part of the tutorial): the lobby home plays the team dialog
-			TutorialManager.Instance.tutoProgress = TutorialManager.TUTO_PROCESS._MISSION;
-			play.Do("click " + Home + "03_Character", "frames 30", "click " + Back, "frames 120");
-			Assert.Contains("Welcome, commander.", play.Do("tree Lobby_Main/Lobby/15_Dialog"));
-			play.Do("click Lobby_Main/Lobby/15_Dialog/Sprite_Arrow", "frames 5", "click Lobby_Main/Lobby/15_Dialog/Sprite_Arrow", "frames 120");
+			// the tutorial mission: at each group of monsters the game stops for a dialog (the clock stands, no shot), and once more at the end
+			const string Tuto = "UI Root/GameUI/Dialog_Tuto/Dial/";
+			Assert.Contains("Tap to shoot the enemies.", play.Do("frames 260", "tree " + Tuto));
+			RankTime clock = GameObject.Find("PlayerPath_01").GetComponent<RankTime>();
+			int seconds = clock.TimeScroe();
+			MonsterActor first = StageTests.Monsters()[0];
+			StageTests.Shoot(play, first, 150);
+			Assert.Equal(seconds, clock.TimeScroe());
+			Assert.Equal(100, first.nowHP);
+			foreach (string next in new[] { "Use a skill when it is charged.", "Well done. The stage is clear." })
+			{
+				play.Do("click " + Tuto + "Sprite_Arrow", "frames 5");
+				foreach (MonsterActor m in StageTests.Monsters())
+					StageTests.Shoot(play, m, 300);
+				Assert.Contains(next, play.Do("frames 300", "tree " + Tuto));
+			}
+			Assert.Contains("MISSION CLEAR", play.Do("click " + Tuto + "Sprite_Arrow", "frames 300", "tree ResultPop"));
+
+			// back in the lobby: the home plays the team dialog
+			play.Do("click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 100",
+				"click ResultPop/Stretch/New_Result/1_LevelUp/Button_GoLobbyLvUp", "frames 100", "click " + Back, "frames 120");
+			Assert.Contains("Put two heroes side by side in the team.", play.Do("tree Lobby_Main/Lobby/15_Dialog"));
+			play.Do("click Lobby_Main/Lobby/15_Dialog/Sprite_Arrow", "frames 120");
 			Assert.Equal(TutorialManager.TUTO_PROCESS._TEAMSEETING, TutorialManager.Instance.tutoProgress);
 			Assert.Contains("0_Home", play.Do("tree Lobby_Main/Lobby"));
 			Assert.True(GameObject.Find(Home + "00_TeamSetting/BtnName").GetComponent<UILabel>().depth >= 1000);

@@ -11,7 +11,7 @@ public class StageTests
 	const string Ready = "Lobby_Main/Lobby/DungeonMenu/Dungeon/13_InGameReady/Panel_Static/InGame_Ready";
 
 	// From the lobby home: the stage button, the first mission of world 1 (easy), Go, then Start on the ready screen.
-	static void StartFirstMission(Play play)
+	internal static void StartFirstMission(Play play)
 	{
 		play.ToLobby();
 		play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30",
@@ -73,13 +73,7 @@ public class StageTests
 
 			// A finger on the first monster (a touch held on its screen point): the pistol fires until it is dead.
 			MonsterActor target = monsters[0];
-			for (int i = 0; i < 300 && target.nowHP > 0; i++)
-			{
-				Vector3 aim = Camera.main.WorldToScreenPoint(target.transform.Find("WeakPoint").position);
-				Input.touches = new[] { new Touch { position = aim, phase = TouchPhase.Stationary } };
-				play.Do("frames 1");
-			}
-			Input.touches = new Touch[0];
+			Shoot(play, target, 300);
 			Assert.Equal(0, target.nowHP);
 			Assert.DoesNotContain("BulletCount  \"12\"", play.Do("tree UI Root/GameUI"));
 
@@ -181,6 +175,24 @@ public class StageTests
 			Assert.Contains("\"3,500\"", hud);		// gold: 3,000 + 500 (level-up reward)
 			Assert.Contains("Gate", play.Do("tree " + Stage + "/6_Mission_List"));
 		}
+	}
+
+	// The monsters out now.
+	internal static MonsterActor[] Monsters()
+	{
+		return Object.FindObjectsOfType<MonsterActor>().Where(m => m.gameObject.activeInHierarchy).ToArray();
+	}
+
+	// A finger held on the monster's weak point (its screen point) for up to the frames given, until it is dead.
+	internal static void Shoot(Play play, MonsterActor target, int frames)
+	{
+		for (int i = 0; i < frames && target.nowHP > 0; i++)
+		{
+			Vector3 aim = Camera.main.WorldToScreenPoint(target.transform.Find("WeakPoint").position);
+			Input.touches = new[] { new Touch { position = aim, phase = TouchPhase.Stationary } };
+			play.Do("frames 1");
+		}
+		Input.touches = new Touch[0];
 	}
 
 	static string DataFile(string name)
