@@ -65,7 +65,7 @@ public static partial class Scenes
 		Use(ref intro.grbsprite, Obj(ui, "MenuUIs/0.0_Title/GRB", typeof(UISprite)));
 		Use(ref intro.goAge, Obj(ui, "MenuUIs/0.0_Title/Age", typeof(UISprite)));
 		Obj(ui, "MenuUIs/GameInfoText", typeof(UILabel));
-		intro.m_NickNameUI.SetActive(false);
+		Add(intro.m_NickNameUI, new[] { typeof(WordFilter), typeof(NickNameCreate) }).SetActive(false);
 		Obj(ui, "Panel");
 		Obj(ui, "OutGameCursor/Sprite", typeof(UISprite));
 

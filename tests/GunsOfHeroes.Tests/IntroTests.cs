@@ -21,6 +21,28 @@ public class IntroTests
 		}
 	}
 
+	[Fact]
+	public void Job01_NewMemberAgreesToTheTermsMakesANicknameAndReachesTheLobby()
+	{
+		using (Play play = new Play())
+		{
+			const string Dlg = "1-UI Root (2D)/m_NickNameUI/Panel/NickCrateDlg/";
+			Host.Server.Answer("GOG/user/login", "{\"result\": 1, \"UserSN\": 1001, \"UserAuthCode\": \"auth1001\", \"NickName\": \"\", \"IsMember\": 0}");
+			PlayerPrefs.SetInt("Prologue_check", 2);
+			play.LogIn();
+			play.Do("click 1-UI Root (2D)/MenuUIs/0.0_Title/TouchToStart", "frames 120", "click 1-UI Root (2D)/Panel/7_Clauses/Info/1_Clauses/Sprite_Box",
+				"click 1-UI Root (2D)/Panel/7_Clauses/Info/Button_OK/Sprite_On", "frames 5");
+
+			// a banned word is cleared and told; the name is not sent
+			play.Do("type \"" + Dlg + "Input\" admin01", "click " + Dlg + "Button_OK", "frames 30");
+			Assert.Contains("t_Nickname_Banword_desc", play.Do("tree MessageBoxUI"));
+			Assert.Contains("Label  \"\"", play.Do("tree " + Dlg + "Input"));
+
+			play.Do("click MessageBoxUI/Collider/MessageBox/NonCancle/Button_OK", "type \"" + Dlg + "Input\" Kestrel", "click " + Dlg + "Button_OK", "frames 200");
+			Assert.Contains("02_UserName  \"Kestrel\"", play.Do("tree Lobby_Main/Lobby/1_HUD"));
+		}
+	}
+
 	[Theory]
 	[InlineData("fb-7", true)]
 	[InlineData("fail", false)]
