@@ -74,7 +74,10 @@ public static partial class Scenes
 		Root("ObjctHouse");
 		if (Singleton<FriendManager>.Instance.characterInfo != null)
 			Root("FriendInfo", typeof(FriendPlay));		// the helper friend chosen on the ready screen
-		PlayManagerAndHud(player);
+		// the tutorial's dialog (HUIDialog_Tuto) on the HUD, hidden until TutorialManager shows it; its saved queue of dialogs is empty
+		GameObject tuto = Obj(PlayManagerAndHud(player), "GameUI/Dialog_Tuto", typeof(HUIDialog_Tuto));
+		tuto.GetComponent<HUIDialog_Tuto>().queueDialogEvent = new List<int>();
+		tuto.SetActive(false);
 		Activate();
 	}
 

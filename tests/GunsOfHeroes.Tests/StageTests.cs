@@ -12,7 +12,7 @@ public class StageTests
 
 	// From the lobby home: the stage button, the first mission of world 1 (easy), Go, a tap on the helper friend row `friend`
 	// (the first friend is chosen by itself: a tap on it plays alone), then Start on the ready screen.
-	static void StartFirstMission(Play play, int friend = 0)
+	internal static void StartFirstMission(Play play, int friend = 0)
 	{
 		play.ToLobby();
 		play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30",
@@ -198,6 +198,24 @@ public class StageTests
 			Assert.Contains("\"3,500\"", hud);		// gold: 3,000 + 500 (level-up reward)
 			Assert.Contains("Gate", play.Do("tree " + Stage + "/6_Mission_List"));
 		}
+	}
+
+	// The monsters out now.
+	internal static MonsterActor[] Monsters()
+	{
+		return Object.FindObjectsOfType<MonsterActor>().Where(m => m.gameObject.activeInHierarchy).ToArray();
+	}
+
+	// A finger held on the monster's weak point (its screen point) for up to the frames given, until it is dead.
+	internal static void Shoot(Play play, MonsterActor target, int frames)
+	{
+		for (int i = 0; i < frames && target.nowHP > 0; i++)
+		{
+			Vector3 aim = Camera.main.WorldToScreenPoint(target.transform.Find("WeakPoint").position);
+			Input.touches = new[] { new Touch { position = aim, phase = TouchPhase.Stationary } };
+			play.Do("frames 1");
+		}
+		Input.touches = new Touch[0];
 	}
 
 	static string DataFile(string name)
