@@ -104,7 +104,7 @@ public static partial class Scenes
 	}
 
 	// An eclipse boss's path: its start, three circling patterns, the points of its second pattern and where it dies.
-	static void EclipsePath(string name, float z)
+	static GameObject EclipsePath(string name, float z)
 	{
 		GameObject path = Root(name);
 		Obj(path, "StartPoint").transform.position = new Vector3(0f, 30f, z + 30f);
@@ -121,18 +121,23 @@ public static partial class Scenes
 		Obj(path, "BattlePoint").transform.position = new Vector3(0f, 0f, z);
 		Obj(path, "RefugePoint").transform.position = new Vector3(0f, 0f, z + 20f);
 		Obj(path, "DiePoint").transform.position = new Vector3(0f, 0f, z + 4f);
+		return path;
 	}
 
-	// The eclipse's body: effects, the mask that takes the shots (tag EclipseMask), the ball launch points.
+	// The eclipse's body (tag WorldBoss: a shot reaches the boss it hits): effects, the ball launch points; "eclipse", to
+	// which GogCharacterAct sends every EclipseMask hit, also carries the mask that takes the shots (tag EclipseMask).
 	static GameObject EclipseBody(string name, Type boss, int clips)
 	{
 		GameObject go = Root(name, boss, typeof(Animation), typeof(SphereCollider));
 		go.tag = "WorldBoss";
 		foreach (string fx in new[] { "Eclips_Thunder", "Eclips_Turn", "Wind" })
 			Obj(go, fx).SetActive(false);
-		GameObject mask = Obj(go, "Mask", typeof(SphereCollider));
-		mask.tag = "EclipseMask";
-		mask.GetComponent<SphereCollider>().radius = 2f;
+		if (name == "eclipse")
+		{
+			GameObject mask = Obj(go, "Mask", typeof(SphereCollider));
+			mask.tag = "EclipseMask";
+			mask.GetComponent<SphereCollider>().radius = 2f;
+		}
 		foreach (int n in new[] { 4, 8, 16 })
 		{
 			GameObject point = Obj(go, "Point" + n, typeof(EclipseBallPattern));
@@ -153,7 +158,11 @@ public static partial class Scenes
 	// The sky eclipse opens the fight and calls in the ground eclipse; they take turns.
 	static void BuildEclipsePair()
 	{
-		EclipsePath("EclipseSky_Path", 20f);
+		GameObject sky = EclipsePath("EclipseSky_Path", 20f);
+		// the sky eclipse's three ways out of the fight (RefugePoint<i>1, then <i>2), up and away from the line of fire
+		for (int i = 1; i <= 3; i++)
+			for (int j = 1; j <= 2; j++)
+				Obj(sky, "RefugePoint" + i + j).transform.position = new Vector3((i - 2) * 10f * j, 10f * j, 30f + 10f * j);
 		EclipsePath("EclipseGround_Path", 16f);
 		EclipseBody("eclipse", typeof(WorldBoss_EclipseSky), 6);
 		EclipseBody("eclipse_ground", typeof(WorldBoss_EclipseGround), 0);

@@ -6,7 +6,7 @@ public class AutoPlay : MonoBehaviour
 	public bool bBattelStart = false;
 
 	bool bAuto = false;
-	bool bPause = false;
+	bool bPause = false;		// 보스 교대 중 : 싸우는 보스가 맞을 수 없는 동안만 쏘지 않는다
 	bool bWaitPause = false;
 	Transform fixedTargetTr;
 	Transform targetTr;
@@ -53,7 +53,9 @@ public class AutoPlay : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if (!bAuto || !bBattelStart || bPause || bWaitPause || null == Camera.main)
+		if (!bAuto || !bBattelStart || bWaitPause || null == Camera.main)
+			return;
+		if (bPause && monsterMgr.GetWorldBoss().IsUntoucherble)
 			return;
 
 		Transform aim = fixedTargetTr;

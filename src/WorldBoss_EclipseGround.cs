@@ -72,7 +72,7 @@ public class WorldBoss_EclipseGround : GogMonsterAct
 	//! 다시 싸운다 (하늘 보스가 물러났거나 죽었을때)
 	public void ReStartBattle()
 	{
-		if (nowHP <= 0) return;
+		if (nowHP <= 0 || bBattle) return;
 
 		bBattle = true;
 		isUntoucherble = false;
@@ -209,12 +209,6 @@ public class WorldBoss_EclipseGround : GogMonsterAct
 		timeScale = speed;
 		if (timeScale == 0f) timeScale = Mathf.Epsilon;
 		base.OnAnimationSpeed(speed);
-	}
-
-	public override Transform GetAttackTargetTr()
-	{
-		Transform head = transform.Find("Mask");
-		return head ? head : transform;
 	}
 
 	public override void OnPlayerDie()
