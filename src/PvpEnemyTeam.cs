@@ -26,9 +26,6 @@ public class PvpEnemyTeam : EasyFind<PvpEnemyTeam>
 
 	int shieldPower = 0;			//!< 쉴드 : 이만큼의 데미지를 먼저 막는다
 
-	string playerCharFile;			//!< 지금 플레이어가 쓰는 캐릭터
-	int playerCharStar;
-
 	public float powerUpRate { get; set; }		//!< 공격력 상승 % (스킬)
 	public float CoolTimeRate { get; set; }		//!< 재장전 속도 상승 % (스킬)
 	public int DefenceUpRate { get; set; }		//!< 받는 데미지 감소 % (스킬)
@@ -202,8 +199,6 @@ public class PvpEnemyTeam : EasyFind<PvpEnemyTeam>
 	//! 플레이어가 캐릭터를 바꿨을때
 	public void ChangePlayerCharacterState(string fileName, int star)
 	{
-		playerCharFile = fileName;
-		playerCharStar = star;
 		GlobalUtils.DebugLog("PvpEnemyTeam : player character " + fileName + " star " + star);
 	}
 }
