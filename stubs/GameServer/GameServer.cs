@@ -14,6 +14,7 @@ namespace GameServer
 		HttpListener listener;
 		Thread loop;
 		readonly Dictionary<string, string> answers = new Dictionary<string, string>();
+		readonly Dictionary<string, string> forms = new Dictionary<string, string>();
 
 		readonly string dataDir = Path.Combine(AppContext.BaseDirectory, "GameServer", "data");
 
@@ -52,6 +53,13 @@ namespace GameServer
 				answers[route.Trim('/')] = json;
 		}
 
+		// The form (URL-encoded) last sent to `route`: what the client told the server.
+		public string LastForm(string route)
+		{
+			lock (answers)
+				return forms.TryGetValue(route, out string form) ? form : null;
+		}
+
 		void Serve()
 		{
 			while (true)
@@ -86,7 +94,10 @@ namespace GameServer
 			if (body == null && file != null && File.Exists(file))
 				body = File.ReadAllText(file);
 
-			ctx.Request.InputStream.CopyTo(Stream.Null);
+			string sent = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+			if (route != null)
+				lock (answers)
+					forms[route] = sent;
 			byte[] bytes = Encoding.UTF8.GetBytes(body ?? "not found");
 			ctx.Response.StatusCode = body == null ? 404 : 200;
 			ctx.Response.ContentType = body == null ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";
