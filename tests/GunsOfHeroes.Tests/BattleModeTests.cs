@@ -8,11 +8,23 @@ public class BattleModeTests
 	const string Dungeon = "Lobby_Main/Lobby/DungeonMenu/Dungeon/";
 	const string Pvp = Dungeon + "4_PVP/";
 
+	// The server's answer file data/<group>/<name>.json.
+	static string Data(string group, string name)
+	{
+		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "data", group, name + ".json"));
+	}
+
 	// The user's level in the userinfo answer (PVP opens at level 10).
 	static void AnswerUserLevel(int level)
 	{
-		string json = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "data", "user", "userinfo.json"));
-		Host.Server.Answer("GOG/user/userinfo", json.Replace("\"Level\": 3, \"CurExpPerLevel\": 20", "\"Level\": " + level + ", \"CurExpPerLevel\": 20"));
+		Host.Server.Answer("GOG/user/userinfo", Data("user", "userinfo").Replace("\"Level\": 3, \"CurExpPerLevel\": 20", "\"Level\": " + level + ", \"CurExpPerLevel\": 20"));
+	}
+
+	static void ToPvp(Play play)
+	{
+		AnswerUserLevel(10);
+		play.ToLobby();
+		play.Do("click Lobby_Main/Lobby/0_Home/Btns/05_Dungeon", "frames 10", "click " + Dungeon + "7_DungeonSelect/3_Button_Iscariot/Sprite_BG_Off", "frames 30");
 	}
 
 	[Fact]
@@ -20,9 +32,7 @@ public class BattleModeTests
 	{
 		using (Play play = new Play())
 		{
-			AnswerUserLevel(10);
-			play.ToLobby();
-			play.Do("click Lobby_Main/Lobby/0_Home/Btns/05_Dungeon", "frames 10", "click " + Dungeon + "7_DungeonSelect/3_Button_Iscariot/Sprite_BG_Off", "frames 30");
+			ToPvp(play);
 			string page = play.Do("tree " + Pvp + "StaticPanel/1_MyInfo", "tree " + Pvp + "ScrollParent");
 			Assert.Contains("Label_Ranking  \"12\"", page);
 			Assert.Contains("Sprite_Icon  [Rank_Silver]", page);
@@ -35,22 +45,36 @@ public class BattleModeTests
 			play.Do("click " + Pvp + "StaticPanel/Button_Reward", "frames 2");
 			Assert.Contains("Label_Grade  \"CRYSTAL\"", play.Do("tree " + Pvp + "Reward_Info"));
 
-			// Matching: the opponent's team (a pistol and an auto-bomb skill) fights the player's team to the end.
+			// Matching: the opponent's team (a pistol and an auto-bomb skill, 800 HP) falls to the player's team: a win,
+			// shown and sent (101 + the user's SN 1001, in binary).
 			play.Do("click " + Pvp + "StaticPanel/3_TempButton", "frames 300");
 			Assert.Equal("Rival", Singleton<StaticObject>.Instance.pvpStartInfo.PvpUserNickName);
 			Assert.Contains("Count  \"0\"", play.Do("tree UI Root/GameUI/PvpSkill/Slot_0"));	// the opponent's skill was used
 			play.Do("frames 600");
-			string result = play.Do("tree UI Root/Camera/ResultPop");
-			Assert.Contains("TotalScore  \"1230\"", result);
-			Assert.Contains("BtnOK", result);
+			Assert.Contains("Sprite_BG_Win  [PVP_Win]", play.Do("tree UI Root/Camera/ResultPop"));
+			Assert.Contains("szPvpResult=" + Convert.ToString(1102, 2), Host.Server.LastForm("GOG/pvp/pvpresult"));
 
 			play.Do("click UI Root/Camera/ResultPop/Stretch/PVP_Result/BtnOK", "frames 60");
 			Assert.Contains("Label_Ranking  \"12\"", play.Do("tree " + Pvp + "StaticPanel/1_MyInfo"));
 		}
 	}
 
+	// The opponent's pistol hits for 200: the player's team falls, a loss shown and sent (100 + 1001).
 	[Fact]
-	public void Job22_BossRaidListDetailWaitingRoomFightResultAndReward()
+	public void Job21_PvpLostToAStrongerTeam()
+	{
+		using (Play play = new Play())
+		{
+			Host.Server.Answer("GOG/pvp/pvpstart", Data("pvp", "pvpstart").Replace("\"Power\": 12,", "\"Power\": 200,"));
+			ToPvp(play);
+			play.Do("click " + Pvp + "StaticPanel/3_TempButton", "frames 600");
+			Assert.Contains("Sprite_BG_Lost  [PVP_Lose]", play.Do("tree UI Root/Camera/ResultPop"));
+			Assert.Contains("szPvpResult=" + Convert.ToString(1101, 2), Host.Server.LastForm("GOG/pvp/pvpresult"));
+		}
+	}
+
+	[Fact]
+	public void Job22_BossRaidListDetailWaitingRoomAndAClearedFight()
 	{
 		using (Play play = new Play())
 		{
@@ -67,11 +91,9 @@ public class BattleModeTests
 
 			play.Do("frames 200");
 			Assert.Equal(StaticObject.GAME_PAGE.BOSSRAID, Singleton<StaticObject>.Instance.gamePage);
-			play.Do("frames 300", "click UI Root/GameUI/AutoPlay", "frames 1800");
-			string result = play.Do("tree UI Root/Camera/ResultPop");
-			Assert.Contains("Sprite_BG_Win  [Raid_Win]", result);
-			Assert.Contains("Reward_A  [Acc_Booster]", result);
-			Assert.True(Singleton<Tablesmanager>.Instance.m_BossRaidTableManager.m_MissionList[1].IsClear == "Y");
+			// The eclipse (600 HP at level 10: 1140) falls: the player's damage is its whole HP and the raid is cleared.
+			play.Do("frames 300", "click UI Root/GameUI/AutoPlay", "frames 1200");
+			Assert.Contains("nDamage=1140&nBossHP=0&szIsClear=Y", Host.Server.LastForm("GOG/bossraid/bossraidresult"));
 		}
 	}
 
@@ -90,12 +112,11 @@ public class BattleModeTests
 	}
 
 	// The world boss opens once every mission of a difficulty is cleared; scene names the world's boss mission's scene.
-	static string WorldBossFight(Play play, string scene, int frames = 3000)
+	// Returns the result's label once the fight is over.
+	static string WorldBossFight(Play play, string scene, int frames)
 	{
-		string json = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "data", "user", "userinfo.json"));
-		Host.Server.Answer("GOG/user/userinfo", json.Replace("\"PointShot\": 55 } }\n\t],", "\"PointShot\": 55 } },\n\t\t{ \"MissionSN\": 102, \"Difficult\": 1, \"Score\": 900, \"TimePoint\": 130, \"PointShot\": 45 }\n\t],"));
-		string info = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "data", "gameinfo", "gameinfo.json"));
-		Host.Server.Answer("GOG/gameinfo/gameinfo", info.Replace("Stage_1_Boss", scene));
+		Host.Server.Answer("GOG/user/userinfo", Data("user", "userinfo").Replace("\"PointShot\": 55 } }\n\t],", "\"PointShot\": 55 } },\n\t\t{ \"MissionSN\": 102, \"Difficult\": 1, \"Score\": 900, \"TimePoint\": 130, \"PointShot\": 45 }\n\t],"));
+		Host.Server.Answer("GOG/gameinfo/gameinfo", Data("gameinfo", "gameinfo").Replace("Stage_1_Boss", scene));
 		play.ToLobby();
 		string stage = Dungeon + "7_MissionSelect/";
 		play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30");
@@ -103,28 +124,40 @@ public class BattleModeTests
 		play.Do("click " + stage + "4_WorldBossTimer/Boss_Icon_off/Boss_Icon_on/Sprite_Arrow", "frames 10", "click " + stage + "7_World_Boss_Info/3_ButtonGo", "frames 300");
 		Assert.Equal(StaticObject.GAME_PAGE.WORLDBOSS, Singleton<StaticObject>.Instance.gamePage);
 		play.Do("click UI Root/GameUI/AutoPlay", "frames " + frames);
-		return play.Do("tree UI Root/Camera/ResultPop");
+		return play.Do("tree UI Root/Camera/ResultPop/Stretch/New_Result/0_Result/Label_Result");
 	}
 
 	[Fact]
-	public void Job23_WorldBossEclipseFightsToItsEnd()
+	public void Job23_WorldBossEclipseFallsAndTheMissionIsClear()
 	{
 		using (Play play = new Play())
-			Assert.Contains("Label_Result", WorldBossFight(play, "Stage_1_Boss"));
+		{
+			Assert.Contains("MISSION CLEAR", WorldBossFight(play, "Stage_1_Boss", 1100));
+			Assert.Equal(0, UnityEngine.Object.FindObjectOfType<WorldBoss_Eclipse>().nowHP);
+		}
+	}
+
+	// The sky eclipse (1000 HP) calls in the ground eclipse (300); they hand the fight over, the sky eclipse later turns to
+	// a new path on its own while the auto fire goes on, until both fall.
+	[Fact]
+	public void Job23_WorldBossEclipseSkyAndGroundBothFall()
+	{
+		using (Play play = new Play())
+		{
+			Assert.Contains("MISSION CLEAR", WorldBossFight(play, "Stage_2_Boss", 1700));
+			Assert.Equal(0, UnityEngine.Object.FindObjectOfType<WorldBoss_EclipseSky>().nowHP);
+			Assert.Equal(0, UnityEngine.Object.FindObjectOfType<WorldBoss_EclipseGround>().nowHP);
+		}
 	}
 
 	[Fact]
-	public void Job23_WorldBossEclipseSkyAndGroundFightToTheirEnd()
+	public void Job23_WorldBossSnakeDragonFalls()
 	{
 		using (Play play = new Play())
-			Assert.Contains("Label_Result", WorldBossFight(play, "Stage_2_Boss"));
-	}
-
-	[Fact]
-	public void Job23_WorldBossSnakeDragonFightsToItsEnd()
-	{
-		using (Play play = new Play())
-			Assert.Contains("Label_Result", WorldBossFight(play, "Stage_3_Boss", 9000));
+		{
+			Assert.Contains("MISSION CLEAR", WorldBossFight(play, "Stage_3_Boss", 2400));
+			Assert.Equal(0, UnityEngine.Object.FindObjectOfType<WorldBoss_SnakeDragon>().nowHP);
+		}
 	}
 
 	[Fact]
