@@ -18,6 +18,7 @@ namespace GameServer
 		HttpListener listener;
 		Thread loop;
 		readonly Dictionary<string, string> answers = new Dictionary<string, string>();
+		readonly Dictionary<string, string> forms = new Dictionary<string, string>();
 
 		readonly string dataDir = Path.Combine(AppContext.BaseDirectory, "GameServer", "data");
 
@@ -56,6 +57,13 @@ namespace GameServer
 				answers[route.Trim('/')] = json;
 		}
 
+		// The form (URL-encoded) last sent to `route`: what the client told the server.
+		public string LastForm(string route)
+		{
+			lock (answers)
+				return forms.TryGetValue(route, out string form) ? form : null;
+		}
+
 		void Serve()
 		{
 			while (true)
@@ -90,8 +98,12 @@ namespace GameServer
 			if (body == null && file != null && File.Exists(file))
 				body = File.ReadAllText(file);
 
+			string sent = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+			if (route != null)
+				lock (answers)
+					forms[route] = sent;
 			// `{field}` in an answer takes the request's field: its posted form, or the URL's GOG/<group>/<name>/<userSN>/<authCode>.
-			NameValueCollection fields = HttpUtility.ParseQueryString(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+			NameValueCollection fields = HttpUtility.ParseQueryString(sent);
 			if (parts.Length == 5 && parts[0] == "GOG")
 			{
 				fields["userSN"] = parts[3];
