@@ -23,6 +23,7 @@ public static partial class Scenes
 	{
 		MonsterPrefabs();
 		ShotEffectPrefab();
+		ItemPrefabs();
 		GameObject sound = Root("SoundManager", typeof(SoundManager));
 		sound.GetComponent<SoundManager>().audioClips = Clips(Enum.GetValues(typeof(SOUNDIDX)).Length, "Sfx");
 		GameObject cursor = Root("GameCursor", typeof(GameCursor), typeof(KillCombo), typeof(PointShot));

@@ -1,6 +1,7 @@
 // The stage scenes and the result screen loaded over them, with the prefabs they load (monsters, coin, result popup).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -9,7 +10,7 @@ public static partial class Scenes
 	{
 		// The mission table's stages (SceneName, else StaticObject.SCENE_STAGE): Stage_1 runs the lines 1 and 2.
 		Engine.RegisterScene(StaticObject.SCENE_STAGE, () => BuildStage(Line(1, new[] { 1, 1 }, new[] { 1, 2 })));
-		Engine.RegisterScene("Stage_1", () => BuildStage(Line(1, new[] { 1, 1 }, new[] { 1, 2 }), Line(2, new[] { 2, 2 }, new[] { 1, 2, 2 })));
+		Engine.RegisterScene("Stage_1", () => BuildStage(Line(1, new[] { 1, 1 }, new[] { 1, 2 }), Boss(3, Line(2, new[] { 2, 2 }, new[] { 1, 2, 2 }))));
 		Engine.RegisterScene("Stage_Result", BuildStageResult);
 	}
 
@@ -21,14 +22,23 @@ public static partial class Scenes
 		return line.ToArray();
 	}
 
+	// A line with a mission boss (its MonsterSN) at the end of the path: one more stop, with no group, before the boss.
+	static int[][] Boss(int monsterSN, int[][] line)
+	{
+		List<int[]> boss = new List<int[]>(line) { new int[0] };
+		boss[0] = new[] { line[0][0], monsterSN };
+		return boss.ToArray();
+	}
+
 	// A stage: per line N the player's path PlayerPath_0N (start and one stop per group, 10 apart, at eye height), the stage's
-	// objects Stage_0N (its ground, tag and layer Map), the monster groups SpawnGroup_N (a group a little ahead of its stop)
-	// and BossEvent_N; the play managers, the player with its camera, attack points and look point, the team (MatchingTeam)
+	// objects Stage_0N (its ground, tag and layer Map, and BossEvent_N), the monster groups SpawnGroup_N (a group a little ahead of
+	// its stop); the play managers, the player with its camera, attack points and look point, the team (MatchingTeam)
 	// and the battle HUD that PlayManager, MonsterManager, PathMove and MatchingTeam find by name.
 	static void BuildStage(params int[][][] lines)
 	{
 		MonsterPrefabs();
 		ShotEffectPrefab();
+		ItemPrefabs();
 
 		GameObject sound = Root("SoundManager", typeof(SoundManager));
 		SoundManager sm = sound.GetComponent<SoundManager>();
@@ -49,7 +59,7 @@ public static partial class Scenes
 			ground.layer = LayerMask.NameToLayer("Map");
 			ground.GetComponent<BoxCollider>().size = new Vector3(40f, 0.2f, 10f * line.Length + 20f);
 			ground.transform.position = new Vector3(0f, -0.1f, 5f * line.Length);
-			stage.SetActive(false);
+			loading.Remove(stage);		// inactive until the play starts on its line (PathMove.InitStageActive)
 			GameObject groups = Root("SpawnGroup_" + n);
 			for (int i = 0; i < line.Length; i++)
 			{
@@ -67,7 +77,9 @@ public static partial class Scenes
 					spawn.transform.rotation = Quaternion.LookRotation(Vector3.back);
 				}
 			}
-			Root("BossEvent_" + n);
+			GameObject bossEvent = Obj(stage, "BossEvent_" + n);
+			if (line[0].Length > 1)
+				MissionBoss(bossEvent, line[0][1], 10f * (line.Length - 1));
 		}
 
 		GameObject player = Player(typeof(PathMove), typeof(PlayerEvent), typeof(PlayerEye));
@@ -76,11 +88,12 @@ public static partial class Scenes
 		Activate();
 	}
 
-	// The player: the camera at eye height, the look point and Front ahead, the attack points on the ground before it.
+	// The player (its body a CharacterController): the camera at eye height, the look point and Front ahead, the attack points on the ground before it.
 	static GameObject Player(params Type[] components)
 	{
 		GameObject player = Root("Player", components);
 		player.tag = "Player";
+		player.AddComponent<CharacterController>();
 		PlayerEvent pe = player.GetComponent<PlayerEvent>();
 		Use(ref pe.AttackPoint0, Obj(player, "AttackPoint0").transform);
 		Use(ref pe.AttackPoint1, Obj(player, "AttackPoint1").transform);
@@ -163,7 +176,7 @@ public static partial class Scenes
 			Obj(prefab, "Flash", typeof(UISprite), typeof(Animation)).GetComponent<Animation>().clip = new AnimationClip { name = "Gun_Shot" };
 	}
 
-	// A dropped coin: shot (or hit by a blast) it is picked up.
+	// A dropped coin: shot (or hit by a blast) it is picked up, and by the coin mouse's touch (a trigger).
 	static GameObject CoinPrefab()
 	{
 		GameObject prefab = Prefab("Prefab/Item/Coin", out bool fresh);
@@ -171,8 +184,50 @@ public static partial class Scenes
 		{
 			Add(prefab, new[] { typeof(MonsterCoin), typeof(SphereCollider) });
 			prefab.tag = "Coin";
+			prefab.GetComponent<SphereCollider>().isTrigger = true;
 		}
 		return prefab;
+	}
+
+	// The items of the team and of a PVP opponent (Prefab/Character/<File>): the body they walk with (CharacterController) and
+	// their reach, a trigger (SphereCollider).
+	static void ItemPrefabs()
+	{
+		List<GogCharacterBase> characters = Singleton<GogCharacterInven>.Instance.GetTeamCharacters(1).Values.Select(c => c.m_GogCharacterBase).ToList();
+		if (Singleton<StaticObject>.Instance.pvpStartInfo != null)
+			characters.AddRange(Singleton<StaticObject>.Instance.pvpStartInfo.character_list.Select(c => c.character));
+		foreach (GogCharacterBase item in characters)
+		{
+			if (item.CharacterType != GogCharacterBase.CHAR_TYPE.SKILL)
+				continue;
+			GameObject prefab = Prefab("Prefab/Character/" + item.FileName, out bool fresh);
+			if (!fresh)
+				continue;
+			Add(prefab, new[] { typeof(CharacterController), typeof(SphereCollider) });
+			prefab.GetComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
+			SphereCollider reach = prefab.GetComponent<SphereCollider>();
+			reach.isTrigger = true;
+			reach.center = new Vector3(0f, 0.5f, 0f);
+		}
+	}
+
+	// The mission boss at the end of the path (z): the boss monster standing 6 ahead (its Spawn: monsterSN), BossBattle (BossEvent: its
+	// area, a trigger the player walks into, starts the fight) and the question coin above the boss (BossCoin, shown once the boss is dead).
+	static void MissionBoss(GameObject bossEvent, int monsterSN, float z)
+	{
+		bossEvent.transform.position = new Vector3(0f, 0f, z);
+		GameObject prefab = Resources.Load<GameObject>("Prefab/Monster/" + Singleton<Tablesmanager>.Instance.m_MonsterTableManager.GetMonsterTable(monsterSN).FileName);
+		GameObject boss = (GameObject)UnityEngine.Object.Instantiate(prefab, bossEvent.transform);
+		boss.AddComponent<Spawn>().MonsterSN = (Spawn.MONSTER_INDEX)monsterSN;
+		boss.transform.localPosition = new Vector3(0f, 0f, 6f);
+		boss.transform.rotation = Quaternion.LookRotation(Vector3.back);
+		BoxCollider area = Obj(bossEvent, "BossBattle", typeof(BossEvent), typeof(BoxCollider)).GetComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.center = new Vector3(0f, 1.5f, -3f);
+		area.size = new Vector3(4f, 3f, 2f);
+		GameObject coin = Obj(bossEvent, "question_coin", typeof(BossCoin), typeof(SphereCollider));
+		coin.tag = "Coin";
+		coin.transform.localPosition = new Vector3(0f, 3f, 6f);
 	}
 
 	// The monsters of the mission table (Prefab/Monster/<File>): the behaviour class, its navigation agent and body collider

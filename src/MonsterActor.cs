@@ -300,6 +300,12 @@ public class MonsterActor : MonoBehaviour
 		}
 	}
 
+	// 스킬 데미지 (AttackDamage, ElectricShock : MonsterManager.AllMonsterSkillDamage) : 총에 맞은 것과 같이 처리한다
+	public void OnSkillDamage(object[] _params)
+	{
+		OnDamage(_params);
+	}
+
 	public virtual void OnPlayerDie()
 	{
 		bPlayerDie = true;

@@ -49,6 +49,7 @@ namespace UnityEngine
 			var all = AllBehaviours();
 			foreach (var b in all) if (!b.started && b.enabledState) { b.started = true; var r = Call(b, "Start"); if (r is System.Collections.IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e); }
 			foreach (var b in all) if (b.enabledState && b.started) Call(b, "FixedUpdate");
+			Physics.Contacts();
 			RunCoroutines(c => c.wait is WaitForFixedUpdate);
 			foreach (var b in all) if (b.enabledState && b.started) Call(b, "Update");
 			RunInvokes();

@@ -1,4 +1,5 @@
-// Stand-in for Unity's physics and navigation (UnityEngine): rays hit the box/sphere colliders that exist (rotation ignored); agents walk straight.
+// Stand-in for Unity's physics and navigation (UnityEngine): rays hit the box/sphere colliders that exist (rotation ignored); trigger
+// contacts by overlapping boxes; agents walk straight.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +44,8 @@ namespace UnityEngine
 		public bool enabled = true, isTrigger;
 		internal virtual bool Hit(Ray ray, out float distance) { distance = 0; return false; }
 		internal virtual bool Overlaps(Vector3 p, float r) => false;
+		// The world box it fills (centre, half size; rotation ignored): what a contact compares.
+		internal virtual Vector3 Box(out Vector3 half) { half = Vector3.zero; return transform.position; }
 	}
 
 	public class BoxCollider : Collider
@@ -68,6 +71,7 @@ namespace UnityEngine
 			var q = new Vector3(Mathf.Clamp(p.x, c.x - Math.Abs(h.x), c.x + Math.Abs(h.x)), Mathf.Clamp(p.y, c.y - Math.Abs(h.y), c.y + Math.Abs(h.y)), Mathf.Clamp(p.z, c.z - Math.Abs(h.z), c.z + Math.Abs(h.z)));
 			return (q - p).sqrMagnitude <= r * r;
 		}
+		internal override Vector3 Box(out Vector3 half) { half = Vector3.Scale(size, transform.lossyScale) * 0.5f; half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z)); return transform.TransformPoint(center); }
 	}
 
 	public class SphereCollider : Collider
@@ -88,12 +92,14 @@ namespace UnityEngine
 			return true;
 		}
 		internal override bool Overlaps(Vector3 p, float r) { var wr = WorldRadius + r; return (transform.TransformPoint(center) - p).sqrMagnitude <= wr * wr; }
+		internal override Vector3 Box(out Vector3 half) { half = Vector3.one * WorldRadius; return transform.TransformPoint(center); }
 	}
 
 	public class CharacterController : Collider
 	{
 		public float radius = 0.5f, height = 2f;
 		public Vector3 center;
+		internal override Vector3 Box(out Vector3 half) { half = new Vector3(radius, Math.Max(radius, height * 0.5f), radius); return transform.TransformPoint(center); }
 	}
 
 	public static class Physics
@@ -120,6 +126,30 @@ namespace UnityEngine
 		}
 		public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, -1);
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) => Live(layerMask).Where(c => c.Overlaps(position, radius)).ToArray();
+
+		// The frame's contacts: two live colliders of different objects whose boxes overlap, one a trigger or one moving (a
+		// CharacterController or NavMeshAgent on it), send OnTriggerEnter(other) to each side's scripts the first frame; again only once they parted.
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		internal static void Contacts()
+		{
+			var live = Live(-1).ToList();
+			var takes = live.Select(c => c.isTrigger || c.gameObject.components.Any(m => m is CharacterController || m is NavMeshAgent)).ToList();
+			var now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < live.Count; i++)
+				for (int j = i + 1; j < live.Count; j++)
+				{
+					Collider a = live[i], b = live[j];
+					if (!(takes[i] || takes[j]) || a.gameObject == b.gameObject) continue;
+					if (a.GetHashCode() > b.GetHashCode()) (a, b) = (b, a);
+					Vector3 ca = a.Box(out var ha), cb = b.Box(out var hb);
+					if (Math.Abs(ca.x - cb.x) > ha.x + hb.x || Math.Abs(ca.y - cb.y) > ha.y + hb.y || Math.Abs(ca.z - cb.z) > ha.z + hb.z) continue;
+					now.Add((a, b));
+					if (touching.Contains((a, b))) continue;
+					a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+					b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+				}
+			touching = now;
+		}
 	}
 
 	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }

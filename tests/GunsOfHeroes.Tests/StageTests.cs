@@ -10,12 +10,12 @@ public class StageTests
 	const string Stage = "Lobby_Main/Lobby/DungeonMenu/Dungeon/7_MissionSelect";
 	const string Ready = "Lobby_Main/Lobby/DungeonMenu/Dungeon/13_InGameReady/Panel_Static/InGame_Ready";
 
-	// From the lobby home: the stage button, the first mission of world 1 (easy), Go, then Start on the ready screen.
-	static void StartFirstMission(Play play)
+	// From the lobby home: the stage button, the first (or the given) mission of world 1 (easy), Go, then Start on the ready screen.
+	static void StartFirstMission(Play play, string item = "000000")
 	{
 		play.ToLobby();
 		play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30",
-			"click " + Stage + "/6_Mission_List/Scrollview/Panel/Grid/ListMission_item_000000", "frames 2",
+			"click " + Stage + "/6_Mission_List/Scrollview/Panel/Grid/ListMission_item_" + item, "frames 2",
 			"click " + Stage + "/3_ButtonGo", "frames 30",
 			"click " + Ready + "/Button_Start/Sprite_Off", "frames 10");
 	}
@@ -94,29 +94,13 @@ public class StageTests
 	// The items: skill characters (CharacterType 3) in the team beside the pistol; each icon tap plays its item once.
 	[Theory]
 	[InlineData(202, 213, 206, 215, 212)]	// PowerUp, AutoBomb, BulletTime, DefenceUp, ShieldTime
-	[InlineData(217, 218, 210)]				// ElectricShock, DebuSlow, CoinMouse
+	[InlineData(217, 207, 218, 210)]		// ElectricShock, AttackDamage, DebuSlow, CoinMouse
 	[InlineData(214, 204, 205, 219)]		// SkillCoolTime, SkillPoisonShot, SkillIceShot, SkillFearShot
 	public void Job19_ItemsPlayFromTheirIcons(params int[] items)
 	{
 		using (Play play = new Play())
 		{
-			// (table rows 5.. for them, and the user's copies in team slots 2..)
-			JsonNode tables = JsonNode.Parse(File.ReadAllText(DataFile("gameinfo/gameinfo.json")));
-			JsonNode info = JsonNode.Parse(File.ReadAllText(DataFile("user/userinfo.json")));
-			JsonArray rows = tables["character_list"].AsArray(), chars = info["character_list"].AsArray();
-			for (int i = 0; i < items.Length; i++)
-			{
-				JsonObject row = rows[0].DeepClone().AsObject();
-				row["CharacterSN"] = 5 + i; row["CharacterType"] = 3; row["AttackType"] = items[i]; row["File"] = "Item_" + items[i];
-				rows.Add(row);
-				JsonObject c = chars[0].DeepClone().AsObject();
-				c["CharacterListSN"] = 10 + i; c["CharacterSN"] = 5 + i; c["CharacterType"] = 3; c["AttackType"] = items[i]; c["Star"] = 1;
-				c["File"] = "Item_" + items[i]; c["SlotPos"] = 2 + i; c["Power"] = 30; c["Duration"] = 3; c["ChargeSpeed"] = 1;
-				c.Remove("E0");
-				chars.Add(c);
-			}
-			Host.Server.Answer("GOG/gameinfo/gameinfo", tables.ToJsonString());
-			Host.Server.Answer("GOG/user/userinfo", info.ToJsonString());
+			TeamWithItems(items);
 			StartFirstMission(play);
 			Engine.Exceptions.Clear();
 			play.Do("frames 260");		// at the first stop, its monsters out
@@ -139,7 +123,11 @@ public class StageTests
 				case 206: Assert.True(team.isBulletTime); break;											// BulletTime
 				case 215: Assert.Equal(30, player.DefenceUpRate); break;									// DefenceUp
 				case 212: Assert.Equal(30, player.shieldPower); break;										// ShieldTime
-				case 217: Assert.Equal(0.01f, monster.GetComponent<Animation>()["Stand"].speed); break;	// ElectricShock
+				case 217:																				// ElectricShock: slowed, a 1-point hit
+					Assert.Equal(0.01f, monster.GetComponent<Animation>()["Stand"].speed);
+					Assert.Equal(monsterHP - 1, monster.nowHP);
+					break;
+				case 207: Assert.Equal(monsterHP - 30, monster.nowHP); break;							// AttackDamage: its power
 				}
 				play.Do("frames 100");		// the item's time and the icons' cool time
 				if (items[i] == 213)
@@ -147,6 +135,48 @@ public class StageTests
 				Assert.Equal("0", icons.GetChild(i).Find("Star").GetComponent<UILabel>().text);
 			}
 			Assert.Empty(Engine.Exceptions);
+		}
+	}
+
+	// Mission 102 ends at its boss: once the player reaches it, the HP bar shows the boss's HP (2000, +10% at level 2) falling
+	// to 0 under AutoPlay's shots; then the question coin comes out, and a finger on it takes the boss coin the result counts.
+	[Fact]
+	public void Job19_MissionBossIsFoughtToTheEnd()
+	{
+		using (Play play = new Play())
+		{
+			StartFirstMission(play, "000001");
+			play.Do("frames 200", "click UI Root/GameUI/AutoPlay");
+			UILabel bossHP = GameObject.Find("BossValue").GetComponent<UILabel>();
+			for (int i = 0; i < 3000 && bossHP.text != "0/2200"; i++)
+				play.Do("frames 1");
+			Assert.Equal("0/2200", bossHP.text);
+
+			play.Do("click UI Root/GameUI/AutoPlay");
+			Input.touches = new[] { new Touch { position = Camera.main.WorldToScreenPoint(GameObject.Find("question_coin").transform.position), phase = TouchPhase.Stationary } };
+			play.Do("frames 10");
+			Input.touches = new Touch[0];
+			Assert.Contains("Label_Result  \"MISSION CLEAR\"", play.Do("frames 600", "tree ResultPop"));
+			play.Do("click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 30");
+			Assert.Equal("1", GameObject.Find("Label_Coin_Count").GetComponent<UILabel>().text);
+		}
+	}
+
+	// The coin mouse (item 210), let out once AutoPlay's first kill dropped a coin, runs to the coins and picks them up by touch:
+	// the result's coin count shows the first group's two (the shots aim at monsters only).
+	[Fact]
+	public void Job19_CoinMousePicksUpADroppedCoin()
+	{
+		using (Play play = new Play())
+		{
+			TeamWithItems(210);
+			StartFirstMission(play);
+			play.Do("frames 200", "click UI Root/GameUI/AutoPlay");
+			for (int i = 0; i < 600 && GameObject.Find("Coin") == null; i++)
+				play.Do("frames 1");
+			GameObject.Find("UI Root/GameUI/SkillIcons").transform.GetChild(0).gameObject.SendMessage("OnClick");
+			play.Do("frames 1500", "click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 30");
+			Assert.Equal("200", GameObject.Find("Label_Gold_Count").GetComponent<UILabel>().text);
 		}
 	}
 
@@ -181,6 +211,27 @@ public class StageTests
 			Assert.Contains("\"3,500\"", hud);		// gold: 3,000 + 500 (level-up reward)
 			Assert.Contains("Gate", play.Do("tree " + Stage + "/6_Mission_List"));
 		}
+	}
+
+	// The items: table rows 5.. for them, and the user's copies (power 30, 3 s) in team slots 2..
+	static void TeamWithItems(params int[] items)
+	{
+		JsonNode tables = JsonNode.Parse(File.ReadAllText(DataFile("gameinfo/gameinfo.json")));
+		JsonNode info = JsonNode.Parse(File.ReadAllText(DataFile("user/userinfo.json")));
+		JsonArray rows = tables["character_list"].AsArray(), chars = info["character_list"].AsArray();
+		for (int i = 0; i < items.Length; i++)
+		{
+			JsonObject row = rows[0].DeepClone().AsObject();
+			row["CharacterSN"] = 5 + i; row["CharacterType"] = 3; row["AttackType"] = items[i]; row["File"] = "Item_" + items[i];
+			rows.Add(row);
+			JsonObject c = chars[0].DeepClone().AsObject();
+			c["CharacterListSN"] = 10 + i; c["CharacterSN"] = 5 + i; c["CharacterType"] = 3; c["AttackType"] = items[i]; c["Star"] = 1;
+			c["File"] = "Item_" + items[i]; c["SlotPos"] = 2 + i; c["Power"] = 30; c["Duration"] = 3; c["ChargeSpeed"] = 1;
+			c.Remove("E0");
+			chars.Add(c);
+		}
+		Host.Server.Answer("GOG/gameinfo/gameinfo", tables.ToJsonString());
+		Host.Server.Answer("GOG/user/userinfo", info.ToJsonString());
 	}
 
 	static string DataFile(string name)
