@@ -240,13 +240,13 @@ public class MonsterActor : MonoBehaviour
 		return nowHP > 0 && gameObject.activeInHierarchy && IsLookAttackAble();
 	}
 
-	// 화면 안에 보이는 몬스터만 공격한다
+	// 화면 안에 보이는 몬스터만 공격한다 (발밑이 아니라 몸통의 약점이 화면 안: 바로 앞까지 기어 온 몬스터도 보인다)
 	protected bool IsLookAttackAble()
 	{
 		Camera cam = Camera.main;
 		if (null == cam)
 			return true;
-		Vector3 vp = cam.WorldToViewportPoint(transform.position);
+		Vector3 vp = cam.WorldToViewportPoint(transform.Find("WeakPoint").position);
 		return vp.z > 0f && vp.x >= 0f && vp.x <= 1f && vp.y >= 0f && vp.y <= 1f;
 	}
 

@@ -125,7 +125,7 @@ namespace UnityEngine
 	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
 	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
 
-	// Walks its transform straight to the destination at its speed, facing the way it goes; no navigation mesh.
+	// Walks its transform straight to the destination at its speed, facing the way it goes, baseOffset above it; no navigation mesh.
 	public class NavMeshAgent : Behaviour
 	{
 		public float speed = 3.5f, angularSpeed = 120f, stoppingDistance, radius = 0.5f, baseOffset;
@@ -145,15 +145,20 @@ namespace UnityEngine
 		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0f;
 		public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
 
-		// Off the navigation mesh: the path and a Stop() are dropped (enabled again, the agent starts afresh).
-		void OnDisable() { pathSet = false; stopped = false; velocity = Vector3.zero; }
+		// The transform stands baseOffset above the agent's place on the mesh (lift: the offset it stands at now).
+		float lift;
+
+		// Off the navigation mesh: the path and a Stop() are dropped (enabled again, the agent starts afresh); an object put
+		// away stands on the mesh where it is put again.
+		void OnDisable() { pathSet = false; stopped = false; velocity = Vector3.zero; if (!gameObject.activeInHierarchy) lift = 0f; }
 
 		void Update()
 		{
+			if (lift != baseOffset) { transform.position += Vector3.up * (baseOffset - lift); lift = baseOffset; }
 			if (!pathSet || stopped) return;
-			var pos = transform.position; var to = target - pos;
+			var pos = transform.position; var goal = target + Vector3.up * lift; var to = goal - pos;
 			if (to.magnitude <= stoppingDistance) { velocity = Vector3.zero; return; }
-			var next = Vector3.MoveTowards(pos, target, speed * Time.deltaTime);
+			var next = Vector3.MoveTowards(pos, goal, speed * Time.deltaTime);
 			velocity = Time.deltaTime > 0 ? (next - pos) / Time.deltaTime : Vector3.zero;
 			transform.position = next;
 			var flat = new Vector3(to.x, 0, to.z);
