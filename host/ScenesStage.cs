@@ -10,6 +10,18 @@ public static partial class Scenes
 		// The mission table's stages (SceneName, else StaticObject.SCENE_STAGE): Stage_1 runs the lines 1 and 2.
 		Engine.RegisterScene(StaticObject.SCENE_STAGE, () => BuildStage(Line(1, new[] { 1, 1 }, new[] { 1, 2 })));
 		Engine.RegisterScene("Stage_1", () => BuildStage(Line(1, new[] { 1, 1 }, new[] { 1, 2 }), Line(2, new[] { 2, 2 }, new[] { 1, 2, 2 })));
+		// Stage_2 (world 2, missions 201-204): every other monster kind of the table, by MonsterSN, two a stop; the hanging workers'
+		// spawn points are up on a beam and the crawling ones' on the ceiling (Spawn.raiseUp).
+		Engine.RegisterScene("Stage_2", () =>
+		{
+			BuildStage(Line(1, new[] { 4, 5 }, new[] { 6, 7 }, new[] { 8, 9 }, new[] { 10, 11 }, new[] { 12, 14 }),
+				Line(2, new[] { 15, 16 }, new[] { 17, 18 }, new[] { 19, 20 }, new[] { 21, 22 }, new[] { 24, 25 }),
+				Line(3, new[] { 26, 27 }, new[] { 29, 30 }, new[] { 31, 32 }, new[] { 33, 34 }, new[] { 35, 36 }),
+				Line(4, new[] { 37, 38 }, new[] { 39, 40 }, new[] { 41, 42 }, new[] { 43, 45 }, new[] { 46, 47 }));
+			foreach (Spawn spawn in UnityEngine.Object.FindObjectsOfType<Spawn>())
+				if (spawn.MonsterSN >= Spawn.MONSTER_INDEX.MON_WORKER_HANG1 && spawn.MonsterSN <= Spawn.MONSTER_INDEX.MON_WORKER_CRAWL2)
+					spawn.raiseUp = spawn.MonsterSN >= Spawn.MONSTER_INDEX.MON_WORKER_CRAWL1 ? 3f : 1.5f;
+		});
 		Engine.RegisterScene("Stage_Result", BuildStageResult);
 	}
 
@@ -175,37 +187,69 @@ public static partial class Scenes
 		return prefab;
 	}
 
-	// The monsters of the mission table (Prefab/Monster/<File>): the behaviour class, its navigation agent and body collider
-	// (tag Monster), the points the code finds (DamagePoint, WeakPoint, Bip01) and the clips, whose attack clips call AttackHit.
+	// The monsters of the mission table (Prefab/Monster/Monster_<File>), by kind: the behaviour class (MonsterActor_<actor>), the
+	// files that hold it, the clips it plays in a loop, the attack clips whose event calls AttackHit (the other kinds' code calls it
+	// at its own time) and the children its code finds (path[:component]). Each holds its navigation agent, body collider (tag
+	// Monster), DamagePoint, WeakPoint (aimed at by AutoPlay) and Stand.
+	static readonly (string actor, string files, string loops, string hits, string children)[] monsterKinds =
+	{
+		("Human_1", "Worker1,Guard,Guard2,Worker2,Student,Sword", "Run,Run2", "Attack1,Attack2", "Bip01"),
+		("Human_2", "Guard3", "", "Attack", ""),
+		("JumpBomb", "Rat,Ratbot01,Ratbot02", "Run", "Attack_End", ""),
+		("Bomb", "Bomb1,Bomb2,Bomb3,Bomb4,Bomb5", "Run", "Attack1,Attack2", ""),
+		("Debu", "Debu1,Debu2,Debu3", "stand_02,Run,run_01,run_02", "Attack1,Attack2,Attack3", ""),
+		("Human_Hang", "Hang1,Hang2", "Run", "Attack1", ""),
+		("Human_Crawl", "Crawl1,Crawl2", "Run", "Attack1", ""),
+		("Flea", "Flea1,Flea2", "Run", "Atk01,Atk02", "Bone_Root/DamagePoint,Bone_Root/Bone_Body01/Bone_Head01/Sphere"),
+		("Shooter", "Flea3", "Run,Walk", "Atk01", "Bone_Root/DamagePoint,Bone_Root/Bone_Body01/Bone_Head01/Sphere,Flea_Fire"),
+		("Gargoyle", "Gargoyle", "Walk", "", "Bip002/DamagePoint"),
+		("Gargoyle2", "Gargoyle02", "Walk1,Walk2", "", "Bip002/DamagePoint"),
+		("Gargoyle3", "Gargoyle03", "Walk", "", "Bip002/DamagePoint,WeakPoint/Bone012"),
+		("Gargoyle4", "Gargoyle04", "Walk1,Walk2", "", "Bip002/DamagePoint,WeakPoint/Bone012"),
+		("Teacher", "Teacher,Teacher2,Teacher3,Teacher4", "Stand2,Run", "", ""),
+		("Cyclopse", "Cyclops01,Cyclops02,Cyclops03", "walk01", "", "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Sphere"),
+		("MiniWorm", "MiniWorm,MiniWorm 1", "", "", "Monster_Miniworm,MiniWorm_ground"),
+		("Sword2", "Sword2", "Run", "", ""),
+		("Eclipse", "EclipseA,EclipseB", "Fly_Run", "", "Point4:EclipseBallPattern,Point4/1,Point4/2,Point4/3,Point4/4"),
+		("Eclipse2", "EclipseC,EclipseD", "Run2", "", ""),
+	};
+
 	static void MonsterPrefabs()
 	{
-		MonsterPrefab("Monster_Worker1", typeof(MonsterActor_Human_1), 1.5f);
-		MonsterPrefab("Monster_Guard", typeof(MonsterActor_Human_1), 1.2f);
-		MonsterPrefab("Monster_Guard2", typeof(MonsterActor_Human_1), 1.0f);
+		foreach (var kind in monsterKinds)
+			foreach (string file in kind.files.Split(','))
+			{
+				GameObject prefab = Prefab("Prefab/Monster/Monster_" + file, out bool fresh);
+				if (!fresh)
+					continue;
+				Add(prefab, new[] { typeof(NavMeshAgent), typeof(CharacterController), typeof(BoxCollider), typeof(Animation), GameType("MonsterActor_" + kind.actor) });
+				prefab.tag = "Monster";
+				BoxCollider body = prefab.GetComponent<BoxCollider>();
+				body.center = new Vector3(0f, 1f, 0f);
+				body.size = new Vector3(1f, 2f, 1f);
+				GameObject weak = Obj(prefab, "WeakPoint", typeof(WeakPoint));
+				weak.GetComponent<WeakPoint>().weakPointTr = weak.transform;
+				foreach (string child in ("DamagePoint,WeakPoint," + kind.children).Split(',', StringSplitOptions.RemoveEmptyEntries))
+				{
+					string[] part = child.Split(':');
+					GameObject go = Obj(prefab, part[0]);
+					go.transform.localPosition = new Vector3(0f, part[0].EndsWith("DamagePoint") ? 2.2f : 1.2f, 0f);
+					if (part.Length > 1)
+						go.AddComponent(GameType(part[1]));
+				}
+				Animation anim = prefab.GetComponent<Animation>();
+				foreach (string clip in ("Stand," + kind.loops).Split(',', StringSplitOptions.RemoveEmptyEntries))
+					anim[clip].clip.wrapMode = WrapMode.Loop;
+				foreach (string clip in kind.hits.Split(',', StringSplitOptions.RemoveEmptyEntries))
+					anim[clip].clip.AddEvent(new AnimationEvent { functionName = "AttackHit", time = 0.5f, stringParameter = "BloodCrash" });
+				anim.clip = anim["Stand"].clip;
+			}
 	}
 
-	static void MonsterPrefab(string file, Type actor, float speed)
+	// A class of the game by name (some are internal to it).
+	static Type GameType(string name)
 	{
-		GameObject prefab = Prefab("Prefab/Monster/" + file, out bool fresh);
-		if (!fresh)
-			return;
-		Add(prefab, new[] { typeof(NavMeshAgent), typeof(CharacterController), typeof(BoxCollider), typeof(Animation), actor });
-		prefab.tag = "Monster";
-		prefab.GetComponent<NavMeshAgent>().speed = speed;
-		BoxCollider body = prefab.GetComponent<BoxCollider>();
-		body.center = new Vector3(0f, 1f, 0f);
-		body.size = new Vector3(1f, 2f, 1f);
-		Obj(prefab, "Bip01").transform.localPosition = new Vector3(0f, 1f, 0f);
-		Obj(prefab, "DamagePoint").transform.localPosition = new Vector3(0f, 2.2f, 0f);
-		GameObject weak = Obj(prefab, "WeakPoint", typeof(WeakPoint));
-		weak.transform.localPosition = new Vector3(0f, 1.2f, 0f);
-		weak.GetComponent<WeakPoint>().weakPointTr = weak.transform;
-		Animation anim = prefab.GetComponent<Animation>();
-		foreach (string clip in new[] { "Stand", "Run", "Run2", "Hit", "Die", "Die2" })
-			anim[clip].clip.wrapMode = clip.StartsWith("Run") || clip == "Stand" ? WrapMode.Loop : WrapMode.Once;
-		foreach (string clip in new[] { "Attack1", "Attack2" })
-			anim[clip].clip.AddEvent(new AnimationEvent { functionName = "AttackHit", time = 0.5f, stringParameter = "BloodCrash" });
-		anim.clip = anim["Stand"].clip;
+		return typeof(MonsterActor).Assembly.GetType(name);
 	}
 
 	// The result screen, loaded over the stage (PlayManager: LoadLevelAdditive): its own NGUI root (the stage's is hidden by

@@ -183,6 +183,32 @@ public class StageTests
 		}
 	}
 
+	// Every monster kind: world 2 (Stage_2) opens once world 1's missions are cleared. Its first mission meets, two a stop, the
+	// guard who shoots from his place (Human_2), the jumping rat (JumpBomb), workers (Human_1), bombs (Bomb) and the fat ones
+	// (Debu); AutoPlay kills each through its own class, and the kill score adds their table HP (50 40 50 50 40 50 50 50 70 70)
+	// at the mission's level 3 (x1.2).
+	[Fact]
+	public void Job19_EveryMonsterKindDiesByItsOwnCode()
+	{
+		using (Play play = new Play())
+		{
+			JsonNode info = JsonNode.Parse(File.ReadAllText(DataFile("user/userinfo.json")));
+			JsonNode cleared = info["mission_complete_list"][0].DeepClone();
+			cleared["MissionSN"] = 102;
+			info["mission_complete_list"].AsArray().Add(cleared);
+			Host.Server.Answer("GOG/user/userinfo", info.ToJsonString());
+			play.ToLobby();
+			play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30", "click " + Stage + "/2_DifficultySelect/Select_1/Sprite",
+				"click " + Stage + "/1_WorldSelect/World_2", "frames 10", "click " + Stage + "/6_Mission_List/Scrollview/Panel/Grid/ListMission_item_000000",
+				"frames 2", "click " + Stage + "/3_ButtonGo", "frames 30", "click " + Ready + "/Button_Start/Sprite_Off", "frames 200",
+				"click UI Root/GameUI/AutoPlay", "frames 2500");
+			Assert.Contains("Label_Score(Kill)_Count  \"624\"", play.Do("tree ResultPop"));
+			MonsterActor[] met = GameObject.Find("PlayManager").GetComponentsInChildren<MonsterActor>(true);
+			Assert.Equal(new[] { "Bomb", "Debu", "Human_1", "Human_2", "JumpBomb" }, met.Select(m => m.GetType().Name.Substring(13)).Distinct().OrderBy(n => n));
+			Assert.All(met, m => Assert.Equal(0, m.nowHP));
+		}
+	}
+
 	static string DataFile(string name)
 	{
 		return Path.Combine(System.AppContext.BaseDirectory, "GameServer", "data", name);
