@@ -142,6 +142,10 @@ public class StageTests
 					Assert.Equal(monsterHP - 1, monster.nowHP);
 					break;
 				case 207: Assert.Equal(monsterHP - 30, monster.nowHP); break;							// AttackDamage: its power
+				case 214: Assert.Equal(30f, team.CoolTimeRate); break;										// SkillCoolTime
+				case 204: case 219: Assert.Equal(30f, team.powerUpRate); break;							// SkillPoisonShot, SkillFearShot
+				case 205: play.Do("frames 5"); Assert.Equal(0f, monster.GetComponent<Animation>()["Stand"].speed); break;	// SkillIceShot: frozen
+				case 218: play.Do("frames 10"); Assert.False(GameObject.Find("Item_218").GetComponent<NavMeshAgent>().enabled); break;	// DebuSlow: stopped at a monster (contact)
 				}
 				play.Do("frames 100");		// the item's time and the icons' cool time
 				if (items[i] == 213)
