@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -28,13 +27,8 @@ public class InfinityTests
 			// Two floors: a finger on each monster's weak point until it falls; then the elevator climbs to the next floor.
 			for (int floor = 1; floor <= 2; floor++)
 			{
-				foreach (MonsterActor m in Object.FindObjectsOfType<MonsterActor>().Where(m => m.gameObject.activeInHierarchy))
-					for (int i = 0; i < 300 && m.nowHP > 0; i++)
-					{
-						Input.touches = new[] { new Touch { position = Camera.main.WorldToScreenPoint(m.transform.Find("WeakPoint").position), phase = TouchPhase.Stationary } };
-						play.Do("frames 1");
-					}
-				Input.touches = new Touch[0];
+				foreach (MonsterActor m in StageTests.Monsters())
+					StageTests.Shoot(play, m, 300);
 				play.Do("frames 200");
 			}
 			Assert.Equal(12f, GameObject.Find("Elevator_2016").transform.position.y);		// three floors of 4

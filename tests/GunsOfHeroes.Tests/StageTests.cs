@@ -171,10 +171,7 @@ public class StageTests
 			Assert.Equal("0/2200", bossHP.text);
 
 			play.Do("click UI Root/GameUI/AutoPlay");
-			Input.touches = new[] { new Touch { position = Camera.main.WorldToScreenPoint(GameObject.Find("question_coin").transform.position), phase = TouchPhase.Stationary } };
-			play.Do("frames 10");
-			Input.touches = new Touch[0];
-			Assert.Contains("Label_Result  \"MISSION CLEAR\"", play.Do("frames 600", "tree ResultPop"));
+			Assert.Contains("Label_Result  \"MISSION CLEAR\"", play.Do("touch question_coin 10", "frames 600", "tree ResultPop"));
 			play.Do("click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 30");
 			Assert.Equal("1", GameObject.Find("Label_Coin_Count").GetComponent<UILabel>().text);
 		}
