@@ -11,14 +11,15 @@ public class StageTests
 	const string Ready = "Lobby_Main/Lobby/DungeonMenu/Dungeon/13_InGameReady/Panel_Static/InGame_Ready";
 
 	// From the lobby home: the stage button, the first (or the given) mission of world 1 (easy), Go, a tap on the helper friend row `friend`
-	// (the first friend is chosen by itself: a tap on it plays alone), then Start on the ready screen.
+	// (the first friend is chosen by itself: a tap on it plays alone, -1 taps none), then Start on the ready screen.
 	internal static void StartFirstMission(Play play, int friend = 0, string item = "000000")
 	{
 		play.ToLobby();
 		play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30",
 			"click " + Stage + "/6_Mission_List/Scrollview/Panel/Grid/ListMission_item_" + item, "frames 2",
 			"click " + Stage + "/3_ButtonGo", "frames 30");
-		Host.Find("13_InGameReady/ScrollParent_DIR/Scroll View/Grid").transform.GetChild(friend).Find("Sprite_BG").gameObject.SendMessage("OnClick");
+		if (friend >= 0)
+			Host.Find("13_InGameReady/ScrollParent_DIR/Scroll View/Grid").transform.GetChild(friend).Find("Sprite_BG").gameObject.SendMessage("OnClick");
 		play.Do("click " + Ready + "/Button_Start/Sprite_Off", "frames 10");
 	}
 
@@ -158,12 +159,13 @@ public class StageTests
 
 	// Mission 102 ends at its boss: once the player reaches it, the HP bar shows the boss's HP (2000, +10% at level 2) falling
 	// to 0 under AutoPlay's shots; then the question coin comes out, and a finger on it takes the boss coin the result counts.
+	// The helper friend the ready screen picks fights beside the team: the boss, waiting at the path's end, takes no shot before its fight.
 	[Fact]
 	public void Job19_MissionBossIsFoughtToTheEnd()
 	{
 		using (Play play = new Play())
 		{
-			StartFirstMission(play, 0, "000001");
+			StartFirstMission(play, -1, "000001");
 			play.Do("frames 200", "click UI Root/GameUI/AutoPlay");
 			UILabel bossHP = GameObject.Find("BossValue").GetComponent<UILabel>();
 			for (int i = 0; i < 3000 && bossHP.text != "0/2200"; i++)
