@@ -207,7 +207,8 @@ public static partial class Scenes
 	}
 
 	// The items of the team and of a PVP opponent (Prefab/Character/<File>): the body they walk with (CharacterController) and
-	// their reach, a trigger (SphereCollider).
+	// their reach, a trigger (SphereCollider); the model's Attack1 calls AttackHit at its hit and CheckAttack at its end. The
+	// opponent's auto-bomb (PvpSkill_AutoBomb) is not on the model: PvpSkillAction adds it and sets it up.
 	static void ItemPrefabs()
 	{
 		List<GogCharacterBase> characters = Singleton<GogCharacterInven>.Instance.GetTeamCharacters(1).Values.Select(c => c.m_GogCharacterBase).ToList();
@@ -220,8 +221,12 @@ public static partial class Scenes
 			GameObject prefab = Prefab("Prefab/Character/" + item.FileName, out bool fresh);
 			if (!fresh)
 				continue;
-			Add(prefab, new[] { typeof(CharacterController), typeof(SphereCollider) });
+			Add(prefab, new[] { typeof(CharacterController), typeof(SphereCollider), typeof(Animation) });
+			Engine.NotHeld(prefab, typeof(PvpSkill_AutoBomb));
 			prefab.GetComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
+			AnimationClip attack = prefab.GetComponent<Animation>()["Attack1"].clip;
+			attack.AddEvent(new AnimationEvent { functionName = "AttackHit", time = 0.5f });
+			attack.AddEvent(new AnimationEvent { functionName = "CheckAttack", time = attack.length });
 			SphereCollider reach = prefab.GetComponent<SphereCollider>();
 			reach.isTrigger = true;
 			reach.center = new Vector3(0f, 0.5f, 0f);

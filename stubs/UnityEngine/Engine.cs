@@ -30,6 +30,8 @@ namespace UnityEngine
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		// The host's scene builders mark their objects with this: a scene object behaves as a placeholder (GetComponent<T> adds a missing T).
 		public static GameObject SceneObject(string path) { var go = GameObject.FindOrCreate(path, true); go.placeholder = true; return go; }
+		// The host's prefab rules name the game scripts a prefab does not hold (the game adds them itself): GetComponent<T> on it and its copies finds none.
+		public static void NotHeld(GameObject prefab, params Type[] types) { (prefab.notHeld ??= new HashSet<Type>()).UnionWith(types); }
 
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<(Object obj, double at)> pendingDestroy = new List<(Object, double)>();

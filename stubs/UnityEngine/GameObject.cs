@@ -14,6 +14,8 @@ namespace UnityEngine
 		[NonSerialized] readonly Transform tr;
 		// placeholder: made by the placeholder rules or marked as a scene/prefab object, so GetComponent<T> adds a missing T.
 		internal bool activeSelfValue = true, placeholder, asset, dontDestroy, dying;
+		// Game scripts the prefab is known not to hold (Engine.NotHeld): GetComponent<T> finds none, as on a device.
+		internal HashSet<Type> notHeld;
 		public string tag = "Untagged";
 		public int layer;
 
@@ -99,7 +101,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			var c = components.FirstOrDefault(x => type.IsInstanceOfType(x));
-			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type, new HashSet<Type>());
+			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && notHeld?.Contains(type) != true) c = AddComponent(type, new HashSet<Type>());
 			return c;
 		}
 		public Component GetComponent(string type) => components.FirstOrDefault(x => x.GetType().Name == type);

@@ -101,7 +101,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, activeSelfValue = src.activeSelf, placeholder = src.placeholder };
+			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, activeSelfValue = src.activeSelf, placeholder = src.placeholder, notHeld = src.notHeld };
 			map[src] = go; map[src.transform] = go.transform;
 			var st = src.transform; var t = go.transform;
 			t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;

@@ -100,6 +100,13 @@ namespace UnityEngine
 		public float radius = 0.5f, height = 2f;
 		public Vector3 center;
 		internal override Vector3 Box(out Vector3 half) { half = new Vector3(radius, Math.Max(radius, height * 0.5f), radius); return transform.TransformPoint(center); }
+		// Its capsule taken as its box: a sphere that reaches the box overlaps it.
+		internal override bool Overlaps(Vector3 p, float r)
+		{
+			var c = Box(out var h);
+			var q = new Vector3(Mathf.Clamp(p.x, c.x - h.x, c.x + h.x), Mathf.Clamp(p.y, c.y - h.y, c.y + h.y), Mathf.Clamp(p.z, c.z - h.z, c.z + h.z));
+			return (q - p).sqrMagnitude <= r * r;
+		}
 	}
 
 	public static class Physics

@@ -45,12 +45,15 @@ public class BattleModeTests
 			play.Do("click " + Pvp + "StaticPanel/Button_Reward", "frames 2");
 			Assert.Contains("Label_Grade  \"CRYSTAL\"", play.Do("tree " + Pvp + "Reward_Info"));
 
-			// Matching: the opponent's team (a pistol and an auto-bomb skill, 800 HP) falls to the player's team: a win,
-			// shown and sent (101 + the user's SN 1001, in binary).
+			// Matching: the opponent's team (a pistol, an auto-bomb skill of power 40 and a damage skill of power 50) falls to the
+			// player's team: a win, shown and sent (101 + the user's SN 1001, in binary). Its pistol holds its fire here (a shot
+			// every 1000 s), so the team's 750 HP lose the bomb's blast (it runs to the player and explodes) and the damage skill's hit.
+			Host.Server.Answer("GOG/pvp/pvpstart", Data("pvp", "pvpstart").Replace("\"ShotSpeed\": 0.5,", "\"ShotSpeed\": 1000,"));
 			play.Do("click " + Pvp + "StaticPanel/3_TempButton", "frames 300");
 			Assert.Equal("Rival", Singleton<StaticObject>.Instance.pvpStartInfo.PvpUserNickName);
 			Assert.Contains("Count  \"0\"", play.Do("tree UI Root/GameUI/PvpSkill/Slot_0"));	// the opponent's skill was used
-			play.Do("frames 600");
+			play.Do("frames 900");
+			Assert.Equal(750 - 40 - 50, UnityEngine.Object.FindObjectOfType<PlayerEvent>().HP);
 			Assert.Contains("Sprite_BG_Win  [PVP_Win]", play.Do("tree UI Root/Camera/ResultPop"));
 			Assert.Contains("szPvpResult=" + Convert.ToString(1102, 2), Host.Server.LastForm("GOG/pvp/pvpresult"));
 
