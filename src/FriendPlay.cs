@@ -61,13 +61,23 @@ public class FriendPlay : MonoBehaviour
 			return;
 		mShotTimer = 0f;
 
-		// 월드 보스가 아니면 팀의 자동 공격처럼 MonsterManager 가 주는 싸움 중인 몬스터만 쏜다 (기다리는 보스는 쏘지 않는다)
-		Transform monTr = mbWorldBoss ? null : GameObject.Find("PlayManager").GetComponent<MonsterManager>().GetRandomMonsterTr();
-		GameObject[] targets = mbWorldBoss ? GameObject.FindGameObjectsWithTag("MonsterHead") : (monTr != null ? new GameObject[] { monTr.gameObject } : new GameObject[0]);
-		if (targets.Length == 0)
+		GameObject target = null;
+		if (mbWorldBoss)
+		{
+			GameObject[] heads = GameObject.FindGameObjectsWithTag("MonsterHead");
+			if (heads.Length > 0)
+				target = heads[0];
+		}
+		else
+		{
+			// 팀의 자동 공격처럼 MonsterManager 가 주는 싸움 중인 몬스터만 쏜다 (기다리는 보스는 쏘지 않는다)
+			Transform monTr = GameObject.Find("PlayManager").GetComponent<MonsterManager>().GetRandomMonsterTr();
+			if (monTr != null)
+				target = monTr.gameObject;
+		}
+		if (target == null)
 			return;
 
-		GameObject target = targets[0];
 		target.SendMessage("OnDamage", new object[] { target.transform.position, mInfo.m_GogLevelUpdateData.Power, false }, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -46,6 +46,13 @@ namespace UnityEngine
 		internal virtual bool Overlaps(Vector3 p, float r) => false;
 		// The world box it fills (centre, half size; rotation ignored): what a contact compares.
 		internal virtual Vector3 Box(out Vector3 half) { half = Vector3.zero; return transform.position; }
+		// A sphere that reaches the box overlaps it.
+		internal bool BoxOverlaps(Vector3 p, float r)
+		{
+			var c = Box(out var h);
+			var q = new Vector3(Mathf.Clamp(p.x, c.x - h.x, c.x + h.x), Mathf.Clamp(p.y, c.y - h.y, c.y + h.y), Mathf.Clamp(p.z, c.z - h.z, c.z + h.z));
+			return (q - p).sqrMagnitude <= r * r;
+		}
 	}
 
 	public class BoxCollider : Collider
@@ -65,12 +72,7 @@ namespace UnityEngine
 			distance = Math.Max(tmin, 0);
 			return tmax >= tmin && tmax >= 0;
 		}
-		internal override bool Overlaps(Vector3 p, float r)
-		{
-			var c = transform.TransformPoint(center); var h = Vector3.Scale(size, transform.lossyScale) * 0.5f;
-			var q = new Vector3(Mathf.Clamp(p.x, c.x - Math.Abs(h.x), c.x + Math.Abs(h.x)), Mathf.Clamp(p.y, c.y - Math.Abs(h.y), c.y + Math.Abs(h.y)), Mathf.Clamp(p.z, c.z - Math.Abs(h.z), c.z + Math.Abs(h.z)));
-			return (q - p).sqrMagnitude <= r * r;
-		}
+		internal override bool Overlaps(Vector3 p, float r) => BoxOverlaps(p, r);
 		internal override Vector3 Box(out Vector3 half) { half = Vector3.Scale(size, transform.lossyScale) * 0.5f; half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z)); return transform.TransformPoint(center); }
 	}
 
@@ -100,13 +102,8 @@ namespace UnityEngine
 		public float radius = 0.5f, height = 2f;
 		public Vector3 center;
 		internal override Vector3 Box(out Vector3 half) { half = new Vector3(radius, Math.Max(radius, height * 0.5f), radius); return transform.TransformPoint(center); }
-		// Its capsule taken as its box: a sphere that reaches the box overlaps it.
-		internal override bool Overlaps(Vector3 p, float r)
-		{
-			var c = Box(out var h);
-			var q = new Vector3(Mathf.Clamp(p.x, c.x - h.x, c.x + h.x), Mathf.Clamp(p.y, c.y - h.y, c.y + h.y), Mathf.Clamp(p.z, c.z - h.z, c.z + h.z));
-			return (q - p).sqrMagnitude <= r * r;
-		}
+		// Its capsule taken as its box.
+		internal override bool Overlaps(Vector3 p, float r) => BoxOverlaps(p, r);
 	}
 
 	public static class Physics
