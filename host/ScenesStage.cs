@@ -331,7 +331,7 @@ public static partial class Scenes
 		Activate();
 	}
 
-	// Prefab/UI/ResultScene/New_Result: the score page (0_Result), the level-up page with the team (1_LevelUp) and the reward page (2_Reward).
+	// Prefab/UI/ResultScene/New_Result: the score page (0_Result), the level-up page with the team and the gold and boss-coin counts (1_LevelUp) and the reward page (2_Reward).
 	static void ResultPrefab()
 	{
 		GameObject prefab = Prefab("Prefab/UI/ResultScene/New_Result", out bool fresh);
@@ -347,9 +347,9 @@ public static partial class Scenes
 		}
 		Obj(prefab, "0_Result/Sprite_BG", typeof(UISprite));
 		Obj(prefab, "0_Result/Label_Result", typeof(UILabel));
-		Obj(prefab, "0_Result/Label_Gold_Count", typeof(UILabel));
-		Obj(prefab, "0_Result/Label_Coin_Count", typeof(UILabel));
 		GameObject levelUp = Obj(prefab, "1_LevelUp");
+		Obj(levelUp, "Label_Gold_Count", typeof(UILabel));
+		Obj(levelUp, "Label_Coin_Count", typeof(UILabel));
 		Obj(levelUp, "User/Text_Lv", typeof(UILabel));
 		Obj(levelUp, "User/Text_Name", typeof(UILabel));
 		Obj(levelUp, "User/Text_Exp", typeof(UILabel));

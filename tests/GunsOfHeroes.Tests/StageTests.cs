@@ -174,8 +174,7 @@ public class StageTests
 
 			play.Do("click UI Root/GameUI/AutoPlay");
 			Assert.Contains("Label_Result  \"MISSION CLEAR\"", play.Do("touch question_coin 10", "frames 600", "tree ResultPop"));
-			play.Do("click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 30");
-			Assert.Equal("1", GameObject.Find("Label_Coin_Count").GetComponent<UILabel>().text);
+			Assert.Contains("Label_Coin_Count  \"1\"", play.Do("click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 30", "tree ResultPop"));
 		}
 	}
 
@@ -192,8 +191,7 @@ public class StageTests
 			for (int i = 0; i < 600 && GameObject.Find("Coin") == null; i++)
 				play.Do("frames 1");
 			GameObject.Find("UI Root/GameUI/SkillIcons").transform.GetChild(0).gameObject.SendMessage("OnClick");
-			play.Do("frames 1500", "click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 30");
-			Assert.Equal("200", GameObject.Find("Label_Gold_Count").GetComponent<UILabel>().text);
+			Assert.Contains("Label_Gold_Count  \"200\"", play.Do("frames 1500", "click ResultPop/Stretch/New_Result/0_Result/Button_GoLevelUp", "frames 30", "tree ResultPop"));
 		}
 	}
 
