@@ -66,6 +66,8 @@ public static class Host
 				result = Act(path, go =>
 				{
 					UIInput input = go.GetComponent<UIInput>();
+					if (input == null)
+						throw new ArgumentException("no input at " + path);
 					input.value = text;
 					input.Submit();
 				});
