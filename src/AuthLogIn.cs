@@ -201,6 +201,7 @@ public class AuthLogIn : MonoBehaviour
 		if (result.code != 0)
 		{
 			Debug.LogError("OnInit Fail");
+			panel.SetActive(true);
 		}
 		else
 		{
@@ -226,6 +227,7 @@ public class AuthLogIn : MonoBehaviour
 		if (result.code != 0)
 		{
 			Debug.LogError("OnLoginDone Fail");
+			panel.SetActive(true);
 		}
 		else
 		{
