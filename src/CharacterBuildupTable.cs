@@ -90,13 +90,13 @@ public class CharacterBuildupTable
 			for (int i = 0 ; i < composeObj.Count ; i++)
 			{
 				diffStar = i + 1;
-				if(m_EnchantTables.ContainsKey(diffStar))
-					edInfo = m_EnchantTables[diffStar];
+				if(m_CombineTables.ContainsKey(diffStar))
+					edInfo = m_CombineTables[diffStar];
 				else
 				{
 					edInfo = new EnantInfoPerDIffStar();
 					edInfo.DiffStar = diffStar;
-					m_EnchantTables[diffStar] = edInfo;
+					m_CombineTables[diffStar] = edInfo;
 				}
 				
 				JsonData item =  composeObj[i];
@@ -160,7 +160,7 @@ public class CharacterBuildupTable
 		}
 
 		LoadEnchantTable(enchant_infoObj);
-		LoadCombineTable(enchant_infoObj);
+		LoadCombineTable(compose);
 	}
 
 	public BaseBuildupInfo GetBuildupInfo( int DiffStar , int srcStar , int CurLevel , int TargetLevel )
@@ -180,7 +180,7 @@ public class CharacterBuildupTable
 
 		sacrifice = m_EnchantTables[srcStar];
 
-		if( !player.enchantInfo.ContainsKey(CurLevel ) )
+		if( !sacrifice.enchantInfo.ContainsKey(CurLevel ) )
 			return null;
 	
 		targetInfo = sacrifice.enchantInfo[CurLevel];
