@@ -21,7 +21,10 @@ public class FirstLoadProcess : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(0 < Application.absoluteURL.Length){
-			JsonData jdata = JsonMapper.ToObject(Application.absoluteURL);
+			try {
+				JsonData jdata = JsonMapper.ToObject(Application.absoluteURL);
+			} catch (JsonException) {
+			}
 		}
 
 		if(Input.GetKeyDown(KeyCode.Escape)){
