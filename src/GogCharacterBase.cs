@@ -52,6 +52,7 @@ public class GogCharacterBase
 		CharacterSN = src.CharacterSN;
 		Name = src.Name;
 		FileName = src.FileName;
+		Rotation = src.Rotation;
 		Scale = src.Scale;
 		Star = src.Star;
 		EvolutionType = src.EvolutionType;
