@@ -67,10 +67,10 @@ public class HScrollViewInvenCharacter : HScrollViewItemBase
 			GlobalUtils.MakeStar(starPos.transform, starObj, setupInfo.star);
 			
 			GogCharacterInfo characterInfo = Singleton<GogCharacterInven>.Instance.GetCharacter(mListSN);
-			GlobalUtils.SetCharSprite(GetComponentInPath<UISprite>("Sprite_Icon"), characterInfo.m_GogCharacterBase.CharacterType, setupInfo.iconName, setupInfo.star);
 			
 			if (characterInfo != null)
 			{
+				GlobalUtils.SetCharSprite(GetComponentInPath<UISprite>("Sprite_Icon"), characterInfo.m_GogCharacterBase.CharacterType, setupInfo.iconName, setupInfo.star);
 				SetLabelText("Label_Level", "Lv " + characterInfo.m_CharacterUpdateData.Level.ToString());
 				SetLabelText("Label_Name", characterInfo.m_GogCharacterBase.Name);
 
