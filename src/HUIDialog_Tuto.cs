@@ -339,8 +339,8 @@ public class HUIDialog_Tuto : HLobbyUIBase
 		if(queueDialogEvent.Count > 0)
 		{
 			int evtSN = queueDialogEvent[0];
+			queueDialogEvent.RemoveAt(0);
 			BeginDialog(evtSN);
-			queueDialogEvent.Remove(evtSN);
 		}
 		else
 		{
