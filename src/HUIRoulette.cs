@@ -436,7 +436,7 @@ public class HUIRoulette : HLobbyUIBase
 		WingsSetupInfo info3 = new WingsSetupInfo();
 		info3.wingSize = Mathf.RoundToInt(rewardArray[0] / 4f);
 		info3.wingColor = GetColor(imageArray[0]);
-		info3.wingType = WingType.ITEM_DECIDED;
+		info3.wingType = WingType.SOUL_DECIDED;
 		info3.iconItemSN = setupInfo.listBonusAccessary[2].AccessarySN;
 		listSetupInfo.Add(info3);
 		temp -= info3.wingSize;
@@ -463,7 +463,7 @@ public class HUIRoulette : HLobbyUIBase
 		WingsSetupInfo info6 = new WingsSetupInfo();
 		info6.wingSize = Mathf.RoundToInt(rewardArray[1] / 4f);
 		info6.wingColor = GetColor(imageArray[3]);
-		info6.wingType = WingType.ITEM_DECIDED;
+		info6.wingType = WingType.SOUL_DECIDED;
 		info6.iconItemSN = setupInfo.listBonusAccessary[3].AccessarySN;
 		listSetupInfo.Add(info6);
 		temp -= info6.wingSize;
@@ -807,7 +807,7 @@ public class HUIRoulette : HLobbyUIBase
 		WingsSetupInfo info3 = new WingsSetupInfo();
 		info3.wingSize = Mathf.RoundToInt(missionBonus3 * 24f / sum);
 		info3.wingColor = GetColor(imageArray[0]);
-		info3.wingType = WingType.ITEM_DECIDED;
+		info3.wingType = WingType.SOUL_DECIDED;
 		info3.iconItemSN = mInfo.listBonusAccessary[2].AccessarySN;
 		listSetupInfo.Add(info3);
 		temp -= info3.wingSize;
@@ -834,7 +834,7 @@ public class HUIRoulette : HLobbyUIBase
 		WingsSetupInfo info6 = new WingsSetupInfo();
 		info6.wingSize = temp;
 		info6.wingColor = GetColor(imageArray[3]);
-		info6.wingType = WingType.ITEM_DECIDED;
+		info6.wingType = WingType.SOUL_DECIDED;
 		info6.iconItemSN = mInfo.listBonusAccessary[3].AccessarySN;
 		listSetupInfo.Add(info6);
 
@@ -1103,11 +1103,11 @@ public class HUIRoulette : HLobbyUIBase
 
 			Singleton<GogCharacterInven>.Instance.AddSoul(soul);
 
-			if (soul.SoulSN == mInfo.listBonusSoul[0].SoulSN)
+			if (soul.SoulSN == mInfo.listBonusAccessary[2].AccessarySN)
 			{
 				mInfo.missionResultBonus = MissionResultBonusType.SOUL_1;
 			}
-			else if (soul.SoulSN == mInfo.listBonusSoul[1].SoulSN)
+			else if (soul.SoulSN == mInfo.listBonusAccessary[3].AccessarySN)
 			{
 				mInfo.missionResultBonus = MissionResultBonusType.SOUL_2;
 			}
