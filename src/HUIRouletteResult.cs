@@ -261,8 +261,8 @@ public class HUIRouletteResult : HLobbyUIBase
                 indexGachaSetDisplay = 11;
             } else {
                 if( mRoulette.mInfo.listBuySoul == null )
-                    return;
-
+                    SetEnableClickPanel( true );
+                else
                 foreach( SoulInfo info in mRoulette.mInfo.listBuySoul ) {
                     SetSoulSprite(gachaObj[10].GetComponent<UISprite>(), info.FileName);
                     gachaObj[10].transform.FindChild("Label").GetComponent<UILabel>().text = info.Star.ToString();
