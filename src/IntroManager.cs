@@ -28,6 +28,7 @@ public class IntroManager : MonoBehaviour
 
     private IntroStatus m_CurIntroStatus;
     private IntroStatus m_LastStatus;
+    private bool m_StaticDataLoadFailed;
 
     private GameObject clauses;
     public GameObject grbsprite;
@@ -169,7 +170,10 @@ public class IntroManager : MonoBehaviour
         WWW www = new WWW("http://game-server.example/GOH/serverinfo.json");
 
         yield return www;
-        ServerStatusOK(www);
+        if (!string.IsNullOrEmpty(www.error))
+            ServerStatusFail(www);
+        else
+            ServerStatusOK(www);
     }
 
     void ServerStatusOK(WWW www)
@@ -213,6 +217,12 @@ public class IntroManager : MonoBehaviour
     void ServerStatusFail(WWW www)
     {
         GlobalUtils.DebugLog("ServerStatusFail ");
+        Singleton<MessageBoxUI>.Instance.ShowMessgeBox("Failed : Server Info", this.gameObject, "RetryCurrentStatus");
+    }
+
+    private void RetryCurrentStatus()
+    {
+        m_LastStatus = IntroStatus.NONE;
     }
 
     void ServerCheckProcess(GameObject obj, string CallbackSuccess, string CallbackFail)
@@ -250,7 +260,7 @@ public class IntroManager : MonoBehaviour
                     string[] currentVersionArr = currentVersion.Split('.');    //현재 버전 배열
 
                     GlobalUtils.DebugLog("Version Info : " + currentVersion + " : " + marketVersion);
-                    if ((0 < CompareVersionPart(marketVersionArr[0], currentVersionArr[0])) || (0 < CompareVersionPart(marketVersionArr[1], currentVersionArr[1])))//필수 업데이트
+                    if ((0 < CompareVersionPart(marketVersionArr[0], currentVersionArr[0])) || (0 == CompareVersionPart(marketVersionArr[0], currentVersionArr[0]) && 0 < CompareVersionPart(marketVersionArr[1], currentVersionArr[1])))//필수 업데이트
                     {
                         GlobalUtils.DebugLog("(1 == string.Compare(marketVersion[0], currentVersion[0])) || (1 == string.Compare(marketVersion[1], currentVersion[1]))");
 
@@ -564,6 +574,7 @@ public class IntroManager : MonoBehaviour
     void LoadUserInfoCallFail(WWW www)
     {
         Debug.LogWarning(www.text);
+        Singleton<MessageBoxUI>.Instance.ShowMessgeBox("Failed : User Info Load", this.gameObject, "RetryCurrentStatus");
     }
 
     void LoadMyCharactor(GameObject obj, string CallbackSuccess, string CallbackFail)
@@ -604,12 +615,15 @@ public class IntroManager : MonoBehaviour
         string userSN = Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserSN.ToString();
         string authCode = Singleton<StaticObject>.Instance.m_AppMainInfo.m_UserAuthCode;
         GOGNetwork net = Singleton<StaticObject>.Instance.GetComponent<GOGNetwork>();
+        m_StaticDataLoadFailed = false;
 
         GOGWebMsg gameInfoMsg = new GOGWebMsg();
         gameInfoMsg.AddKeyValue("none", "none");
         gameInfoMsg.SetUrl(GlobalUtils.SER_URL() + "GOG/gameinfo/gameinfo/" + userSN + "/" + authCode);
         gameInfoMsg.SetCallbackInfo(this.gameObject, "StaticDataLoadOK", "StaticDataLoadFail");
         yield return StartCoroutine(net.SendPost(gameInfoMsg));
+        if (m_StaticDataLoadFailed)
+            yield break;
 
         GOGWebMsg buildUpMsg = new GOGWebMsg();
         buildUpMsg.AddKeyValue("none", "none");
@@ -708,6 +722,8 @@ public class IntroManager : MonoBehaviour
     void StaticDataLoadFail(WWW www)
     {
         GlobalUtils.DebugLog("Static Data Load Fail");
+        m_StaticDataLoadFailed = true;
+        Singleton<MessageBoxUI>.Instance.ShowMessgeBox("Failed : Game Tables Load", this.gameObject, "RetryCurrentStatus");
     }
 
     void SetMonsterList(JsonData jdata)
