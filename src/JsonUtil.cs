@@ -16,7 +16,7 @@ public class JsonUtil {
     public static int GetSafeInt32(JsonData data)
     {
         int iReturnValue = 0;
-        if (int.TryParse(data.ToString(), out iReturnValue)) {
+        if (null != data && int.TryParse(data.ToString(), out iReturnValue)) {
             return iReturnValue;
         }
 
