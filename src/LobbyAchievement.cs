@@ -57,6 +57,7 @@ public class LobbyAchievement : HLobbyUIBase
         }
 
 
+        mLobbyManager.SetActiveLoadingCircle(false);
         LoadDailyQuestInfo(www);
 
 
@@ -106,6 +107,7 @@ public class LobbyAchievement : HLobbyUIBase
         }
 
 
+        mLobbyManager.SetActiveLoadingCircle(false);
         LoadFiniteQuestInfo(www);
 
 
@@ -338,6 +340,15 @@ public class LobbyAchievement : HLobbyUIBase
             if (item.QuestListSN != removeQuestListSN)
             {
                 dicTempResult.Add(counterTemp, item);
+                ++counterTemp;
+            }
+        }
+
+        if (listNewQuest != null)
+        {
+            foreach (FiniteQuestInfo newItem in listNewQuest)
+            {
+                dicTempResult.Add(counterTemp, newItem);
                 ++counterTemp;
             }
         }
