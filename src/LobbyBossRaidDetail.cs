@@ -87,6 +87,7 @@ public class LobbyBossRaidDetail : HLobbyUIBase
 	
 	void SetIconSprite(string type, int sn, UISprite spr)
 	{
+		spr.gameObject.SetActive(true);
 	
 		
 		if ("A" == type)
