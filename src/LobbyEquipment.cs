@@ -560,6 +560,10 @@ public class LobbyEquipment : HLobbyUIBase
             {
                 GogCharacterInven.Instance.RemoveAccessary(deleteAccListSN);
             }
+            else
+            {
+                prevEquipAccessaary.IsEquip = false;
+            }
         }
 
         //Refresh equip item in panel
