@@ -364,7 +364,7 @@ public class LobbyFriend : HLobbyUIBase
                 goRecommScroll.SetActive(true);
                 goStandScroll.SetActive(true);
 				searchLabel.text = string.Empty;
-                CreateFriendList(StandByList, FriendManager.FriendListType.ACCEPTWAIT);
+                CreateFriendList(StandByList, FriendManager.FriendListType.REQUEST);
                 break;                                          //==================//
             case FriendManager.FriendListType.ACCEPTWAIT:   //==================//
                 CreateFriendList(RecommendList, FriendManager.FriendListType.RECOMMEND);
