@@ -284,6 +284,7 @@ public class LobbyHome : HLobbyUIBase
         {
             string strMessage = JsonUtil.GetSafeString(root_json, "message");
             MessageBoxUI.Instance.ErrorMessage(iResult, strMessage);
+            Singleton<StaticObject>.Instance.doneCheckAttendance = true;
             return;
         }
 
