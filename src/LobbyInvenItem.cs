@@ -412,7 +412,7 @@ public class LobbyInvenItem : MonoBehaviour {
 		if(!m_bItemActive) {
 			GetComponent<UIButton>().enabled = false;
 			UIWidget[] widgets = gameObject.GetComponentsInChildren<UIWidget>();
-			if(colors == null) {
+			if(colors == null || colors.Length < widgets.Length) {
 				colors = new Color[widgets.Length];
 			}
 			for(int i = 0; i < widgets.Length; ++i) {
@@ -428,7 +428,7 @@ public class LobbyInvenItem : MonoBehaviour {
 					widgets[i].color = Color.white;	
 				}
 			}else {
-				for(int i = 0; i < widgets.Length; ++i) {
+				for(int i = 0; i < widgets.Length && i < colors.Length; ++i) {
 					widgets[i].color = colors[i];	
 				}
 			}
