@@ -568,7 +568,7 @@ public class LobbyMyRoom : HLobbyUIBase
 		tran0 = transform.FindChild("Panel_Change_Soul/Character_Info/Type_Label");
 		tran0.GetComponent<UILabel>().text = GlobalUtils.GetText(charType);
 		tran0 = transform.FindChild("Panel_Change_Soul/Label_Info");
-		tran0.GetComponent<UILabel>().text = string.Format("t_myroom_confirm_get_character");
+		tran0.GetComponent<UILabel>().text = GlobalUtils.GetText("t_myroom_confirm_get_character");
 	}
 
 	public void ConfirmSellSoul(int soulListSN)
