@@ -48,9 +48,9 @@ public class LobbyScrollViewMailBox : HLobbyScrollView
     {
         foreach (PostInfo it in mDicSetupInfo.Values)
         {
-			if ( it.ItemType == GlobalDefine.POST_ITEM_TYPE_SOUL && it.ItemType == GlobalDefine.POST_ITEM_TYPE_ACCESSARY )
+			if ( it.ItemType == GlobalDefine.POST_ITEM_TYPE_SOUL || it.ItemType == GlobalDefine.POST_ITEM_TYPE_ACCESSARY )
 			{
-				return false;
+				continue;
 			}
 
             return true;
