@@ -195,6 +195,7 @@ public class LobbyScrollViewMailBoxItem : HScrollViewItemBase
 										 itemValue);
 
 
+		StopCoroutine("UpdateRetentionPeriod");
 		mRemainMinutes = setupInfo.Retention_Minutes;
 
 		int remainDayCount = mRemainMinutes / (24 * 60);
