@@ -408,6 +408,9 @@ public class LobbyStage : HLobbyUIBase
             default:     // 전부 enabled                                                          
 		        for ( int i = 1; i < 4; i++)
 		        {
+					foreach (var btn in tabDifficulty[i].GetComponents<UIButton>())
+						btn.enabled = true;
+
                     var openBg = tabDifficulty[i].transform.parent.FindChild("btn_Lock");
                     if (openBg != null)
                         openBg.gameObject.SetActive(false);
