@@ -89,6 +89,11 @@ public class LobbyUpgrade : HLobbyUIBase
         {
             TutorialManager.Instance.TutoEnchentInfoDepth();
         }
+
+        if (UpgradeMessageBox != null)
+        {
+            UpgradeMessageBox.SetActive(false);
+        }
     }
 
     public void OpenMenuType(enumUpgradeMode MODE, GogCharacterInfo srccharInfo)
