@@ -54,7 +54,7 @@ public class LobbyWorldBoss : HLobbyUIBase
         if (bossmission == null)
             return;
 
-        if(bossmission.BossMissionCoolTime > 0)
+        if(timerSec > 0)
         {
             deltaTime += Time.deltaTime;
 
@@ -62,11 +62,11 @@ public class LobbyWorldBoss : HLobbyUIBase
             if (deltaTime >= 1.0f)
             {
                 timerSec--;
-                int hour = (bossmission.BossMissionCoolTime / 60) / 60;
+                int hour = (timerSec / 60) / 60;
                 if (hour < 0) hour = 0;
-                int min = (bossmission.BossMissionCoolTime / 60) % 60;
+                int min = (timerSec / 60) % 60;
                 if (min < 0) min = 0;
-                int sec = bossmission.BossMissionCoolTime % 60;
+                int sec = timerSec % 60;
 
                 LabelTimer.text = string.Format("{0:00}:{1:00}:{2:00}", hour, min, sec);
                 deltaTime = 0;
@@ -74,11 +74,12 @@ public class LobbyWorldBoss : HLobbyUIBase
 
 
 
-                if (bossmission.BossMissionCoolTime == 0)
+                if (timerSec == 0)
                 {
                     SpriteArrow.gameObject.SetActive(true);
                     SpriteBossInfo.spriteName = "Worldboss_on";
-                    BtnBossInfo.normalSprite = "Worldboss_on";
+                    if (BtnBossInfo != null)
+                        BtnBossInfo.normalSprite = "Worldboss_on";
                     bStartBoss = true;
 
                 }
