@@ -998,6 +998,12 @@ public class MatchingTeam : EasyFind<MatchingTeam> {
             modelGo.AddComponent<AddAniFinish>();
         }
 
+        if (friendPlay && null == modelGo_Friend)
+        {
+            modelGo_Friend = GetCharacterModel(friendPlay.GetFileName(), false, false);
+            modelGo_Friend.AddComponent<AddAniFinish>();
+        }
+
         /*find Ground*/
         float y = -1000f;
         int IgnoreMask = ~((1 << LayerMask.NameToLayer("NoShot")));
