@@ -308,9 +308,12 @@ public class MissionTableManager
 			if( IsBossMission( MissionSN ) )
 			{
 				Mission mission = GetWorldBoss( worldSN , Difficult );
-				mission.Complete = true;
-				mission.Score = Score;
-				mission.minClearTime = TimePoint;
+				if( mission != null )
+				{
+					mission.Complete = true;
+					mission.Score = Score;
+					mission.minClearTime = TimePoint;
+				}
 			}
 			else
 			{
