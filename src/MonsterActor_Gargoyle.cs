@@ -55,7 +55,7 @@ public class MonsterActor_Gargoyle : MonsterActor {
             {
                 if (3f > dist)
                 {
-                    nvAgent.baseOffset = Mathf.Lerp(spawnData.raiseUp, 0, dist / 3f);
+                    nvAgent.baseOffset = Mathf.Lerp(0, spawnData.raiseUp, dist / 3f);
                 }
             }
             if (dist <= AttackDist)
