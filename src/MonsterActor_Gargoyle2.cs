@@ -187,6 +187,7 @@ public class MonsterActor_Gargoyle2 : MonsterActor {
                 break;
             case MONSTER_STATE.ATTACK:
                 monsterState = MONSTER_STATE.ATTACK;
+                CancelInvoke("CheckAttack");
                 StartCoroutine(WaitAttack(0));
                 break;
             case MONSTER_STATE.IDLE:
