@@ -77,7 +77,7 @@ public class MonsterActor_Gargoyle3 : MonsterActor
 					if(dist < AttackDist * 0.5f)
 						nvAgent.baseOffset = 0;
 					else
-						nvAgent.baseOffset = Mathf.Lerp(0, spawnData.raiseUp, (AttackDist - dist)*2/AttackDist);
+						nvAgent.baseOffset = Mathf.Lerp(0, spawnData.raiseUp, (dist - AttackDist * 0.5f)*2/AttackDist);
 				}
 			}
 
