@@ -489,7 +489,7 @@ public class MonsterActor_Human_1 : MonsterActor
 
 		Vector3 targetPos = GameObject.Find("PlayManager").GetComponent<PlayManager>().player.transform.forward;
 		targetPos = targetPos.normalized;
-		Effect.transform.LookAt(targetPos);
+		Effect.transform.LookAt(pos + targetPos);
 
 		bOnSword = false;
 	}
