@@ -66,10 +66,6 @@ public class MonsterActor_Human_Crawl : MonsterActor
 					LookVec = new Vector3(playerTr.position.x, monsterTr.position.y , playerTr.position.z);
 					transform.LookAt(LookVec);
 				}
-				else
-				{
-					AttackDist -= AttackDist*0.1f;
-				}
 			}
 			else if(spawnData.battleDist >= dist)
 			{
