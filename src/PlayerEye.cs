@@ -91,8 +91,7 @@ public class PlayerEye : EasyFind<PlayerEye> {
 
     public void GameEnd()
     {
-        StopCoroutine("MonsterCheck");
-        StopCoroutine("WaitLook");
+        StopAllCoroutines();
     }
     public void Attack(Transform target)
     {
