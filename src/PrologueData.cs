@@ -38,6 +38,11 @@ public class PrologueData : MonoBehaviour {
         }
         yield return www;
         
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogError(www.error);
+            yield break;
+        }
         DataLoad(www.text);
     }
     
