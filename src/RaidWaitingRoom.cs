@@ -183,6 +183,7 @@ public class RaidWaitingRoom : HLobbyUIBase
                 {
                     StartGamePlay();
                 }
+                enabled = false;
                 return;
             }
 
@@ -268,12 +269,14 @@ public class RaidWaitingRoom : HLobbyUIBase
     void LobbyBossRaidStatusAskFail(WWW www)
     {
         Debug.LogError("Boss Raid StatusAskFail : " + www.text);
+        Invoke("CallLobbyBossRaidStatus", 2.0f);
     }
 
     public void SetTimer(float t)
     {
         gameStartTim = 0;
         gameStartTim = Time.time + t;
+        enabled = true;
         GlobalUtils.DebugLog("Waiting Room GameStartTime : " + gameStartTim);
     }
 
