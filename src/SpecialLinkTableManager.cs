@@ -104,6 +104,7 @@ public class SpecialLinkTableManager
 			info.ShotSpeed = JsonUtil.GetSafeInt32( spLink_list[i], "ShotSpeed" );
 			info.ChargeSpeed = JsonUtil.GetSafeInt32( spLink_list[i], "ChargeSpeed" );
 			info.Duration = JsonUtil.GetSafeInt32( spLink_list[i], "Duration" );
+			info.Target = JsonUtil.GetSafeInt32( spLink_list[i], "Target" );
 			info.T_HP = JsonUtil.GetSafeInt32( spLink_list[i], "T_HP" );
 			info.T_MaxBullet = JsonUtil.GetSafeInt32( spLink_list[i], "T_MaxBullet" );
 			info.T_ReloadBulletDelay = JsonUtil.GetSafeInt32( spLink_list[i], "T_ReloadBulletDelay" );
