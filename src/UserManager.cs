@@ -182,6 +182,8 @@ class UserManager : Singleton<UserManager>
 	
 	void ChargeStaminaReq(StaminaType byStaminaType)
 	{
+		if (charging != StaminaType.NONE)
+			return;
 		charging = byStaminaType;
 		
 		GOGWebMsg msg = new GOGWebMsg();
@@ -207,6 +209,8 @@ class UserManager : Singleton<UserManager>
 			if (result == 405)
 			{
 				AddToChargeList(charging, 9999.0f);
+				charging = StaminaType.NONE;
+				return;
 			}
 			else
 			{
