@@ -234,7 +234,7 @@ public class WorldBoss_Eclipse : GogMonsterAct
 		GetComponent<Animation>().CrossFade("Fly_Run");
 		pathMoveStop = false;
 		isUntoucherble = false;
-		StartCoroutine(PatternAttack(Random.Range(2.0f, 4.0f)));
+		StartCoroutine("PatternAttack", Random.Range(2.0f, 4.0f));
 
 		iTween.ValueTo(gameObject, iTween.Hash("from", 20.0f, "to", 60.0f, "time", 0.5f, "onupdate", "CameraFovUpdate"));
 		
@@ -384,6 +384,7 @@ public class WorldBoss_Eclipse : GogMonsterAct
 				Vector3 pos = Camera.main.transform.position + dir;
 				pos.y--;
 				iTween.MoveTo(gameObject, iTween.Hash("name", attackName, "position", pos, "delay", 1.0f, "time", 2.0f / timeScale, "easetype", iTween.EaseType.linear));
+				yield return new WaitForSeconds(1.0f + 2.0f / timeScale);
 				StartCoroutine("BodyAttackComplete");
 			}
 			else if(rVal <= attTail)
@@ -456,7 +457,7 @@ public class WorldBoss_Eclipse : GogMonsterAct
 				GetComponent<Animation>()["Up"].speed = 1.0f;
 				GetComponent<Animation>().CrossFade("Up");
 				transform.Find("Wind").gameObject.SetActive(true);
-				yield return new WaitForSeconds(GetComponent<Animation>()["Up"].time / timeScale);
+				yield return new WaitForSeconds(GetComponent<Animation>()["Up"].length / timeScale);
 				transform.Find("Wind").gameObject.SetActive(false);
 				yield return StartCoroutine("WaitForStiffness");
 				GetComponent<Animation>().CrossFade("Fly_Idle");
@@ -552,12 +553,13 @@ public class WorldBoss_Eclipse : GogMonsterAct
 				Vector3 pos = Camera.main.transform.position + dir;
 				pos.y--;
 				iTween.MoveTo(gameObject, iTween.Hash("name", attackName, "position", pos, "delay", 1.0f, "time", 2.0f / timeScale, "easetype", iTween.EaseType.linear));
+				yield return new WaitForSeconds(1.0f + 2.0f / timeScale);
 				StartCoroutine("BodyAttackComplete");
 			}
 			else if(rVal <= attTail)
 			{
 				nowAttackAct = false;
-				StartCoroutine(PatternAttack(Random.Range(2.0f, 4.0f)));
+				StartCoroutine("PatternAttack", Random.Range(2.0f, 4.0f));
 			}
 			else
 			{
@@ -570,7 +572,7 @@ public class WorldBoss_Eclipse : GogMonsterAct
 	{
 		GetComponent<Animation>().CrossFade("Fly_Run");
 		pathMoveStop = false;
-		StartCoroutine(PatternAttack(Random.Range((float)_params[0], (float)_params[1])));
+		StartCoroutine("PatternAttack", Random.Range((float)_params[0], (float)_params[1]));
 	}
 
 	IEnumerator BodyAttackComplete()
@@ -596,7 +598,8 @@ public class WorldBoss_Eclipse : GogMonsterAct
 		iTween.MoveTo(gameObject, iTween.Hash("position", targetPos, "time", dist * 0.1f / timeScale, "easetype", iTween.EaseType.easeOutSine));
 		iTween.LookTo(gameObject, playerEvent.transform.position, 0.2f / timeScale);
 		
-		Invoke("PathMoveResume", dist * 0.1f / timeScale + 0.1f);
+		yield return new WaitForSeconds(dist * 0.1f / timeScale + 0.1f);
+		PathMoveResume();
 	}
 
 	void PathMoveResume()
