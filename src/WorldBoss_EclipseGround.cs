@@ -95,12 +95,12 @@ public class WorldBoss_EclipseGround : GogMonsterAct
 	{
 		while (bBattle && nowHP > 0)
 		{
-			yield return new WaitForSeconds(Random.Range(2f, 4f) / timeScale);
+			yield return StartCoroutine(ScaledWait(Random.Range(2f, 4f)));
 			if (!bBattle || nowHP <= 0 || !isPlayerAlive) yield break;
 
 			GetComponent<Animation>().CrossFade("Attack");
 			GetComponent<Animation>().CrossFadeQueued("Idle");
-			yield return new WaitForSeconds(1f / timeScale);
+			yield return StartCoroutine(ScaledWait(1f));
 			if (!bBattle) yield break;
 
 			if (Random.Range(0, 100) < 60)
@@ -170,7 +170,7 @@ public class WorldBoss_EclipseGround : GogMonsterAct
 
 		GetComponent<Animation>().CrossFade("Walk");
 		iTween.MoveTo(gameObject, iTween.Hash("position", pathRoot.Find("RefugePoint").position, "time", 2f / timeScale, "easetype", iTween.EaseType.linear));
-		yield return new WaitForSeconds(2f / timeScale);
+		yield return StartCoroutine(ScaledWait(2f));
 
 		GetComponent<Animation>().CrossFade("Idle");
 		skyBoss.ReStartBattle();
@@ -209,6 +209,16 @@ public class WorldBoss_EclipseGround : GogMonsterAct
 		timeScale = speed;
 		if (timeScale == 0f) timeScale = Mathf.Epsilon;
 		base.OnAnimationSpeed(speed);
+	}
+
+	private IEnumerator ScaledWait(float seconds)
+	{
+		float elapsed = 0f;
+		while (elapsed < seconds)
+		{
+			elapsed += Time.deltaTime * timeScale;
+			yield return null;
+		}
 	}
 
 	public override void OnPlayerDie()
