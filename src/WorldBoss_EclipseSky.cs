@@ -228,7 +228,7 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		}
 		else
 		{
-			StartCoroutine(PatternAttack(UnityEngine.Random.Range(2f, 4f)));
+			StartCoroutine("PatternAttack", UnityEngine.Random.Range(2f, 4f));
 			EasyFind<MatchingTeam>.instance.SetBattleState(true);
 			bLookatEclipse = true;
 		}
@@ -248,7 +248,7 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 
 		if (friendPlay) friendPlay.SetAIPlay = true;
 
-		StartCoroutine(PatternAttack(UnityEngine.Random.Range(2f, 4f)));
+		StartCoroutine("PatternAttack", UnityEngine.Random.Range(2f, 4f));
 		EasyFind<MatchingTeam>.instance.SetBattleState(true);
 	}
 
@@ -407,7 +407,7 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		else if (attTail >= rVal)
 		{
 			nowAttackAct = false;
-			StartCoroutine(PatternAttack(UnityEngine.Random.Range(2f, 4f)));
+			StartCoroutine("PatternAttack", UnityEngine.Random.Range(2f, 4f));
 		}
 		else
 		{
@@ -420,7 +420,7 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		isUntoucherble = false;
 		GetComponent<Animation>().CrossFade("Fly_Run");
 		pathMoveStop = false;
-		StartCoroutine(PatternAttack(UnityEngine.Random.Range((float)_params[0], (float)_params[1])));
+		StartCoroutine("PatternAttack", UnityEngine.Random.Range((float)_params[0], (float)_params[1]));
 	}
 
 	IEnumerator BodyAttackComplete()
@@ -534,6 +534,7 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		{
 			nowHP = 0;
 			StopAllCoroutines();
+			CancelInvoke("PathMoveResume");
 			StartCoroutine(CheckState(lookCheckTimeDead));
 			iTween.Stop(gameObject);
 
@@ -745,6 +746,7 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		if (nowHP > 0)
 		{
 			StopAllCoroutines();
+			CancelInvoke("PathMoveResume");
 			gogmon_state = GOGMON_STATE.STATE_NONE;
 			
 			string attStr = GetRandomAnim("Stand");
