@@ -424,8 +424,8 @@ public class HUIDialog : HLobbyUIBase
 			}
 
 			int dialid = mLobbyManager.queueDialogEvent[0];
-			BeginDialog(dialid);
 			mLobbyManager.queueDialogEvent.Remove(dialid);
+			BeginDialog(dialid);
 		}
 	}
 
