@@ -146,6 +146,7 @@ public class MonsterActor_Bomb : MonsterActor
                 break;
             case MONSTER_STATE.ATTACK:
                 monsterState = MONSTER_STATE.ATTACK;
+                CancelInvoke("CheckAttack");
                 StartCoroutine(WaitAttack(0f));
                 break;
             case MONSTER_STATE.IDLE:

@@ -207,6 +207,7 @@ public class MonsterActor_Debu : MonsterActor {
 				isMoveNow = false;
 			}
 			monsterState = MONSTER_STATE.ATTACK;
+			CancelInvoke("CheckAttack");
 			StartCoroutine(WaitAttack(0));
 			break;
 		case MONSTER_STATE.IDLE:

@@ -190,6 +190,7 @@ public class MonsterActor_Flea : MonsterActor {
 		{
 			monsterState = MONSTER_STATE.ATTACK;
 			
+			CancelInvoke("CheckAttack");
 			StartCoroutine(WaitAttack(0.0f));
 			break;
 		}

@@ -204,6 +204,7 @@ public class MonsterActor_Human_1 : MonsterActor
 			break;
 		case MONSTER_STATE.ATTACK:
 			monsterState = MONSTER_STATE.ATTACK;
+			CancelInvoke("CheckAttack");
 			StartCoroutine(WaitAttack(0));
 			break;
 

@@ -127,6 +127,7 @@ class MonsterActor_Human_2 : MonsterActor
 		{
 		case MONSTER_STATE.ATTACK:
 			monsterState = MONSTER_STATE.ATTACK;
+			CancelInvoke("CheckAttack");
 			StartCoroutine(WaitAttack(0));
 			break;
 			

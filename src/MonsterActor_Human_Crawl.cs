@@ -182,6 +182,7 @@ public class MonsterActor_Human_Crawl : MonsterActor
 				break;	
 			case MONSTER_STATE.ATTACK:
 					monsterState = MONSTER_STATE.ATTACK;
+					CancelInvoke("CheckAttack");
 					StartCoroutine(WaitAttack(0));
 				break;
 			case MONSTER_STATE.IDLE:

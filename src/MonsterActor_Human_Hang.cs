@@ -188,6 +188,7 @@ public class MonsterActor_Human_Hang : MonsterActor
 				break;	
 			case MONSTER_STATE.ATTACK:
 					monsterState = MONSTER_STATE.ATTACK;
+					CancelInvoke("CheckAttack");
 					StartCoroutine(WaitAttack(0));
 				break;
 			case MONSTER_STATE.IDLE:

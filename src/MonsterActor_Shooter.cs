@@ -185,6 +185,7 @@ public class MonsterActor_Shooter : MonsterActor
 			break;
 		case MONSTER_STATE.ATTACK:
 			monsterState = MONSTER_STATE.ATTACK;
+			CancelInvoke("CheckAttack");
 			StartCoroutine( WaitAttack(0f, false) );
 			break;
 		case MONSTER_STATE.IDLE:
