@@ -114,11 +114,17 @@ public class BattleModeTests
 		}
 	}
 
+	// The userinfo answer with world 1's missions cleared: its world boss opens.
+	static string UserInfoWithMission102Cleared()
+	{
+		return Data("user", "userinfo").Replace("\"PointShot\": 55 } }\n\t],", "\"PointShot\": 55 } },\n\t\t{ \"MissionSN\": 102, \"Difficult\": 1, \"Score\": 900, \"TimePoint\": 130, \"PointShot\": 45 }\n\t],");
+	}
+
 	// The world boss opens once every mission of a difficulty is cleared; scene names the world's boss mission's scene.
 	// Returns the result's label once the fight is over.
 	static string WorldBossFight(Play play, string scene, int frames)
 	{
-		Host.Server.Answer("GOG/user/userinfo", Data("user", "userinfo").Replace("\"PointShot\": 55 } }\n\t],", "\"PointShot\": 55 } },\n\t\t{ \"MissionSN\": 102, \"Difficult\": 1, \"Score\": 900, \"TimePoint\": 130, \"PointShot\": 45 }\n\t],"));
+		Host.Server.Answer("GOG/user/userinfo", UserInfoWithMission102Cleared());
 		Host.Server.Answer("GOG/gameinfo/gameinfo", Data("gameinfo", "gameinfo").Replace("Stage_1_Boss", scene));
 		play.ToLobby();
 		string stage = Dungeon + "7_MissionSelect/";
@@ -128,6 +134,23 @@ public class BattleModeTests
 		Assert.Equal(StaticObject.GAME_PAGE.WORLDBOSS, Singleton<StaticObject>.Instance.gamePage);
 		play.Do("click UI Root/GameUI/AutoPlay", "frames " + frames);
 		return play.Do("tree UI Root/Camera/ResultPop/Stretch/New_Result/0_Result/Label_Result");
+	}
+
+	// A boss cool time of one minute counts down on the mission page, then the boss opens.
+	[Fact]
+	public void Job23_WorldBossCoolTimeCountsDownThenTheBossOpens()
+	{
+		using (Play play = new Play())
+		{
+			const string Timer = Dungeon + "7_MissionSelect/4_WorldBossTimer";
+			Host.Server.Answer("GOG/user/userinfo", UserInfoWithMission102Cleared().Replace("\"BossMissionCooltime\": 0 }", "\"BossMissionCooltime\": 1 }"));
+			play.ToLobby();
+			play.Do("click Lobby_Main/Lobby/0_Home/Btns/06_Mission", "frames 30");
+			Assert.Contains("Boss_Icon_off  [Worldboss_off]", play.Do("tree " + Timer));
+			string open = play.Do("frames 1900", "tree " + Timer);
+			Assert.Contains("Boss_Icon_off  [Worldboss_on]", open);
+			Assert.Contains("\"00:00:00\"", open);
+		}
 	}
 
 	[Fact]

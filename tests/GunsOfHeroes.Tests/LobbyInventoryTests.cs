@@ -65,7 +65,10 @@ public class LobbyInventoryTests
 			Assert.Contains("\"+1\"", levels);
 			Assert.Contains("\"500\"", levels);
 
-			play.Do("click " + Upgrade + "3_Upgrade_Select/Select_1/ITEM_BUTTON", "frames 5",
+			play.Do("click " + Upgrade + "3_Upgrade_Select/Select_1/ITEM_BUTTON", "frames 5", "click " + Upgrade + "UpgradeMessageBox/0_Button_Select/CALCEL_BTN", "frames 5");
+			Assert.StartsWith("no active object", play.Do("tree " + Upgrade + "UpgradeMessageBox"));
+
+			play.Do("click " + Upgrade + "ScaledRoot/2_Upgrade_Info/Upgrade_Menu/Button_Upgrade", "frames 5", "click " + Upgrade + "3_Upgrade_Select/Select_1/ITEM_BUTTON", "frames 5",
 				"click " + Upgrade + "UpgradeMessageBox/0_Button_Select/OK_BTN", "frames 60");
 
 			string result = play.Do("tree " + Lobby + "7_GetCharacter");

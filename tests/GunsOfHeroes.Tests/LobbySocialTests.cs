@@ -55,6 +55,19 @@ public class LobbySocialTests
 	}
 
 	[Fact]
+	public void Job11_ASoulPostAloneOffersNoReceiveAll()
+	{
+		using (Play play = new Play())
+		{
+			Host.Server.Answer("GOG/postbox/postlist", "{\"result\": 1, \"list\": [ { \"PostListSN\": 21, \"SendUserNickName\": \"\", \"PostType\": 2, \"ItemType\": 5, \"ItemValue\": 1, \"RetentionPeriod\": 600 } ]}");
+			play.ToLobby();
+			string box = play.Do("click " + Home + "07_Post_Btn", "frames 30", "tree " + Mail);
+			Assert.Contains("list_post_item_000000", box);
+			Assert.DoesNotContain("2_Button_ReciveAll", box);
+		}
+	}
+
+	[Fact]
 	public void Job12_FriendsListPresentVisitRequestAndAccept()
 	{
 		using (Play play = new Play())
@@ -81,6 +94,10 @@ public class LobbySocialTests
 			Assert.Contains("\"Erin\"", play.Do("tree " + Friend + "ListRoot/StandByList"));
 			play.Do("click " + Friend + "ListRoot/StandByList/ScrollParent_S/Scroll View/Grid/FriendListType2(Clone)/Button_Add/Sprite", "click " + AskOK, "frames 30");
 			Assert.Contains("t_friend_accepted", play.Do("tree MessageBoxUI"));
+			play.Do("click " + BoxOK, "click " + Friend + "Friend_List/FriendAdd_List/1_WatingList(Scroll)/Button_Request/Sprite_BG", "frames 30");
+			string asked = play.Do("tree " + Friend + "ListRoot/StandByList");
+			Assert.Contains("\"Dave\"", asked);		// the requests I sent
+			Assert.DoesNotContain("\"Erin\"", asked);
 
 			play.Do("click " + BoxOK, "click " + Friend + "MainButton/FriendButton", "frames 30");
 			play.Do("click " + alice + "Button_Visit/Sprite", "click " + AskOK, "frames 60");
@@ -161,6 +178,18 @@ public class LobbySocialTests
 			play.Do("click Lobby_Main/Lobby/11_Check_Attend/ScrollParent/List/grid/ListAttend_item_000001", "frames 5");
 			Assert.Contains("t_attend_done_reward", play.Do("tree MessageBoxUI"));
 			Assert.StartsWith("no active object", play.Do("click " + BoxOK, "frames 5", "tree Lobby_Main/Lobby/11_Check_Attend"));
+		}
+	}
+
+	[Fact]
+	public void Job14_AnAttendanceErrorIsToldAndTheLobbyGoesOn()
+	{
+		using (Play play = new Play())
+		{
+			Host.Server.Answer("GOG/user/attend", "{\"result\": 9, \"message\": \"Attendance closed\"}");
+			play.ToLobby();
+			Assert.StartsWith("no active object", play.Do("tree Lobby_Main/Lobby/11_Check_Attend"));
+			Assert.Equal(Color.white, GameObject.Find(Home + "07_Post_Btn/New_icon").GetComponent<UISprite>().color);	// the lobby status was asked
 		}
 	}
 
