@@ -488,9 +488,9 @@ public class MonsterActor_Human_1 : MonsterActor
 		pos += new Vector3(0f, 0f, -1.5f);
 		Effect.transform.position = pos;
 
-		Vector3 targetPos = GameObject.Find("PlayManager").GetComponent<PlayManager>().player.transform.forward;
-		targetPos = targetPos.normalized;
-		Effect.transform.LookAt(pos + targetPos);
+		Vector3 forward = GameObject.Find("PlayManager").GetComponent<PlayManager>().player.transform.forward;
+		forward = forward.normalized;
+		Effect.transform.LookAt(pos + forward);
 
 		bOnSword = false;
 	}
