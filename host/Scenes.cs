@@ -43,12 +43,12 @@ public static partial class Scenes
 		Button(box.OnQuit, "Button_Quit", box, "QuitClick");
 
 		GameObject firstLoad = Root("FirstLoadProcess", typeof(FirstLoadProcess));
-		FirstLoadProcess loading = firstLoad.GetComponent<FirstLoadProcess>();
-		Use(ref loading.progress, Obj(firstLoad, "Progress"));
-		Obj(loading.progress, "Sprite_background_W", typeof(UISprite));
-		Obj(loading.progress, "Sprite_background_B", typeof(UISprite)).SetActive(false);
-		Use(ref loading.loading_spinner, Obj(firstLoad, "Spinner", typeof(UISprite)));
-		loading.loading_spinner.SetActive(false);
+		FirstLoadProcess loadProcess = firstLoad.GetComponent<FirstLoadProcess>();
+		Use(ref loadProcess.progress, Obj(firstLoad, "Progress"));
+		Obj(loadProcess.progress, "Sprite_background_W", typeof(UISprite));
+		Obj(loadProcess.progress, "Sprite_background_B", typeof(UISprite)).SetActive(false);
+		Use(ref loadProcess.loading_spinner, Obj(firstLoad, "Spinner", typeof(UISprite)));
+		loadProcess.loading_spinner.SetActive(false);
 
 		GameObject ui = Root("1-UI Root (2D)", typeof(IntroManager), typeof(PrologueData), typeof(PrologueManager));
 		IntroManager intro = ui.GetComponent<IntroManager>();
