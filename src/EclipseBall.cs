@@ -77,8 +77,7 @@ public class EclipseBall : MonoBehaviour
 		iTween.Stop(gameObject);
 		EasyFind<SoundManager>.instance.PlaySfx(transform, SOUNDIDX.AC_FIRE_IMPACT, false);
 
-		GameObject exp = (GameObject)GlobalUtils.CreateInst<GameObject>("Effects/Ball_Explosion/Ball_Explosion2");
-		GlobalUtils.InstantiateCheck(exp, transform.position, Quaternion.identity);
+		GlobalUtils.InstantiateCheck(GlobalUtils.CreateInst<GameObject>("Effects/Ball_Explosion/Ball_Explosion2"), transform.position, Quaternion.identity);
 
 		Remove();
 	}

@@ -31,7 +31,7 @@ public class HLobbyPVPReward : MonoBehaviour
 			if (!info.dicRewardTable.ContainsKey(i))
 				continue;
 
-			GameObject goItem = Instantiate(goBaseItem) as GameObject;
+			GameObject goItem = Instantiate(goBaseItem);
 			goItem.name = string.Format("Reward_{0:00}", i);
 			goItem.transform.parent = grid.transform;
 			goItem.transform.localScale = Vector3.one;

@@ -314,7 +314,7 @@ public class HLobbyStore : HLobbyUIBase
 			if (Singleton<Tablesmanager>.Instance.m_BuyTableManager.mGameGoodsList[mBuyInfo.ItemSN].ItemType == SPECIAL_CHANGE_NICKNAME)
 			{
 				// 닉네임 변경은 변경 요청이 값을 치른다.
-				GameObject go = GlobalUtils.CreateInstObject("Prefab/UI_renewal/ChangeNickName", "ChangeNickName", transform) as GameObject;
+				GameObject go = GlobalUtils.CreateInstObject("Prefab/UI_renewal/ChangeNickName", "ChangeNickName", transform);
 				if (go.GetComponent<LobbyChangeNickName>() == null)
 					go.AddComponent<LobbyChangeNickName>();
 			}

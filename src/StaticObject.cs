@@ -169,7 +169,7 @@ public class StaticObject : Singleton<StaticObject>
 			m_LoadingCircle = (LoadingCircleUI)FindObjectOfType(typeof(LoadingCircleUI));
 		if (m_LoadingCircle == null)
 		{
-			GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/UI/LoadingCircleUI"));
+			GameObject go = Instantiate(Resources.Load<GameObject>("Prefab/UI/LoadingCircleUI"));
 			go.name = "LoadingCircleUI(Clone)";
 			m_LoadingCircle = go.GetComponent<LoadingCircleUI>();
 			if (m_LoadingCircle == null)
