@@ -5,7 +5,6 @@ using LitJson;
 public class BossRaidManager : MonoBehaviour
 {
 	MonsterManager monsterMgr;
-	int totalDamage = 0;
 	bool bSendResult = false;
 
 	void Start()
@@ -23,7 +22,7 @@ public class BossRaidManager : MonoBehaviour
 			monsterMgr = GameObject.Find("PlayManager").GetComponent<MonsterManager>();
 
 		// 내가 보스에게 준 데미지 합
-		totalDamage += monsterMgr.GetBossAttackPoint;
+		int totalDamage = monsterMgr.GetBossAttackPoint;
 		int bossHP = Mathf.Max(0, monsterMgr.GetBossHP);
 
 		GOGWebMsg msg = new GOGWebMsg();
