@@ -190,7 +190,7 @@ public static partial class Scenes
 			group.GetComponent<SpawnGroup>().pathPoint = -1;
 			group.transform.position = new Vector3(i * 2f - 5f, 0f, 12f);
 			GameObject spawn = Obj(group, "Spawn_0", typeof(Spawn));
-			spawn.GetComponent<Spawn>().MonsterSN = (Spawn.MONSTER_INDEX)1;
+			spawn.GetComponent<Spawn>().MonsterSN = Spawn.MONSTER_INDEX.MON_WORKER_1;
 			spawn.transform.rotation = Quaternion.LookRotation(Vector3.back);
 		}
 	}
