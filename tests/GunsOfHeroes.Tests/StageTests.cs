@@ -80,7 +80,7 @@ public class StageTests
 			play.Do("frames 260");		// the start pose, then the run to the first stop: its monsters come
 			PlayerEvent player = Object.FindObjectOfType<PlayerEvent>();
 			int fullHP = player.HP;
-			MonsterActor[] monsters = Object.FindObjectsOfType<MonsterActor>().Where(m => m.gameObject.activeInHierarchy).ToArray();
+			MonsterActor[] monsters = Monsters();
 			Assert.Equal(2, monsters.Length);
 
 			// The monsters reach the attack points and hit the player.
