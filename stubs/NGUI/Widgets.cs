@@ -92,12 +92,11 @@ public class UIAtlas : MonoBehaviour
 public class UIPanel : UIRect
 {
 	float mAlpha = 1f;
-	Transform mAnchor;
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	public int depth;
 
-	// Anchors the panel to the given transform (no layout runs here, so the target is only kept).
-	public void SetAnchor(Transform t) { mAnchor = t; }
+	// Anchors the panel to the given transform (no layout runs here, so nothing is done).
+	public void SetAnchor(Transform t) { }
 }
 
 public class UITextList : MonoBehaviour
