@@ -449,7 +449,8 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		float dist = Vector3.Distance(pos, transform.position);
 		iTween.MoveTo(gameObject, iTween.Hash("position", pos, "time", dist*0.1f / timeScale, "easetype", iTween.EaseType.easeOutSine));
 		iTween.LookTo(gameObject, playerEvent.transform.position, 0.2f / timeScale);
-		Invoke ("PathMoveResume", dist*0.1f/timeScale + 0.1f); //time to finish move
+		yield return new WaitForSeconds(dist*0.1f/timeScale + 0.1f); //time to finish move
+		PathMoveResume();
 	}
 
 	void PathMoveResume()
@@ -534,7 +535,6 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		{
 			nowHP = 0;
 			StopAllCoroutines();
-			CancelInvoke("PathMoveResume");
 			StartCoroutine(CheckState(lookCheckTimeDead));
 			iTween.Stop(gameObject);
 
@@ -746,7 +746,6 @@ public class WorldBoss_EclipseSky : GogMonsterAct
 		if (nowHP > 0)
 		{
 			StopAllCoroutines();
-			CancelInvoke("PathMoveResume");
 			gogmon_state = GOGMON_STATE.STATE_NONE;
 			
 			string attStr = GetRandomAnim("Stand");
