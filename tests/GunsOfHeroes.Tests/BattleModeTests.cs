@@ -9,7 +9,7 @@ public class BattleModeTests
 	const string Pvp = Dungeon + "4_PVP/";
 
 	// The server's answer file data/<group>/<name>.json.
-	static string Data(string group, string name)
+	internal static string Data(string group, string name)
 	{
 		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "data", group, name + ".json"));
 	}

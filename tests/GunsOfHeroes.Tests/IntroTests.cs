@@ -91,13 +91,12 @@ public class IntroTests
 	{
 		using (Play play = new Play())
 		{
-			string info = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "GameServer", "data", "user", "userinfo.json"));
 			Host.Server.Answer("GOG/user/userinfo", "{\"result\": 0}");
 			play.ToLobby();
 			Assert.Contains("Failed : User Info Load", play.Do("tree MessageBoxUI"));
 			Assert.Null(Singleton<StaticObject>.Instance.lobbyManager);
 
-			Host.Server.Answer("GOG/user/userinfo", info);
+			Host.Server.Answer("GOG/user/userinfo", BattleModeTests.Data("user", "userinfo"));
 			play.Do("click MessageBoxUI/Collider/MessageBox/NonCancle/Button_OK", "frames 120");
 			Assert.NotNull(Singleton<StaticObject>.Instance.lobbyManager);
 		}
