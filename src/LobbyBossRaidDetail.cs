@@ -192,7 +192,7 @@ public class LobbyBossRaidDetail : HLobbyUIBase
 
 	void GameStartFail (WWW www)
 	{
-		mLobbyManager.OpenPage(StaticObject.LOBBY_PAGE.BOSSRAIDWAIT);
+		Singleton<MessageBoxUI>.Instance.ShowMessgeBox("GameStartFail : " + www.text, null, string.Empty);
 	}
 
 }

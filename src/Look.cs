@@ -22,11 +22,9 @@ public class Look : MonoBehaviour
 	public void SetEventPlay(bool bPlay)
 	{
 		bEventPlay = bPlay;
+		StopAllCoroutines();
 		if (!bPlay)
-		{
-			StopAllCoroutines();
 			transform.localPosition = homeLocalPos;
-		}
 	}
 
 	public void TriggerPlay(LookTrigger lt)

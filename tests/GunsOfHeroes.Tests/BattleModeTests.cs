@@ -111,6 +111,12 @@ public class BattleModeTests
 			play.Do("click " + Dungeon + "16_Mission(BossRaid)/2_Detail_Info_Infinity/3_Button_Start", "frames 30");
 			Assert.Contains("Raid is full", play.Do("tree MessageBoxUI"));
 			Assert.Equal(StaticObject.LOBBY_PAGE.BOSSRAID, Singleton<StaticObject>.Instance.nowPage);
+
+			// A failed start is told too, and the waiting room stays shut.
+			Host.Server.Answer("GOG/bossraid/bossraidstart", "{\"result\": 0}");
+			play.Do("click MessageBoxUI/Collider/MessageBox/NonCancle/Button_OK", "click " + Dungeon + "16_Mission(BossRaid)/2_Detail_Info_Infinity/3_Button_Start", "frames 30");
+			Assert.Contains("GameStartFail", play.Do("tree MessageBoxUI"));
+			Assert.Equal(StaticObject.LOBBY_PAGE.BOSSRAID, Singleton<StaticObject>.Instance.nowPage);
 		}
 	}
 
